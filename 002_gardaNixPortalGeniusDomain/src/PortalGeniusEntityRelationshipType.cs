@@ -1,0 +1,21 @@
+namespace gardaNix.PortalGenius.Domain
+{
+    public enum PortalGeniusEntityRelationshipType
+    {
+        /// <summary>
+        /// Unknown is zero, so an unset value reads as Unknown.
+        /// </summary>
+        Unknown = 0,
+        ItemId,
+        Url,
+        Embedded,
+        GroupId,
+        ExternalItemId,
+        FolderId,
+        Basemap,
+        GroupLayer,
+        Ground,
+        Elevation,
+        Widget
+    }
+}

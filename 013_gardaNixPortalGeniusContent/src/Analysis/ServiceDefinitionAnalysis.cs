@@ -1,0 +1,19 @@
+using gardaNix.PortalGenius.Database.Domain;
+using gardaNix.PortalGenius.Database.Domain.Definition;
+using gardaNix.PortalGenius.DataServices;
+using gardaNix.PortalGenius.Domain;
+using gardaNix.PortalGenius.Domain.Definition;
+
+namespace gardaNix.PortalGenius.Content.Analysis
+{
+internal class ServiceDefinitionAnalysis : IPortalGeniusAnalysis
+    {
+        public void ExecuteOnItems(List<DatabaseItem> items)
+        {
+        }
+        public Task ExecuteOnItemsAsync(List<DatabaseItem> items)
+        {
+            return Task.CompletedTask;
+        }
+    }
+}

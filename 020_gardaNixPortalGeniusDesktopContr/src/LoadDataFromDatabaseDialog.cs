@@ -1,0 +1,12 @@
+using gardaNix.PortalGenius.Desktop.Controls.Dialogs;
+
+namespace gardaNix.PortalGenius.Desktop.Controls.Project
+{
+  public class LoadDataFromDatabaseDialog : DialogBase
+  {
+    public LoadDataFromDatabaseDialog()
+      : base(new LoadDataFromDatabase())
+    {
+    }
+  }
+}

@@ -1,0 +1,8 @@
+namespace gardaNix.PortalGenius.Licensing;
+
+public interface ILicenseService
+{
+    PortalGeniusLicense GetLicense();
+    void SetLicense(string filename);
+    void RemoveLicense();
+}

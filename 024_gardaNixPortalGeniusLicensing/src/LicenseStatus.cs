@@ -1,0 +1,11 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace gardaNix.PortalGenius.Licensing;
+
+public enum LicenseStatus
+{
+    Unknown,
+    Unavailable,
+    Limited,
+    Available
+}

@@ -1,0 +1,10 @@
+namespace gardaNix.PortalGenius.Licensing;
+
+public enum LicenseType
+{
+    Unknown,
+
+    Trial,
+
+    Licensed
+}

@@ -1,0 +1,10 @@
+namespace gardaNix.PortalGenius.Licensing;
+
+public enum PortalRegistrationAction
+{
+    Unknown,
+
+    Register,
+
+    Deregister
+}

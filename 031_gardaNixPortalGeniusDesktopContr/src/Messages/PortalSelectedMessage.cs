@@ -1,0 +1,16 @@
+using System.Diagnostics.CodeAnalysis;
+using log4net;
+using gardaNix.PortalGenius.Database.Domain;
+
+namespace gardaNix.PortalGenius.Desktop.Controls.Portal.Messages;
+
+/// <summary>
+/// Sent by the portal selector on each change; Registration is always filled in even when Valid is
+/// false.
+/// </summary>
+[ExcludeFromCodeCoverage]
+class PortalSelectedMessage
+{
+    public PortalGeniusPortal Registration { get; set; }
+    public bool Valid { get; set; }
+}
