@@ -3,6 +3,7 @@ using System.Net;
 using System.Reflection;
 using log4net;
 using MvvmCross;
+using gardaNix.Library;
 using gardaNix.PortalGenius.Domain;
 
 namespace gardaNix.PortalGenius.Web

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using System;
 using System.Reflection;
 using gardaNix.PortalGenius.Library;
-using static gardaNix.PortalGenius.Versioning.Extensions;
 
 namespace gardaNix.PortalGenius.Versioning
 {
