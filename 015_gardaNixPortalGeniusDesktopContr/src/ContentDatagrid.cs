@@ -109,13 +109,13 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Grids
         {
             switch (TypeOfDataGrid)
             {
-                case GridType.Item:
+                case GridType.Items:
                     return advancedFilterMessage.PortalItemFilterPredicate;
 
-                case GridType.Group:
+                case GridType.Groups:
                     return advancedFilterMessage.PortalGroupFilterPredicate;
 
-                case GridType.User:
+                case GridType.Users:
                     return advancedFilterMessage.PortalUserFilterPredicate;
 
                 default:

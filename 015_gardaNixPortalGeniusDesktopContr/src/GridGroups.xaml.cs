@@ -31,7 +31,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Grids
                  // GridGroupsViewModel.
                  DataContext = new GridGroupsViewModel();
                  DataGrid = dataGrid;
-                 TypeOfDataGrid = Domain.GridType.Group;
+                 TypeOfDataGrid = Domain.GridType.Groups;
         }
 
         void SetVisibilityColumns(ArcGISPortalType typeOfPortal, bool isAnonymous)
@@ -118,7 +118,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Grids
 
             _log.Info("[time] groups datagrid source changed");
             // Tells listeners the group grid has its new source, keyed by grid type.
-            Messenger.Default.Send(new CloseDialogMessage(Domain.GridType.Group));
+            Messenger.Default.Send(new CloseDialogMessage(Domain.GridType.Groups));
         }
 
         private void dataGrid_FilterChanged(object sender, GridFilterEventArgs e)

@@ -8,7 +8,6 @@ using gardaNix.PortalGenius.Domain;
 using gardaNix.PortalGenius.Desktop.Controls.ServiceInformation.ViewModels;
 using System;
 using Syncfusion.Data;
-using Syncfusion.Data.Extensions;
 
 namespace gardaNix.PortalGenius.Desktop.Controls.ServiceInformation
 {
@@ -48,7 +47,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.ServiceInformation
 			InitializeComponent();
             _vm = new ServicesInformationViewModel();
             DataContext = _vm;
-            TypeOfDataGrid = GridType.Services;
+            TypeOfDataGrid = GridType.ServiceInformation;
         }
 
 

@@ -10,7 +10,6 @@ using MvvmDialogs;
 using MvvmDialogs.FrameworkDialogs.MessageBox;
 using MvvmDialogs.FrameworkDialogs.OpenFile;
 using gardaNix.PortalGenius.Desktop.Controls.Licensing.Messages;
-using gardaNix.PortalGenius.Desktop.Controls.ViewModels;
 using gardaNix.PortalGenius.Licensing;
 
 namespace gardaNix.PortalGenius.Desktop.Controls.Licensing.ViewModels

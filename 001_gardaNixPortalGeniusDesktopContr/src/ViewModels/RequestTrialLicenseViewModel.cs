@@ -6,7 +6,6 @@ using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using MvvmDialogs;
 using RestSharp;
-using gardaNix.PortalGenius.Desktop.Controls.ViewModels;
 using Newtonsoft.Json;
 using gardaNix.PortalGenius.Web;
 

@@ -1,5 +1,5 @@
 using GraphX.Controls;
-using QuickGraph;
+using QuikGraph;
 using gardaNix.PortalGenius.Graph.Model;
 
 namespace gardaNix.PortalGenius.Desktop.Controls.Graph.Model

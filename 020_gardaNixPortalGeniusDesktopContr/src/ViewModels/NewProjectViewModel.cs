@@ -7,8 +7,6 @@ using gardaNix.PortalGenius.ArcGIS;
 using gardaNix.PortalGenius.Database;
 using gardaNix.PortalGenius.DataServices;
 using gardaNix.PortalGenius.Database.Domain;
-using gardaNix.PortalGenius.Desktop.Controls.Project.ArcGIS;
-using gardaNix.PortalGenius.Desktop.Controls.Project.Services;
 using gardaNix.PortalGenius.Desktop.Domain;
 using gardaNix.PortalGenius.Desktop.Messages;
 using gardaNix.PortalGenius.Domain;

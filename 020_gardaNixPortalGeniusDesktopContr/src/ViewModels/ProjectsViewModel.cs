@@ -19,7 +19,6 @@ using gardaNix.PortalGenius.Desktop.Controls.Authentication;
 using gardaNix.PortalGenius.Desktop.Controls.Authentication.ArcGIS;
 using gardaNix.PortalGenius.Desktop.Controls.Authentication.Services;
 using gardaNix.PortalGenius.Desktop.Controls.Authentication.ViewModel;
-using gardaNix.PortalGenius.Desktop.Controls.Project.ArcGIS;
 using gardaNix.PortalGenius.Desktop.Domain;
 using gardaNix.PortalGenius.Desktop.Messages;
 using gardaNix.PortalGenius.Domain;

@@ -7,6 +7,8 @@ using System.Linq;
 
 namespace gardaNix.PortalGenius.Desktop.Controls.Basemaps.ViewModels
 {
+    using Domain = gardaNix.PortalGenius.Domain;
+
     public class BasemapsViewModel : MvxViewModel, IModalDialogViewModel, INotifyPropertyChanged
     {
         private List<BaseMapSerie> _data;
@@ -101,7 +103,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Basemaps.ViewModels
             foreach (var s in windows)
             {
                 foreach (var rel in s.Relationships
-                    .Where(x => x.EntityRelationshipType == Domain.PortalGeniusEntityRelationshipType.UsedBaseMap || x.EntityRelationshipType == Domain.PortalGeniusEntityRelationshipType.UsedGroundLayer))
+                    .Where(x => x.EntityRelationshipType == Domain.PortalGeniusEntityRelationshipType.Basemap || x.EntityRelationshipType == Domain.PortalGeniusEntityRelationshipType.Ground))
                 {
                     // Title falls back to Url, so untitled layers are grouped by their address;
                     // the same key is used for the deprecated list so the names match.

@@ -1,5 +1,4 @@
 using gardaNix.PortalGenius.Domain;
-using gardaNix.PortalGenius.Desktop.Controls.DockPanels.Common.ViewModels;
 
 namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Groups.ViewModels
 {

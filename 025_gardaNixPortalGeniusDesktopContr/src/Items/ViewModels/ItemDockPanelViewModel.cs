@@ -140,8 +140,8 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Items.ViewModels
                 // come first, then ReferencedBy rows.
                 var relationships = _database.PortalGeniusEntityRelationships
                     .Where(x => x.ProjectContentsId == _projectContentId && (x.FromEntityId.Equals(Item.Id) || x.ToEntityId.Equals(Item.Id)))
-                    .Where(x => x.RelationshipType == Domain.PortalGeniusEntityRelationshipType.DependsOn && !x.ToEntityId.Equals(Item.Id))
-                .Concat(_database.PortalGeniusEntityRelationships.Where(x => x.ProjectContentsId == _projectContentId && (x.FromEntityId.Equals(Item.Id) || x.ToEntityId.Equals(Item.Id))).Where(x => x.RelationshipType == Domain.PortalGeniusEntityRelationshipType.ReferencedBy && !x.ToEntityId.Equals(Item.Id)));
+                    .Where(x => x.RelationshipType == PortalGeniusRelationshipType.Dependency && !x.ToEntityId.Equals(Item.Id))
+                .Concat(_database.PortalGeniusEntityRelationships.Where(x => x.ProjectContentsId == _projectContentId && (x.FromEntityId.Equals(Item.Id) || x.ToEntityId.Equals(Item.Id))).Where(x => x.RelationshipType == PortalGeniusRelationshipType.Reference && !x.ToEntityId.Equals(Item.Id)));
 
                 foreach (var relationship in relationships)
                 {

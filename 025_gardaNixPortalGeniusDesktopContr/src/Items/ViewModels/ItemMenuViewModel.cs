@@ -9,8 +9,6 @@ using MvvmDialogs.FrameworkDialogs.FolderBrowser;
 using MvvmDialogs.FrameworkDialogs.MessageBox;
 using MvvmDialogs.FrameworkDialogs.SaveFile;
 using gardaNix.PortalGenius.Domain;
-using gardaNix.PortalGenius.Desktop.Controls.DockPanels.Common.ViewModels;
-using gardaNix.PortalGenius.Database.Repositories;
 using gardaNix.PortalGenius.Export.Word;
 
 namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Items.ViewModels
