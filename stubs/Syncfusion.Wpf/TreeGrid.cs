@@ -144,10 +144,7 @@ namespace Syncfusion.UI.Xaml.TreeGrid
             }
         }
     }
-}
 
-namespace Syncfusion.UI.Xaml.TreeGrid.Helpers
-{
     public static class TreeGridIndexResolver
     {
         /// <summary>The node shown in the row (rows count from 1), or null.</summary>

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using Syncfusion.UI.Xaml.TreeGrid.Helpers;
 
 namespace gardaNix.PortalGenius.Desktop.Controls.DataStoreInformation.Domain
 {
