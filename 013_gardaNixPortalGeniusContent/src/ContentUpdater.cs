@@ -166,7 +166,7 @@ public class ContentUpdater
         executor.AddAnalysis(new NoOperationalLayersAnalysis());
         executor.AddAnalysis(new ServiceLocationAnalysis(this._content.Servers));
         // Availability checks run on their own thread with a 5000 ms (1000 × 5) limit.
-        executor.AddAnalysis(new ServiceAvailabilityAnalysis(this._settings, 1000 * 5), executeAsThread: true);
+        executor.AddAnalysis(new ServiceAvailabilityAnalysis(this._settings, 1000 * 5), async: true);
         executor.AddAnalysis(new BrokenDependenciesOrReferencesAnalysis(this._content));
 
         await executor.Execute();

@@ -47,7 +47,7 @@ namespace gardaNix.PortalGenius.Versioning
         private PortalGeniusComponentVersion GetLatestVersion(PortalGeniusComponent component)
         {
             // The component enum's name is placed unescaped into the query string.
-            return PortalGeniusComponentVersion.FromJson(_administrationPortal.GetJsonData(resource: $"/releases/latest?component={component}"));
+            return PortalGeniusComponentVersion.FromJson(_administrationPortal.GetJsonData(url: $"/releases/latest?component={component}"));
         }
 
         private Version GetCurrentVersion()

@@ -1,6 +1,5 @@
 using gardaNix.PortalGenius.ArcGIS.Domain;
 using gardaNix.PortalGenius.Database;
-using gardaNix.PortalGenius.Domain.ArcGIS.Access;
 
 namespace gardaNix.PortalGenius.ArcGIS;
 

@@ -1,8 +1,6 @@
 using gardaNix.PortalGenius.Database.Domain;
-using gardaNix.PortalGenius.Database.Domain.Definition;
 using gardaNix.PortalGenius.DataServices;
 using gardaNix.PortalGenius.Domain;
-using gardaNix.PortalGenius.Domain.Definition;
 
 namespace gardaNix.PortalGenius.Content.Analysis
 {

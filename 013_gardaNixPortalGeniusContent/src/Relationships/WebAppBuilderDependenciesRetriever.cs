@@ -4,7 +4,7 @@ using System.Reflection;
 using gardaNix.PortalGenius.ArcGIS.Domain;
 using gardaNix.PortalGenius.Database.Domain;
 using gardaNix.PortalGenius.DataServices;
-using Geometry = gardaNix.PortalGenius.ArcGIS.Domain.Geometry;
+using gardaNix.PortalGenius.Domain;
 using log4net;
 
 namespace gardaNix.PortalGenius.Content.Relationships

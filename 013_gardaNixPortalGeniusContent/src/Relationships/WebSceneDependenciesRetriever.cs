@@ -136,7 +136,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                     // this scene. A null result means the layer produced no dependency and is
                     // skipped.
                     baseMapLayer.ParentEntityId = webScene.EntityId;
-                    DatabaseEntityRelationship? dependency = basemapService.CreateDependencyForBasemapLayer(baseMapLayer);
+                    DatabaseEntityRelationship? dependency = basemapService.CreateDependencyForBasemapLayer(baseMapLayer, false);
 
                     if (dependency != null)
                     {

@@ -68,7 +68,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
 
             // This check reads the source type, not dbEntity.Type. For ArcGISType.None it replaces
             // whatever the numeric mapping and the refinements above produced.
-            if (arcGISEntity.Type == ArcGISType.None)
+            if (arcGISEntity.Type == Esri.ArcGISRuntime.Portal.PortalItemType.Unknown)
             {
                 dbEntity.Type = itemTypeFinder.DetermineTypeOfUnknown(arcGISEntity);
                 _log.Debug($"{dbEntity.EntityId} is changed from {arcGISEntity.Type} to {dbEntity.Type}");
@@ -241,7 +241,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
                 layer.CopyProperties(newLayer, true, true,
                     nameof(Domain.Layer.Id),
                     nameof(Domain.Layer.Fields),
-                    nameof(Domain.Layer.Capabilities));
+                    nameof(Domain.FeatureServiceLayer.Capabilities));
                 newLayer.LayerId = layer.Id;
 
                 newLayer.Capabilities = layer.GetCapabilities();
