@@ -8,6 +8,7 @@ namespace gardaNix.PortalGenius.Domain
         Unknown,
         Information,
         Warning,
-        Error
+        Error,
+        MissingInformation
     }
 }

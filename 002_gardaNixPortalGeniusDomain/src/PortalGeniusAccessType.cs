@@ -12,6 +12,7 @@ namespace gardaNix.PortalGenius.Domain
         Organization,
         Private,
         Public,
-        Shared
+        Shared,
+        Administrators
     }
 }

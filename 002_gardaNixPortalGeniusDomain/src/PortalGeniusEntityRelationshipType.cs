@@ -16,6 +16,24 @@ namespace gardaNix.PortalGenius.Domain
         GroupLayer,
         Ground,
         Elevation,
-        Widget
+        Widget,
+        Service,
+        WebService,
+        MapLayer,
+        OperationalLayer,
+        Layer,
+        Reference,
+        Other,
+        GpServerBasemap,
+        GroupToMap,
+        ItemToItem,
+        IsServiceItemOf,
+        CATEGORY,
+        principal,
+        oauthClient,
+        groupScopes,
+        redirectUri,
+        apiScope,
+        oauthResource
     }
 }

@@ -7,6 +7,7 @@ namespace gardaNix.PortalGenius.Domain
         /// </summary>
         Unknown = 0,
         Member = 1,
-        Manager = 2
+        Manager = 2,
+        Owner = 3
     }
 }

@@ -8,6 +8,8 @@ namespace gardaNix.PortalGenius.Domain
         Unknown,
         Ok,
         Warning,
-        Error
+        Error,
+        NEW,
+        BROKEN_DEPENDENCY
     }
 }

@@ -175,5 +175,11 @@ namespace gardaNix.PortalGenius.Domain
         ImageryLayer,
         TiledImageryLayer,
         Notebook,
+        DynamicTiledMapService,
+        InstantApp,
+        IntegratedMeshLayer,
+        OperationalLayerWms,
+        Test,
+        WebTool,
     }
 }

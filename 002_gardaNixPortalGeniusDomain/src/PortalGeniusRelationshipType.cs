@@ -10,6 +10,8 @@ namespace gardaNix.PortalGenius.Domain
         /// </summary>
         Unknown = 0,
         Dependency,
-        Reference
+        Reference,
+        Composite,
+        ServiceReference
     }
 }

@@ -7,6 +7,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Domain
     {
         Unknown,
         Member,
-        Admin
+        Admin,
+        Owner
     }
 }

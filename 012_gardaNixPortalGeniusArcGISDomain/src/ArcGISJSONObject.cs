@@ -11,7 +11,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Domain
         {
             // Defaults mark the object as not yet filled in.
             EntityId = "invalid";
-            Type = ArcGISJSONObjectType.Undefined;
+            Type = ArcGISJSONObjectType.Unknown;
         }
 
         public string EntityId { get; set; }

@@ -11,6 +11,12 @@ namespace gardaNix.PortalGenius.ArcGIS.Domain
         WMA2Code,
         Service2Data,
         Service2Service,
-        Service2Layer
+        Service2Layer,
+        AppToMapWebApp,
+        MapServiceToAppWebMap,
+        AppToAppSourceCode,
+        WebMapToFeatureLayerOfHostedService,
+        WebMapToTilesLayerOfHostedService,
+        LayerFileToOrganizationLayerFile
     }
 }

@@ -8,6 +8,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Domain
         Unknown,
         VectorTileLayer,
         OpenStreetMap,
-        WMS
+        WMS,
+        ArcGISService
     }
 }

@@ -74,7 +74,7 @@ namespace gardaNix.PortalGenius.ArcGIS
             var portalService = new LocalDatabasePortalService(Mvx.IoCProvider.Resolve<IPortalGeniusLocalDatabase>());
             int projectId = _dataRetrieverSettings.ProjectId;
             var portal = portalService.GetPortalByProjectID(projectId);
-            if (_settings.PortalType == ArcGISPortalType.Enterprise)
+            if (_settings.PortalType == ArcGISPortalType.ArcGISEnterprise)
             {
                 // PortalVersion is 0.0 when the account cannot read the admin endpoint, and that
                 // value is stored as is.
@@ -114,7 +114,7 @@ namespace gardaNix.PortalGenius.ArcGIS
             var categoriesReader = new CategoriesReader();
             portalInformation.Categories = categoriesReader.GetCategories(categorySchema);
 
-            if (_settings.PortalType == ArcGISPortalType.Enterprise)
+            if (_settings.PortalType == ArcGISPortalType.ArcGISEnterprise)
             {
                 var servers = GetDataFromPortal<ArcGISServers>("portals/" + portalInformation.Id + "/servers");
                 if (servers?.Servers == null)
@@ -284,7 +284,7 @@ namespace gardaNix.PortalGenius.ArcGIS
             var queryState = GetQueryState(true);
             // Item search always runs unfiltered, whatever allInformation is.
             var items = await SearchDataFromPortalAsync<ArcGISItem>("search", _portalInformation.Id, _dataRetrieverSettings, queryState, _portalInformation.PortalVersion, true, "");
-            if (_settings.PortalType == ArcGISPortalType.Enterprise)
+            if (_settings.PortalType == ArcGISPortalType.ArcGISEnterprise)
             {
                 // On Enterprise, content owned by accounts whose name starts with "esri" is left
                 // out.
@@ -297,7 +297,7 @@ namespace gardaNix.PortalGenius.ArcGIS
             IEnumerable<ArcGISItem> itemsWithoutSize = itemsToContinueWith.Where(x => x.Size <= 0L);
             // Portals at 10.6.1 or lower (including the 0.0 fallback) have the details request
             // sent for every item rather than only for items with no size.
-            if (_settings.PortalType == ArcGISPortalType.Enterprise && _portalInformation.PortalVersion <= new Version(10, 6, 1))
+            if (_settings.PortalType == ArcGISPortalType.ArcGISEnterprise && _portalInformation.PortalVersion <= new Version(10, 6, 1))
             {
                 itemsWithoutSize = itemsToContinueWith;
             }
@@ -344,7 +344,7 @@ namespace gardaNix.PortalGenius.ArcGIS
             }
 
             var groups = await SearchDataFromPortalAsync<ArcGISGroup>("community/groups", _portalInformation.Id, _dataRetrieverSettings, queryState, null, false, "");
-            if (_settings.PortalType == ArcGISPortalType.Enterprise)
+            if (_settings.PortalType == ArcGISPortalType.ArcGISEnterprise)
             {
                 groups = groups.Where(x => !x.Owner.StartsWith("esri")).ToList();
             }
@@ -395,7 +395,7 @@ namespace gardaNix.PortalGenius.ArcGIS
             _log.Info("[time] start getting users");
             var queryState = QueryState.Unfiltered;
             var users = await SearchDataFromPortalAsync<ArcGISUser>("community/users", _portalInformation.Id, _dataRetrieverSettings, queryState, null, false, "");
-            if (_settings.PortalType == ArcGISPortalType.Enterprise)
+            if (_settings.PortalType == ArcGISPortalType.ArcGISEnterprise)
             {
                 users = users.Where(x => !x.UserName.StartsWith("esri")).ToList();
             }
@@ -409,7 +409,7 @@ namespace gardaNix.PortalGenius.ArcGIS
         {
             // The licence type endpoint is only called for Online and for Enterprise 10.7 or
             // later.
-            bool enterpriseVersionIs10Dot7OrHigher = _settings.PortalType == ArcGISPortalType.Enterprise && _portalInformation.PortalVersion >= Version.Parse("10.7");
+            bool enterpriseVersionIs10Dot7OrHigher = _settings.PortalType == ArcGISPortalType.ArcGISEnterprise && _portalInformation.PortalVersion >= Version.Parse("10.7");
             var users = new ConcurrentBag<ArcGISUser>();
             await Parallel.ForEachAsync(usersData, async (user, cancellationToken) =>
             {
@@ -421,7 +421,7 @@ namespace gardaNix.PortalGenius.ArcGIS
                     return;
                 }
 
-                if (_settings.PortalType == ArcGISPortalType.Online | enterpriseVersionIs10Dot7OrHigher)
+                if (_settings.PortalType == ArcGISPortalType.ArcGISOnline | enterpriseVersionIs10Dot7OrHigher)
                 {
                     var licenseType = await GetDataFromPortalAsync<ArcGISLicenseType>("community/users/" + user.UserName + "/userLicenseType", true);
                     // A failed licence lookup is stored as "unknown" rather than null.

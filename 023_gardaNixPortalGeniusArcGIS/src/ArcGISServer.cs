@@ -20,7 +20,7 @@ namespace gardaNix.PortalGenius.ArcGIS
         public ArcGISServer(ArcGISPortalSettings settings) : base(settings.PortalUri, settings.RefreshToken, settings.AccessToken)
         {
             _portalType = settings.PortalType;
-            if (_portalType == ArcGISPortalType.ArcGISPortal)
+            if (_portalType == ArcGISPortalType.ArcGISEnterprise)
             {
                 // PortalVersion is parsed only for ArcGISPortal; for other types _portalVersion
                 // stays null, and GetLayers only compares it when the type is ArcGISPortal.
@@ -130,10 +130,10 @@ namespace gardaNix.PortalGenius.ArcGIS
         {
             // Bij de twee onderstaande situaties hebben we geen authenticatie verplicht
             // dan gebruiken we de server token
-            var bIsArcGISEnterprisePortal = _portalType == ArcGISPortalType.ArcGISEnterprisePortal;
+            var bIsArcGISEnterprisePortal = _portalType == ArcGISPortalType.ArcGISEnterprise;
             // Only ArcGISPortal releases newer than 10.7.0 are treated like an Enterprise portal
             // here; at 10.7.0 itself or older, non-organisation private items are still queried.
-            var bIsArcGISPortal = _portalType == ArcGISPortalType.ArcGISPortal && _portalVersion > new Version(10, 7, 0);
+            var bIsArcGISPortal = _portalType == ArcGISPortalType.ArcGISEnterprise && _portalVersion > new Version(10, 7, 0);
             // Private items that do not belong to the organisation are skipped on these portal
             // types, so they get no layers, record counts, attachments or webhooks.
             if ((bIsArcGISEnterprisePortal || bIsArcGISPortal)
@@ -193,7 +193,7 @@ namespace gardaNix.PortalGenius.ArcGIS
 
             // The service type is checked again inside WebhookInformation, so calling it from
             // elsewhere cannot fetch webhooks for other types.
-            if (_portalType == ArcGISPortalType.ArcGISEnterprisePortal && item.Type == PortalItemType.FeatureService)
+            if (_portalType == ArcGISPortalType.ArcGISEnterprise && item.Type == PortalItemType.FeatureService)
             {
                 WebhookInformation(item);
             }

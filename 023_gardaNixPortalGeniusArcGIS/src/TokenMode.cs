@@ -8,6 +8,7 @@ namespace gardaNix.PortalGenius.ArcGIS
 		Unknown,
 		None,
 		PortalToken,
-		ServerToken
+		ServerToken,
+		UserToken
 	}
 }

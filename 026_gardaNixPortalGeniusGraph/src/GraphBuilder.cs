@@ -34,7 +34,7 @@ namespace gardaNix.PortalGenius.Graph
         {
             // Only relationships typed as Dependency are followed; other relationship types are
             // skipped.
-            foreach (var dependency in source.Dependencies.Where(x => x.EntityRelationshipType == PortalGeniusEntityRelationshipType.Dependency))
+            foreach (var dependency in source.Dependencies.Where(x => x.RelationshipType == PortalGeniusRelationshipType.Dependency))
             {
                 // Relationships whose target is not in the item list are ignored, so the graph
                 // covers only known items.
@@ -55,7 +55,7 @@ namespace gardaNix.PortalGenius.Graph
         {
             // Walks the opposite direction from CollectDependencies but uses the same Dependency
             // filter.
-            foreach (var reference in source.References.Where(x => x.EntityRelationshipType == PortalGeniusEntityRelationshipType.Dependency))
+            foreach (var reference in source.References.Where(x => x.RelationshipType == PortalGeniusRelationshipType.Dependency))
             {
                 var item = _items.FirstOrDefault(x => x.Id.Equals(reference.ToEntityID));
                 if (item is not null)

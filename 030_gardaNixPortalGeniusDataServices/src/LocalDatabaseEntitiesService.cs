@@ -149,7 +149,7 @@ namespace gardaNix.PortalGenius.DataServices
                         EntityId = itemWithTag.EntityId,
                         ProjectContentsId = databaseContent.Id,
                         Tag = x,
-                        EntityType = PortalGeniusEntityType.Portal
+                        EntityType = PortalGeniusEntityType.Item
                     });
                 });
             }
@@ -468,7 +468,7 @@ namespace gardaNix.PortalGenius.DataServices
 
             var portalTags =
                 await _context.PortalGeniusTag.AsQueryable().Where(x =>
-                    x.ProjectContentsId == content.Id && x.EntityType == PortalGeniusEntityType.Portal).ToListAsync();
+                    x.ProjectContentsId == content.Id && x.EntityType == PortalGeniusEntityType.Item).ToListAsync();
 
             foreach (var groupedTag in portalTags.GroupBy(x => x.EntityId))
             {

@@ -13,6 +13,7 @@ namespace gardaNix.PortalGenius.Domain.ArcGIS
         [Obsolete("is foutieve waarde dus mag niet in code gebruikt worden")]
         Unknown = 0,
         ArcGISOnline,
-        ArcGISEnterprise
+        ArcGISEnterprise,
+        Server
     }
 }

@@ -21,7 +21,7 @@ namespace gardaNix.PortalGenius.Database.Domain
         public DatabaseEntityRelationship()
         {
             LayerId = -1;
-            Status = PortalGeniusRelationshipStatus.OK;
+            Status = PortalGeniusRelationshipStatus.Ok;
         }
 
         [Key]

@@ -75,7 +75,7 @@ namespace gardaNix.PortalGenius.Database.Domain
             // below only for Portal type.
             Extensions.CopyProperties(this, pg, false, false, nameof(Data), nameof(AccessToken), nameof(RefreshToken), nameof(Password));
 
-            if (ArcGisPortal.ArcGISPortalType == ArcGISPortalType.Portal)
+            if (ArcGisPortal.ArcGISPortalType == ArcGISPortalType.ArcGISEnterprise)
             {
                 // The web adaptor path is appended to the host; the scheme is always https and the
                 // port is dropped.

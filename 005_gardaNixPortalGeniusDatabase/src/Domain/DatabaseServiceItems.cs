@@ -125,8 +125,8 @@ namespace gardaNix.PortalGenius.Database.Domain
             {
                 "esriGeometryPoint" => PortalGeniusGeometryType.Point,
                 "esriGeometryPolygon" => PortalGeniusGeometryType.Polygon,
-                "esriGeometryPolyline" => PortalGeniusGeometryType.Line,
-                _ => PortalGeniusGeometryType.Undefined
+                "esriGeometryPolyline" => PortalGeniusGeometryType.Polyline,
+                _ => PortalGeniusGeometryType.Unknown
             };
 
             // An empty description is normalised to null so that it does not replace a description

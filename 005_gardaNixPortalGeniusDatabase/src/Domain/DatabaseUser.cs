@@ -60,7 +60,7 @@ namespace gardaNix.PortalGenius.Database.Domain
             // Id is skipped in the copy and then set from EntityId.
             this.CopyProperties(entityUser, true, true, new[] { "Id" });
             entityUser.Id = EntityId;
-            entityUser.EntityType = PortalGeniusEntityType.USER;
+            entityUser.EntityType = PortalGeniusEntityType.User;
             try
             {
                 // Both empty and the literal "null" give an empty list. If the JSON is invalid,

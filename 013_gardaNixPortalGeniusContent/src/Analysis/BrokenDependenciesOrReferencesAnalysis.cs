@@ -33,9 +33,9 @@ namespace gardaNix.PortalGenius.Content.Analysis
         /// </summary>
         private void UpdateDependencies(string itemId)
         {
-            foreach (var item in this._content.Items.Where(x=>x.Relationships.Any(y=>y.Type == PortalGeniusEntityRelationshipType.ITEMID && !string.IsNullOrEmpty(y.ToEntityId) && y.ToEntityId.Equals(itemId) && y.RelationshipType == PortalGeniusRelationshipType.DEPENDENCY)))
+            foreach (var item in this._content.Items.Where(x=>x.Relationships.Any(y=>y.Type == PortalGeniusEntityRelationshipType.ItemId && !string.IsNullOrEmpty(y.ToEntityId) && y.ToEntityId.Equals(itemId) && y.RelationshipType == PortalGeniusRelationshipType.Dependency)))
             {
-                if (item.Status != PortalGeniusItemState.ERROR)
+                if (item.Status != PortalGeniusItemState.Error)
                 {
                     item.Status = PortalGeniusItemState.BROKEN_DEPENDENCY;
                 }
@@ -57,7 +57,7 @@ namespace gardaNix.PortalGenius.Content.Analysis
                 
                 var relationshipTypesToCheck = new List<PortalGeniusEntityRelationshipType>()
                 {
-                    PortalGeniusEntityRelationshipType.ITEMID, PortalGeniusEntityRelationshipType.GROUPID, PortalGeniusEntityRelationshipType.FOLDERID, PortalGeniusEntityRelationshipType.CATEGORY
+                    PortalGeniusEntityRelationshipType.ItemId, PortalGeniusEntityRelationshipType.GroupId, PortalGeniusEntityRelationshipType.FolderId, PortalGeniusEntityRelationshipType.CATEGORY
                 };
                 
                 // CATEGORY relationships are selected but have no case in the switch, so their
@@ -68,24 +68,24 @@ namespace gardaNix.PortalGenius.Content.Analysis
                 {
                     switch (relation.Type)
                     {
-                        case PortalGeniusEntityRelationshipType.ITEMID:
+                        case PortalGeniusEntityRelationshipType.ItemId:
                             CheckItemIdRelationship(relation);
                             break;
-                        case PortalGeniusEntityRelationshipType.FOLDERID:
+                        case PortalGeniusEntityRelationshipType.FolderId:
                             CheckFolderIdRelation(relation);
                             break;
-                        case PortalGeniusEntityRelationshipType.GROUPID:
+                        case PortalGeniusEntityRelationshipType.GroupId:
                             CheckGroupIdRelation(relation);
                             break;
                     }
                 }
 
-                var hasBrokenServiceUrls = relationshipsToCheck.Any(x => x.Status == PortalGeniusRelationshipStatus.SERVICE_URL_BROKEN);
-                var hasBrokenDependencies = relationshipsToCheck.Any(x => x.Status == PortalGeniusRelationshipStatus.REFERENCE_BROKEN || x.Status == PortalGeniusRelationshipStatus.DEPENDENCY_NOT_SHARED_WITH_ITEM) ;
+                var hasBrokenServiceUrls = relationshipsToCheck.Any(x => x.Status == PortalGeniusRelationshipStatus.ServiceBroken);
+                var hasBrokenDependencies = relationshipsToCheck.Any(x => x.Status == PortalGeniusRelationshipStatus.ReferenceCouldBeMissing || x.Status == PortalGeniusRelationshipStatus.DependencyCouldBeMissing) ;
 
                 // NEW becomes OK before the checks below; any other earlier state carries through
                 // when nothing is broken.
-                item.Status = item.Status == PortalGeniusItemState.NEW ? PortalGeniusItemState.OK : item.Status;
+                item.Status = item.Status == PortalGeniusItemState.NEW ? PortalGeniusItemState.Ok : item.Status;
 
                 if (hasBrokenDependencies)
                 {
@@ -96,10 +96,10 @@ namespace gardaNix.PortalGenius.Content.Analysis
                 // are present.
                 if (hasBrokenServiceUrls)
                 {
-                    item.Status = PortalGeniusItemState.ERROR;
+                    item.Status = PortalGeniusItemState.Error;
                 }
 
-                if (item.Status != PortalGeniusItemState.OK)
+                if (item.Status != PortalGeniusItemState.Ok)
                 {
                     UpdateDependencies(item.EntityId);
                 }
@@ -109,19 +109,19 @@ namespace gardaNix.PortalGenius.Content.Analysis
             // ended up not OK is downgraded.
             foreach (var item in this._items.Where(x=>x.Relationships.Count > 0))
             {
-                foreach (var relation in item.Relationships.Where(xx=> xx.Type == PortalGeniusEntityRelationshipType.ITEMID && xx.RelationshipType == PortalGeniusRelationshipType.DEPENDENCY))
+                foreach (var relation in item.Relationships.Where(xx=> xx.Type == PortalGeniusEntityRelationshipType.ItemId && xx.RelationshipType == PortalGeniusRelationshipType.Dependency))
                 {
                    
-                    if (relation.Status == PortalGeniusRelationshipStatus.OK)
+                    if (relation.Status == PortalGeniusRelationshipStatus.Ok)
                     {
                         // First throws if no item has this id; a relationship left at OK here
                         // passed CheckItemIdRelationship, which sets OK only after finding the
                         // item.
                         var toItem = this._content.Items.First(x=>x.EntityId.Equals(relation.ToEntityId));
 
-                        if (toItem.Status != PortalGeniusItemState.OK)
+                        if (toItem.Status != PortalGeniusItemState.Ok)
                         {
-                            relation.Status = PortalGeniusRelationshipStatus.DEPENDENCY_NOT_SHARED_WITH_ITEM;  
+                            relation.Status = PortalGeniusRelationshipStatus.DependencyCouldBeMissing;  
                         }
                     }
                 }
@@ -136,7 +136,7 @@ namespace gardaNix.PortalGenius.Content.Analysis
             {  
                 // A missing target is reported as not shared when it is a dependency and as a
                 // broken reference otherwise; the folder and item checks use the same rule.
-                relationship.Status = relationship.RelationshipType == PortalGeniusRelationshipType.DEPENDENCY ? PortalGeniusRelationshipStatus.DEPENDENCY_NOT_SHARED_WITH_ITEM : PortalGeniusRelationshipStatus.REFERENCE_BROKEN; 
+                relationship.Status = relationship.RelationshipType == PortalGeniusRelationshipType.Dependency ? PortalGeniusRelationshipStatus.DependencyCouldBeMissing : PortalGeniusRelationshipStatus.ReferenceCouldBeMissing; 
             }
         }
 
@@ -150,7 +150,7 @@ namespace gardaNix.PortalGenius.Content.Analysis
             
             if (!folderIds.Contains(relationship.ToEntityId))
             {
-                relationship.Status = relationship.RelationshipType == PortalGeniusRelationshipType.DEPENDENCY ? PortalGeniusRelationshipStatus.DEPENDENCY_NOT_SHARED_WITH_ITEM : PortalGeniusRelationshipStatus.REFERENCE_BROKEN;    
+                relationship.Status = relationship.RelationshipType == PortalGeniusRelationshipType.Dependency ? PortalGeniusRelationshipStatus.DependencyCouldBeMissing : PortalGeniusRelationshipStatus.ReferenceCouldBeMissing;    
             }
 
         }
@@ -161,7 +161,7 @@ namespace gardaNix.PortalGenius.Content.Analysis
 
             if (dependencyItem == null)
             {
-                relationship.Status = relationship.RelationshipType == PortalGeniusRelationshipType.DEPENDENCY ? PortalGeniusRelationshipStatus.DEPENDENCY_NOT_SHARED_WITH_ITEM : PortalGeniusRelationshipStatus.REFERENCE_BROKEN;                    
+                relationship.Status = relationship.RelationshipType == PortalGeniusRelationshipType.Dependency ? PortalGeniusRelationshipStatus.DependencyCouldBeMissing : PortalGeniusRelationshipStatus.ReferenceCouldBeMissing;                    
             }
             else
             {
@@ -169,7 +169,7 @@ namespace gardaNix.PortalGenius.Content.Analysis
                 // whatever status the relationship already had.
                 if (PortalGeniusItem.ServiceTypes.Contains(dependencyItem.Type))
                 {
-                    relationship.Status = dependencyItem.ServiceUrlBroken ? PortalGeniusRelationshipStatus.SERVICE_URL_BROKEN : PortalGeniusRelationshipStatus.OK;
+                    relationship.Status = dependencyItem.ServiceUrlBroken ? PortalGeniusRelationshipStatus.ServiceBroken : PortalGeniusRelationshipStatus.Ok;
                 }
             }
         }

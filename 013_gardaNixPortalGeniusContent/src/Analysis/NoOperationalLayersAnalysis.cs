@@ -45,7 +45,7 @@ namespace gardaNix.PortalGenius.Content.Analysis
         public void ExecuteOnItems(List<DatabaseItem> items)
         {
             // Only web maps and web scenes are checked; other item types are not changed.
-            foreach (var item in items.Where(x=>x.Type == PortalGeniusItemType.WEBMAP || x.Type == PortalGeniusItemType.WEBSCENE))
+            foreach (var item in items.Where(x=>x.Type == PortalGeniusItemType.WebMap || x.Type == PortalGeniusItemType.WebScene))
             {
                 this.CheckForOperationalLayers(item);
             }

@@ -62,7 +62,7 @@ namespace gardaNix.PortalGenius.Content.Analysis
             foreach (var item in urlRelationships)
             {
                 var urlRelationshipsForItem = item
-                    .Relationships.Where(x => x.Type == PortalGeniusEntityRelationshipType.Layer && x.ServiceLocation == ServiceLocation.NonHosted);
+                    .Relationships.Where(x => x.Type == PortalGeniusEntityRelationshipType.Layer && x.ServiceLocation == ServiceLocation.External);
                 await SetServiceAvailabilityForRelationships(urlRelationshipsForItem);
             }
         }
@@ -95,7 +95,7 @@ namespace gardaNix.PortalGenius.Content.Analysis
                 }
                 _serviceUris.TryGetValue(serviceUri, out var allServiceUrisAvailable);
 
-                relationship.Status = allServiceUrisAvailable ? PortalGeniusRelationshipStatus.Unavailable : PortalGeniusRelationshipStatus.Available;
+                relationship.Status = allServiceUrisAvailable ? PortalGeniusRelationshipStatus.ServiceBroken : PortalGeniusRelationshipStatus.Ok;
             }
         }
 
@@ -108,7 +108,7 @@ namespace gardaNix.PortalGenius.Content.Analysis
                 DatabaseItem databaseItem = new()
                 {
                     ServiceUrl = uriTotest,
-                    Access = accessIsPublic ? PortalGeniusAccessType.AllUsers : PortalGeniusAccessType.Administrators,
+                    Access = accessIsPublic ? PortalGeniusAccessType.Public : PortalGeniusAccessType.Administrators,
                     Type = serviceType
                 };
                  _log.Info(databaseItem.ServiceUrl);
@@ -133,7 +133,7 @@ namespace gardaNix.PortalGenius.Content.Analysis
         private async Task CheckItemsWithServiceUrls()
         {
             var servicesWithUrls = _items
-                .Where(x => x.ServiceUrl != null && !x.IsView && (x.ServiceLocation == ServiceLocation.NonHosted || x.ServiceLocation == ServiceLocation.Unknown));
+                .Where(x => x.ServiceUrl != null && !x.IsView && (x.ServiceLocation == ServiceLocation.External || x.ServiceLocation == ServiceLocation.Unknown));
 
             var tasks = new List<Task>();
             foreach (var service in servicesWithUrls)

@@ -79,7 +79,7 @@ namespace gardaNix.PortalGenius.Content.Analysis
             }
             var uri = serviceUri.AbsoluteUri.ToLowerInvariant();
             var isHosted = _servers.Any(x => uri.Contains(x.ToLowerInvariant()))
-                ? ServiceLocation.NonHosted
+                ? ServiceLocation.External
                 : ServiceLocation.Hosted;
             _urlServiceLocations.Add(serviceUri, isHosted);
 

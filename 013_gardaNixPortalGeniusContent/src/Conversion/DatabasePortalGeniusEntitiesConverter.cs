@@ -230,10 +230,10 @@ namespace gardaNix.PortalGenius.Content.Conversion
                     // Types in ItemTypesForDependencies were searched and found nothing. Other
                     // types were never searched. External items are always marked as not searched,
                     // whatever their type.
-                    noRelationshipItem.RelationshipState = PortalGeniusItem.ItemTypesForDependencies.Contains(noRelationshipItem.Type) ? PortalGeniusItemRelationshipState.NoDependenciesFound : PortalGeniusItemRelationshipState.NoRelationshipSearch;
+                    noRelationshipItem.RelationshipState = PortalGeniusItem.ItemTypesForDependencies.Contains(noRelationshipItem.Type) ? PortalGeniusItemRelationshipState.NoRelationships : PortalGeniusItemRelationshipState.NotApplicable;
                     if (noRelationshipItem.IsExternalItem)
                     {
-                        noRelationshipItem.RelationshipState = PortalGeniusItemRelationshipState.NoRelationshipSearch;
+                        noRelationshipItem.RelationshipState = PortalGeniusItemRelationshipState.NotApplicable;
                     }
                 }
             });
@@ -317,7 +317,7 @@ namespace gardaNix.PortalGenius.Content.Conversion
                             urls.Add(relation.Url);
                         }
 
-                        if (portalItemTypesSupportedForFilterByUrlService.Contains(itemToSetRelationship.Type) &&  relation.EntityRelationshipType == PortalGeniusEntityRelationshipType.ServiceBasemap)
+                        if (portalItemTypesSupportedForFilterByUrlService.Contains(itemToSetRelationship.Type) &&  relation.EntityRelationshipType == PortalGeniusEntityRelationshipType.Basemap)
                         {
                             basemapTitles.Add(relation.Title);
                         }
@@ -338,7 +338,7 @@ namespace gardaNix.PortalGenius.Content.Conversion
 
                 itemToSetRelationship.HasDependenciesOrReferences = true;
                 // This marks the item even if every relation resolved to null and none was added.
-                itemToSetRelationship.RelationshipState= PortalGeniusItemRelationshipState.RelationshipsFound;
+                itemToSetRelationship.RelationshipState= PortalGeniusItemRelationshipState.HasRelationships;
 
 
                 // These are stored as pipe-separated strings. For example, two URLs give "u1|u2",

@@ -24,7 +24,7 @@ internal class BaseMapDependencyRetriever
     /// Returns null only for a null layer; without a URL it still returns a placeholder
     /// relationship so the dependency is recorded.
     /// </summary>
-    public DatabaseEntityRelationship CreateDependencyForElevationLayer(ElevationLayer elevationLayer, PortalGeniusEntityRelationshipType dependencyType = PortalGeniusEntityRelationshipType.BasemapElevationLayerService)
+    public DatabaseEntityRelationship CreateDependencyForElevationLayer(ElevationLayer elevationLayer, PortalGeniusEntityRelationshipType dependencyType = PortalGeniusEntityRelationshipType.Elevation)
     {
         if (elevationLayer == null)
         {
@@ -104,7 +104,7 @@ internal class BaseMapDependencyRetriever
             {
                 Url = knownServiceUrl,
                 Title = basemap.Title,
-                Type = PortalGeniusEntityRelationshipType.BasemapService
+                Type = PortalGeniusEntityRelationshipType.Basemap
             };
         }
         else
@@ -113,7 +113,7 @@ internal class BaseMapDependencyRetriever
             {
                 Title = _knownServices.GetServiceUrlOrDescription(knownServiceUrl),
                 Url = basemap.Url,
-                Type = PortalGeniusEntityRelationshipType.BasemapService
+                Type = PortalGeniusEntityRelationshipType.Basemap
             };
         }
     }
@@ -126,10 +126,10 @@ internal class BaseMapDependencyRetriever
         switch (basemap.LayerType)
         {
             case BaseMapLayerType.Unknown:
-                return new DatabaseEntityRelationship { Title = "unknown basemap", Type = PortalGeniusEntityRelationshipType.BasemapService };
+                return new DatabaseEntityRelationship { Title = "unknown basemap", Type = PortalGeniusEntityRelationshipType.Basemap };
 
             case BaseMapLayerType.OpenStreetMap:
-                return new DatabaseEntityRelationship { Title = "OpenStreetMap", Url = basemap.Url, Type = PortalGeniusEntityRelationshipType.BasemapService };
+                return new DatabaseEntityRelationship { Title = "OpenStreetMap", Url = basemap.Url, Type = PortalGeniusEntityRelationshipType.Basemap };
 
             default:
                 _log.Warn($"basemap information unknown: {basemap}");
@@ -150,14 +150,14 @@ internal class BaseMapDependencyRetriever
         switch (basemap.Type)
         {
             case BaseMapType.Unknown:
-                return new DatabaseEntityRelationship { Title = "unknown basemap", Type = PortalGeniusEntityRelationshipType.BasemapService, FromEntityId = basemap.ItemId };
+                return new DatabaseEntityRelationship { Title = "unknown basemap", Type = PortalGeniusEntityRelationshipType.Basemap, FromEntityId = basemap.ItemId };
 
             case BaseMapType.OpenStreetMap:
-                return new DatabaseEntityRelationship { Title = "OpenStreetMap", Url = basemap.Url, FromEntityId = basemap.ItemId, Type = PortalGeniusEntityRelationshipType.BasemapService };
+                return new DatabaseEntityRelationship { Title = "OpenStreetMap", Url = basemap.Url, FromEntityId = basemap.ItemId, Type = PortalGeniusEntityRelationshipType.Basemap };
 
             case BaseMapType.ArcGISService:
                 // Falls back to StyleUrl when there is no plain URL, as for vector tile basemaps.
-                return new DatabaseEntityRelationship { Title = basemap.Title, FromEntityId = basemap.ItemId, Url = String.IsNullOrEmpty(basemap.Url) ? basemap.StyleUrl : basemap.Url, Type = PortalGeniusEntityRelationshipType.BasemapService };
+                return new DatabaseEntityRelationship { Title = basemap.Title, FromEntityId = basemap.ItemId, Url = String.IsNullOrEmpty(basemap.Url) ? basemap.StyleUrl : basemap.Url, Type = PortalGeniusEntityRelationshipType.Basemap };
 
             default:
                 _log.Warn($"basemap information unknown: {basemap}");

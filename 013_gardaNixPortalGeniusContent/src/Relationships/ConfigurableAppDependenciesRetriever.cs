@@ -59,7 +59,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
 
             if (json != null)
             {
-                GetDependencies(dependencies, json, "webmap", PortalGeniusEntityRelationshipType.Item,
+                GetDependencies(dependencies, json, "webmap", PortalGeniusEntityRelationshipType.ItemId,
                     configurableApp.EntityId, "");
                 GetDependencies(dependencies, json, "url", PortalGeniusEntityRelationshipType.Service,
                     configurableApp.EntityId, "");
@@ -69,11 +69,11 @@ namespace gardaNix.PortalGenius.Content.Relationships
                     configurableApp.EntityId, "headertext url");
                 GetDependencies(dependencies, json, "headerLinkURL", PortalGeniusEntityRelationshipType.Service,
                     configurableApp.EntityId, "headerlink url");
-                GetDependencies(dependencies, json, "id", PortalGeniusEntityRelationshipType.Item,
+                GetDependencies(dependencies, json, "id", PortalGeniusEntityRelationshipType.ItemId,
                     configurableApp.EntityId, "");
-                GetDependencies(dependencies, json, "group", PortalGeniusEntityRelationshipType.Group,
+                GetDependencies(dependencies, json, "group", PortalGeniusEntityRelationshipType.GroupId,
                     configurableApp.EntityId, "");
-                GetDependencies(dependencies, json, "folderId", PortalGeniusEntityRelationshipType.Folder,
+                GetDependencies(dependencies, json, "folderId", PortalGeniusEntityRelationshipType.FolderId,
                     configurableApp.EntityId, "");
 
                 // Web map lists under "values" are arrays of ids, which the single-token lookups
@@ -114,7 +114,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
             var comparer = new PortalGeniusEntityDependencyComparer();
             // Distinct runs after folders are removed, and the self-reference filter runs last.
             return dependencies
-                .Where(x => !(x.Type == PortalGeniusEntityRelationshipType.Folder)).Distinct(comparer)
+                .Where(x => !(x.Type == PortalGeniusEntityRelationshipType.FolderId)).Distinct(comparer)
                 .Where(x => x.Type == PortalGeniusEntityRelationshipType.Service || (x.ToEntityId != null && !x.ToEntityId.Equals(configurableApp.EntityId)))
                 .ToList();
         }
@@ -146,7 +146,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                 jToken.Children().Select(x => x.Value<string>()).ForEach(x =>
                 {
                     result.Add(new DatabaseEntityRelationship()
-                        {ToEntityId = x, Type = PortalGeniusEntityRelationshipType.Item, FromEntityId = itemId});
+                        {ToEntityId = x, Type = PortalGeniusEntityRelationshipType.ItemId, FromEntityId = itemId});
                 });
             }
         }
@@ -157,7 +157,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
         /// </summary>
         private void CheckIdOfDedepencies(List<DatabaseEntityRelationship> result)
         {
-            var wrongIds = result.Where(x => x.Type == PortalGeniusEntityRelationshipType.Item && x.ToEntityId?.Length != 32)
+            var wrongIds = result.Where(x => x.Type == PortalGeniusEntityRelationshipType.ItemId && x.ToEntityId?.Length != 32)
                 .ToList();
 
             result.RemoveItems(wrongIds);
@@ -251,7 +251,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                 var maybeItemId = afterItemInUrl.Substring(0, guidLength);
                 if (Guid.TryParse(maybeItemId, out _))
                 {
-                    relationship.Type = PortalGeniusEntityRelationshipType.Item;
+                    relationship.Type = PortalGeniusEntityRelationshipType.ItemId;
                     relationship.Url = null;
                     relationship.ToEntityId = maybeItemId;
                 }

@@ -35,7 +35,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                         relations =
                             configurableAppDependenciesRetriever.RetrieveDependenciesForConfigurableAppApplication(item);
                         break;
-                    case PortalGeniusItemType.WebAppBuilderForArcGis:
+                    case PortalGeniusItemType.WebAppBuilderApp:
                         relations = webApp.RetrieveDependenciesForWebAppBuilderApplication(item);
                         break;
                     case PortalGeniusItemType.StoryMap:
@@ -74,9 +74,9 @@ namespace gardaNix.PortalGenius.Content.Relationships
         /// </summary>
         public void SetRelationsForFeatureServices()
         {
-            foreach (var item in _content.Items.Where(x => x.Type == PortalGeniusItemType.FeatureService && x.Relationships.Any(y => y.RelationshipType == PortalGeniusRelationshipType.Usage)))
+            foreach (var item in _content.Items.Where(x => x.Type == PortalGeniusItemType.FeatureService && x.Relationships.Any(y => y.RelationshipType == PortalGeniusRelationshipType.Reference)))
             {
-                foreach (var relationship in item.Relationships.Where(x => x.RelationshipType == PortalGeniusRelationshipType.Usage && x.Type == PortalGeniusEntityRelationshipType.Item))
+                foreach (var relationship in item.Relationships.Where(x => x.RelationshipType == PortalGeniusRelationshipType.Reference && x.Type == PortalGeniusEntityRelationshipType.ItemId))
                 {
                     var dependantItem = _content.Items.FirstOrDefault(x => x.EntityId.Equals(relationship.ToEntityId));
                     if (dependantItem != null)
@@ -90,7 +90,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
 
                         var dependency = new DatabaseEntityRelationship()
                         {
-                            ToEntityId = item.EntityId, Type = PortalGeniusEntityRelationshipType.Item, FromEntityId = dependantItem.EntityId, RelationshipType = PortalGeniusRelationshipType.Dependency
+                            ToEntityId = item.EntityId, Type = PortalGeniusEntityRelationshipType.ItemId, FromEntityId = dependantItem.EntityId, RelationshipType = PortalGeniusRelationshipType.Dependency
                         };
                         dependantItem.Relationships.Add(dependency);
                     }
@@ -110,7 +110,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                 x.Type == PortalGeniusItemType.WebMap && x.Relationships.Any()))
             {
                 foreach (var relationship in item.Relationships.Where(x =>
-                    x.ToEntityId == null && x.Url != null && x.Type == PortalGeniusEntityRelationshipType.Item))
+                    x.ToEntityId == null && x.Url != null && x.Type == PortalGeniusEntityRelationshipType.ItemId))
                 {
                     System.Uri uri;
                     try

@@ -60,7 +60,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                                                      .Where(x => x.ToEntityId != null)
                                                      .Any(x => x.ToEntityId
                                                                 .Equals(itemWithDependencies.EntityId)
-                            && x.RelationshipType == PortalGeniusRelationshipType.Soft
+                            && x.RelationshipType == PortalGeniusRelationshipType.Reference
                         );
 
                     var isReferrenceItemView = referencedItem.Type == PortalGeniusItemType.FeatureService && referencedItem.IsView;
@@ -84,7 +84,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                         FromEntityId = referencedItem.EntityId,
                         ToEntityId = itemWithDependencies.EntityId,
                         Title = layerOrTableName ?? itemWithDependencies.Title,
-                        RelationshipType = PortalGeniusRelationshipType.Soft,
+                        RelationshipType = PortalGeniusRelationshipType.Reference,
                         Type = PortalGeniusEntityRelationshipType.Service,
                         SubTitle = layerOrTableName == null ? null : itemWithDependencies.Title,
                         LayerId = dependency.LayerId
@@ -131,12 +131,12 @@ namespace gardaNix.PortalGenius.Content.Relationships
                                                                      .Contains(x.Type))
                                          .Where(x => x.Relationships.Count > 0)
                                          .Where(x => x.Relationships
-                                                      .Any(y => y.Type == PortalGeniusEntityRelationshipType.Group))
+                                                      .Any(y => y.Type == PortalGeniusEntityRelationshipType.GroupId))
                                          .ToList();
             foreach (var portalGeniusItem in referenceItems)
             {
                 var groupDependency = portalGeniusItem.Relationships
-                                                      .First(x => x.Type == PortalGeniusEntityRelationshipType.Group);
+                                                      .First(x => x.Type == PortalGeniusEntityRelationshipType.GroupId);
 
                 var groupId = groupDependency.ToEntityId;
 
@@ -152,7 +152,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                     FromEntityId = groupItem.EntityId,
                     ToEntityId = portalGeniusItem.EntityId,
                     Title = portalGeniusItem.Title,
-                    RelationshipType = PortalGeniusRelationshipType.Soft,
+                    RelationshipType = PortalGeniusRelationshipType.Reference,
                     Type = PortalGeniusEntityRelationshipType.Service
                 };
 

@@ -46,7 +46,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                     FromEntityId =webMappingApplication.EntityId,
                     Url = webMappingApplicationModel.GeometryService,
                     Type=PortalGeniusEntityRelationshipType.WebService,
-                    RelationshipType=PortalGeniusRelationshipType.Hard,
+                    RelationshipType=PortalGeniusRelationshipType.Dependency,
                     Title="geometry service"
                 });
                 log.DebugFormat("geometry service gevonden {0}", webMappingApplicationModel.GeometryService);
@@ -65,7 +65,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                     FromEntityId =webMappingApplication.EntityId,
                     ToEntityId=webMappingApplicationModel.Map.ItemId,
                     Type=PortalGeniusEntityRelationshipType.Service,
-                    RelationshipType=PortalGeniusRelationshipType.Hard
+                    RelationshipType=PortalGeniusRelationshipType.Dependency
                 });
             log.Debug( "map gevonden " + webMappingApplicationModel.Map.ItemId);
 
@@ -83,7 +83,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                     ToEntityId=widget.ItemId,
                     Type=PortalGeniusEntityRelationshipType.Service,
                     Url=widget.ServiceUrl,
-                    RelationshipType=PortalGeniusRelationshipType.Hard
+                    RelationshipType=PortalGeniusRelationshipType.Dependency
                 });
                     
                 log.Debug("widget gevonden " + widget.ItemId );
@@ -96,7 +96,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                     FromEntityId = webMappingApplication.EntityId,
                     Url = widget.ServiceUrl,
                     Type = PortalGeniusEntityRelationshipType.Other,
-                    RelationshipType= PortalGeniusRelationshipType.Hard,
+                    RelationshipType= PortalGeniusRelationshipType.Dependency,
                     Title=widget.Name
                 });
                 log.Debug( "widget gevonden " + widget.ServiceUrl);

@@ -96,7 +96,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                                 Title = layer.Title,
                                 Url = operationalLayer.Url,
                                 Type = PortalGeniusEntityRelationshipType.WebService,
-                                RelationshipType = PortalGeniusRelationshipType.Hard,
+                                RelationshipType = PortalGeniusRelationshipType.Dependency,
                                 
                             };
                             dependencies.Add(entityDependency);
@@ -110,7 +110,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                             Title = operationalLayer.Title,
                             Url = operationalLayer.Url,
                             Type = PortalGeniusEntityRelationshipType.WebService,
-                            RelationshipType = PortalGeniusRelationshipType.Hard,
+                            RelationshipType = PortalGeniusRelationshipType.Dependency,
                             
                         };
                         dependencies.Add(entityDependency);
@@ -184,7 +184,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
             #endregion
 
             dependencies.ForEach(x=> x.FromEntityId=webMap.EntityId);
-            dependencies.ForEach(x=> x.RelationshipType=PortalGeniusRelationshipType.Hard);
+            dependencies.ForEach(x=> x.RelationshipType=PortalGeniusRelationshipType.Dependency);
 
             return dependencies;
 

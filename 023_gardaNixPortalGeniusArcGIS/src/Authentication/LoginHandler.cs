@@ -30,7 +30,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Authentication
 			_log.Debug(_portalUrl);
 			// Only portal-type deployments register a service and install a challenge handler,
 			// which replaces the process-wide AuthenticationManager handler.
-			if (_portalGeniusPortal.ArcGISPortalType == ArcGISPortalType.Portal)
+			if (_portalGeniusPortal.ArcGISPortalType == ArcGISPortalType.ArcGISEnterprise)
 			{
 				RegisterService();
 				AuthenticationManager.Current.ChallengeHandler = new ChallengeHandler(CreateCredentials);

@@ -88,9 +88,9 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
         {
             switch (user.GetRoleType())
             {
-                case ArcGISRoleType.Administrator: return "Administrator";
-                case ArcGISRoleType.Publisher: return "Publisher";
-                case ArcGISRoleType.User: return "User";
+                case ArcGISRoleType.org_admin: return "Administrator";
+                case ArcGISRoleType.org_publisher: return "Publisher";
+                case ArcGISRoleType.org_user: return "User";
                 default: return "Unknown";
             }
         }

@@ -66,7 +66,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
             {
                 databaseItem.Relationships.Add(new DatabaseEntityRelationship
                 {
-                    RelationshipType = relationshipIsTypeOfDependency ? PortalGeniusRelationshipType.Dependent : PortalGeniusRelationshipType.Composite,
+                    RelationshipType = relationshipIsTypeOfDependency ? PortalGeniusRelationshipType.Dependency : PortalGeniusRelationshipType.Composite,
                     Type = PortalGeniusEntityRelationshipType.ItemToItem,
                     FromEntityId = databaseItem.EntityId,
                     ToEntityId = relatedItemId

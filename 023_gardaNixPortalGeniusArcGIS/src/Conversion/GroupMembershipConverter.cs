@@ -15,7 +15,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
                 case ArcGISGroupMemberType.Owner:
                     return PortalGeniusGroupMembershipType.Owner;
                 case ArcGISGroupMemberType.Admin:
-                    return PortalGeniusGroupMembershipType.Admin;
+                    return PortalGeniusGroupMembershipType.Manager;
                 case ArcGISGroupMemberType.Member:
                     return PortalGeniusGroupMembershipType.Member;
                 // Any value other than the three listed roles maps to Owner.

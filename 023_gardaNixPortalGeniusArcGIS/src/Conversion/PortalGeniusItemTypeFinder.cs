@@ -47,12 +47,12 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
 				if (CheckKeywords(_keyWordsNotAllowedForRegisteredApp, webmappingApplication.TypeKeywords))
 					return PortalGeniusItemType.WebMappingApplication;
 				else if (CheckKeywords(_keyWordsForProxyApp, webmappingApplication.TypeKeywords))
-					return PortalGeniusItemType.RegisteredAppProxy;
+					return PortalGeniusItemType.ProxyApp;
 				return PortalGeniusItemType.RegisteredApp;
 			}
 			else if (webmappingApplication.TypeKeywords.Contains("Web AppBuilder"))
 			{
-				return PortalGeniusItemType.WebAppBuilder;
+				return PortalGeniusItemType.WebAppBuilderApp;
 			}
 			return PortalGeniusItemType.WebMappingApplication;
 		}
@@ -65,13 +65,13 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
 			if (string.IsNullOrEmpty(itemWithUnknownType.OriginalTypeString))
 				return PortalGeniusItemType.Unknown;
 			if(itemWithUnknownType.OriginalTypeString.Equals("Notebook"))
-				return PortalGeniusItemType.NotebookServer;
+				return PortalGeniusItemType.Notebook;
 			else if (itemWithUnknownType.OriginalTypeString.Equals("StoryMap"))
 				return PortalGeniusItemType.StoryMap;
 			else if(itemWithUnknownType.OriginalTypeString.Equals("GeoJson"))
 				return PortalGeniusItemType.GeoJson;
 			else if (CheckKeywords(_keyWordsForExperienceBuilder, itemWithUnknownType.TypeKeywords))
-				return PortalGeniusItemType.ExperienceBuilder;
+				return PortalGeniusItemType.WebExperience;
 			else if (itemWithUnknownType.TypeString.Equals("Application") && CheckKeywords(_keyWordsForRegisteredApp, itemWithUnknownType.TypeKeywords))
 			{
 				if (CheckKeywords(_keyWordsNotAllowedForRegisteredApp, itemWithUnknownType.TypeKeywords))
@@ -99,7 +99,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
 				return PortalGeniusItemType.DynamicTiledMapService;
 			else if(!CheckKeywords(_keyWordsForTiledLayer, arcGisEntity.TypeKeywords))
 				return PortalGeniusItemType.ImageService;
-			return PortalGeniusItemType.TiledImageServiceLayer;
+			return PortalGeniusItemType.TiledImageryLayer;
 		}
 	}
 }

@@ -25,12 +25,12 @@ namespace gardaNix.PortalGenius.Graph.Model
         /// <summary>
         /// Parent or predecessor relationships count as dependencies.
         /// </summary>
-        public IEnumerable<PortalGeniusEntityRelationship> Dependencies => Item.Relationships.Where(x => x.RelationshipType == PortalGeniusRelationshipType.ParentOrPredecessor);
+        public IEnumerable<PortalGeniusEntityRelationship> Dependencies => Item.Relationships.Where(x => x.RelationshipType == PortalGeniusRelationshipType.Dependency);
 
         /// <summary>
         /// Child or successor relationships count as references.
         /// </summary>
-        public IEnumerable<PortalGeniusEntityRelationship> References => Item.Relationships.Where(x => x.RelationshipType == PortalGeniusRelationshipType.ChildOrSuccessor);
+        public IEnumerable<PortalGeniusEntityRelationship> References => Item.Relationships.Where(x => x.RelationshipType == PortalGeniusRelationshipType.Reference);
 
         public string SubTitle { get; set; }
 

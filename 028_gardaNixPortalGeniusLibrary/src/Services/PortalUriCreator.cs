@@ -9,9 +9,9 @@ namespace gardaNix.PortalGenius.Library.Services
         {
             switch (portalType)
             {
-                case ArcGISPortalType.AGOL:
+                case ArcGISPortalType.ArcGISOnline:
                     return new Uri($@"https://{portalUrl}.maps.arcgis.com/sharing/rest");
-                case ArcGISPortalType.Enterprise:
+                case ArcGISPortalType.ArcGISEnterprise:
                     return new Uri($@"https://{portalUrl}/{portalWebAdaptor}/sharing/rest");
                 default:
                     // Unknown portal types get a fixed address instead of an exception.

@@ -8,6 +8,10 @@ namespace gardaNix.PortalGenius.Domain.ArcGIS.Database
         Unknown = 0,
         Item,
         User,
-        Group
+        Group,
+        Layer,
+        Layout,
+        ProjectMap,
+        MissingUser
     }
 }

@@ -44,8 +44,8 @@ namespace gardaNix.PortalGenius.Content.Analysis.Security
                 CheckServiceUrl(item.ServiceUrl, reports);
 
             _log.Debug("check data item data json");
-            CheckData(item.Title, reports, SecurityExplanation.ContainsInvalidUrl);
-            CheckData(item.Description, reports, SecurityExplanation.ContainsInvalidUrl);
+            CheckData(item.Title, reports, SecurityExplanation.UnsecureHyperlink);
+            CheckData(item.Description, reports, SecurityExplanation.UnsecureHyperlink);
 
             // Only item types listed for data are parsed. JObject.Parse throws when the data is
             // not a JSON object.
@@ -69,9 +69,9 @@ namespace gardaNix.PortalGenius.Content.Analysis.Security
                 }
 
                 _log.Debug("check data operation layers");
-                CheckData(operationLayers, reports, SecurityExplanation.ContainsNonSecuredOperationalLayers);
+                CheckData(operationLayers, reports, SecurityExplanation.UnsecureDependencyOrReference);
                 _log.Debug("check data content json");
-                CheckData(json, reports, SecurityExplanation.ContainsInvalidUrl);
+                CheckData(json, reports, SecurityExplanation.UnsecureHyperlink);
             }
 
             CheckDependenciesOrReferences(item.Relationships, reports);
@@ -95,13 +95,13 @@ namespace gardaNix.PortalGenius.Content.Analysis.Security
                 var indexOf = reports.FindIndex(x => x.Url.Equals(uri));
                 if (indexOf > -1)
                 {
-                    reports[indexOf].Explanation = SecurityExplanation.ContainsNonSecuredOperationalLayers;
+                    reports[indexOf].Explanation = SecurityExplanation.UnsecureDependencyOrReference;
                     continue;
                 }
 
                 reports.Add(new DatabaseItemSecurityReport
                 {
-                    Explanation = SecurityExplanation.ContainsNonSecuredOperationalLayers,
+                    Explanation = SecurityExplanation.UnsecureDependencyOrReference,
                     Url = uri
                 });
             }
@@ -110,7 +110,7 @@ namespace gardaNix.PortalGenius.Content.Analysis.Security
         /// <summary>
         /// An empty or null input adds nothing.
         /// </summary>
-        private void CheckData(string json, List<DatabaseItemSecurityReport> reports, SecurityExplanation typeOfExplanation = SecurityExplanation.ContainsInvalidUrl)
+        private void CheckData(string json, List<DatabaseItemSecurityReport> reports, SecurityExplanation typeOfExplanation = SecurityExplanation.UnsecureHyperlink)
         {
             if (string.IsNullOrEmpty(json))
                 return;
@@ -150,7 +150,7 @@ namespace gardaNix.PortalGenius.Content.Analysis.Security
             if (CheckUrlIsInvalid(serviceUrl))
                 reports.Add(new DatabaseItemSecurityReport
                 {
-                    Explanation = SecurityExplanation.ServiceUnSecured,
+                    Explanation = SecurityExplanation.UnsecureServiceUrl,
                     Url = serviceUrl
                 });
         }

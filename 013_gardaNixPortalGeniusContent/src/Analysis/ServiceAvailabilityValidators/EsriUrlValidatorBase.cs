@@ -26,7 +26,7 @@ namespace gardaNix.PortalGenius.Content.Analysis.ServiceAvailabilityValidators
         public bool IsInValid(DatabaseItem service)
         {
             log.Debug("--- start isinvalid ---");
-            var token = service.Access != PortalGeniusAccessType.AllUsers
+            var token = service.Access != PortalGeniusAccessType.Public
                 ? "&token=" + _token
                 : string.Empty;
             var serviceUrl = CreateUrl(service);
