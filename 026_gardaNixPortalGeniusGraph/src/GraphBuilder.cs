@@ -53,9 +53,9 @@ namespace gardaNix.PortalGenius.Graph
 
         private void CollectReferences(PGPortalItemVertex source, PGPortalItemsGraph graph)
         {
-            // Walks the opposite direction from CollectDependencies but uses the same Dependency
-            // filter.
-            foreach (var reference in source.References.Where(x => x.RelationshipType == PortalGeniusRelationshipType.Dependency))
+            // Walks the opposite direction from CollectDependencies, following Reference
+            // relationships.
+            foreach (var reference in source.References.Where(x => x.RelationshipType == PortalGeniusRelationshipType.Reference))
             {
                 var item = _items.FirstOrDefault(x => x.Id.Equals(reference.ToEntityID));
                 if (item is not null)
