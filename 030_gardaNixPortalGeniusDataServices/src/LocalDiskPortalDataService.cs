@@ -73,9 +73,9 @@ namespace gardaNix.PortalGenius.DataServices
             List<bool> folderTrue = new List<bool>
             {
                 CheckForFolder(projectFolder),
-                CheckForFolder(Path.Combine(projectFolder, ArcGISJSONObjectType.Layer.ToString())),
-                CheckForFolder(Path.Combine(projectFolder, ArcGISJSONObjectType.ProjectMap.ToString())),
-                CheckForFolder(Path.Combine(projectFolder, ArcGISJSONObjectType.Layout.ToString()))
+                CheckForFolder(Path.Combine(projectFolder, ArcGISJSONObjectType.Item.ToString())),
+                CheckForFolder(Path.Combine(projectFolder, ArcGISJSONObjectType.User.ToString())),
+                CheckForFolder(Path.Combine(projectFolder, ArcGISJSONObjectType.Group.ToString()))
             };
 
             // When any folder cannot be created, nothing is written and no error reaches the
@@ -149,11 +149,11 @@ namespace gardaNix.PortalGenius.DataServices
                 return new List<ArcGISJSONObject>();
             }
 
-            var layerFiles = ReadFolder(ArcGISJSONObjectType.Layer, projectId, projectFolder);
-            var mapFiles = ReadFolder(ArcGISJSONObjectType.ProjectMap, projectId, projectFolder);
-            var layoutFiles = ReadFolder(ArcGISJSONObjectType.Layout, projectId, projectFolder);
+            var layerFiles = ReadFolder(ArcGISJSONObjectType.Item, projectId, projectFolder);
+            var mapFiles = ReadFolder(ArcGISJSONObjectType.User, projectId, projectFolder);
+            var layoutFiles = ReadFolder(ArcGISJSONObjectType.Group, projectId, projectFolder);
 
-            // Results are ordered layers, then maps, then layouts.
+            // Results are ordered items, then users, then groups.
             return layerFiles.Concat(mapFiles).Concat(layoutFiles).ToList();
         }
 

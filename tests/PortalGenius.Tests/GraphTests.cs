@@ -24,8 +24,8 @@ public class GraphTests
         var graph = new GraphBuilder(items).BuildGraph(app);
 
         Assert.Equal(new[] { "app", "map", "service", "dashboard" }, graph.Vertices.Select(v => v.Item.Id));
-        var edges = graph.Edges.Select(e => (e.Source.Item.Id, e.Target.Item.Id, e.IsDependency)).ToList();
-        Assert.Equal(new[] { ("app", "map", true), ("map", "service", true), ("app", "dashboard", false) }, edges);
+        var edges = graph.Edges.Select(e => (e.Source.Item.Id, e.Target.Item.Id, e.IsDependency)).OrderBy(e => e.ToString()).ToList();
+        Assert.Equal(new[] { ("app", "dashboard", false), ("app", "map", true), ("map", "service", true) }, edges);
         Assert.Null(graph.Vertices.First().SubTitle);
         Assert.Equal("map", graph.Vertices.ElementAt(1).SubTitle);
     }

@@ -9,9 +9,6 @@ namespace gardaNix.PortalGenius.Domain.ArcGIS.Database
         Item,
         User,
         Group,
-        Layer,
-        Layout,
-        ProjectMap,
         MissingUser
     }
 }
