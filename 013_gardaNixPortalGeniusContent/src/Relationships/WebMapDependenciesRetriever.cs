@@ -5,7 +5,7 @@ using gardaNix.PortalGenius.ArcGIS.Domain;
 using gardaNix.PortalGenius.ArcGIS.Domain.Extensions;
 using gardaNix.PortalGenius.Database.Domain;
 using gardaNix.PortalGenius.DataServices;
-using Geometry = gardaNix.PortalGenius.ArcGIS.Domain.Geometry;
+using gardaNix.PortalGenius.Domain;
 using log4net;
 
 namespace gardaNix.PortalGenius.Content.Relationships
@@ -96,7 +96,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                                 Title = layer.Title,
                                 Url = operationalLayer.Url,
                                 Type = PortalGeniusEntityRelationshipType.WebService,
-                                RelationshipType = PortalGeniusRelationshipType.Hard,
+                                RelationshipType = PortalGeniusRelationshipType.Dependency,
                                 
                             };
                             dependencies.Add(entityDependency);
@@ -110,7 +110,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                             Title = operationalLayer.Title,
                             Url = operationalLayer.Url,
                             Type = PortalGeniusEntityRelationshipType.WebService,
-                            RelationshipType = PortalGeniusRelationshipType.Hard,
+                            RelationshipType = PortalGeniusRelationshipType.Dependency,
                             
                         };
                         dependencies.Add(entityDependency);
@@ -184,7 +184,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
             #endregion
 
             dependencies.ForEach(x=> x.FromEntityId=webMap.EntityId);
-            dependencies.ForEach(x=> x.RelationshipType=PortalGeniusRelationshipType.Hard);
+            dependencies.ForEach(x=> x.RelationshipType=PortalGeniusRelationshipType.Dependency);
 
             return dependencies;
 

@@ -8,6 +8,7 @@ namespace gardaNix.PortalGenius.Domain.ArcGIS.Database
         Unknown = 0,
         Item,
         User,
-        Group
+        Group,
+        MissingUser
     }
 }
