@@ -28,7 +28,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Grids
         /// Column filters are keyed by column and first filter value, advanced filters by filter
         /// type, so a repeated filter replaces its entry instead of adding one.
         /// </summary>
-        private readonly Dictionary<FilterDefinition, List<FilterPredicate>> _filters = new(new FilterDefinitionComparer(FilterDefinitionComparerMode.Value));
+        private readonly Dictionary<FilterDefinition, List<FilterPredicate>> _filters = new(new FilterDefinitionComparer(FilterDefinitionComparerMode.ColumnFilter));
         private readonly Dictionary<FilterDefinition, Predicate<object>> _advancedFilters = new(new FilterDefinitionComparer(FilterDefinitionComparerMode.AdvancedFilter));
 
 
@@ -63,7 +63,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Grids
             {
                 FilterDefinition filter = new FilterDefinition { FilterType = obj.Filter };
 
-                if (obj.Mode == AdvancedFilterMode.Create)
+                if (obj.Mode == AdvancedFilterMode.Add)
                 {
                     Predicate<object> predicate = GetFilter(obj);
                     // A grid type with no predicate in the message ignores the Create message and
@@ -84,7 +84,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Grids
                     ExecuteFilter();
                 }
 
-                if (obj.Mode == AdvancedFilterMode.Remove)
+                if (obj.Mode == AdvancedFilterMode.Delete)
                 {
                     // Removing the last advanced filter resets the view filter; otherwise the
                     // remaining ones are re-applied.

@@ -57,8 +57,7 @@ public partial class GridItems : ContentDatagrid
         dataGrid.Columns[0].IsHidden = isAnonymous ||
                                        HasAnyValue(x => ((PortalGeniusEntity)x).HasDependenciesOrReferences) == false;
         dataGrid.Columns[1].IsHidden = isAnonymous || HasAnyValue(x =>
-            x.Status is PortalGeniusItemState.WarningLayerNotAvailable
-                or PortalGeniusItemState.WarningBaseMapNotAvailable) == false;
+            x.Status is PortalGeniusItemState.Warning) == false;
 
         dataGrid.Columns[2].IsHidden = isAnonymous || HasAnyValue(x => x.ServiceUrlBroken) == false;
         dataGrid.Columns[3].IsHidden = isAnonymous || HasAnyValue(x => x.ContainsDeprecatedBaseMap) == false;

@@ -6,5 +6,7 @@ public enum LicenseType
 
     Trial,
 
-    Licensed
+    Licensed,
+
+    Pro
 }

@@ -19,11 +19,11 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Licensing.Converters
             // Unknown enum values fall through to NotAvailable below.
             switch (status)
             {
-                case LicenseStatus.AvailableWithLimitations:
+                case LicenseStatus.Limited:
                     return Limited;
                 case LicenseStatus.Available:
                     return Available;
-                case LicenseStatus.NotAvailable:
+                case LicenseStatus.Unavailable:
                     return NotAvailable;
             }
 

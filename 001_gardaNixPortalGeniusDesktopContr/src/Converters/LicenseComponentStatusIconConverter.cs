@@ -11,7 +11,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Licensing.Converters
         {
             // Limited components get the same check icon as fully available ones; only
             // NotAvailable gets the slash.
-            return (LicenseStatus)value == LicenseStatus.NotAvailable ? MahApps.Metro.IconPacks.PackIconBootstrapIconsKind.SlashCircleFill : MahApps.Metro.IconPacks.PackIconBootstrapIconsKind.CheckCircleFill;
+            return (LicenseStatus)value == LicenseStatus.Unavailable ? MahApps.Metro.IconPacks.PackIconBootstrapIconsKind.SlashCircleFill : MahApps.Metro.IconPacks.PackIconBootstrapIconsKind.CheckCircleFill;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -15,13 +15,13 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Licensing.Converters
 
             switch (status)
             {
-                case LicenseStatus.NotAvailable:
+                case LicenseStatus.Unavailable:
                     return Visibility.Collapsed;
                 case LicenseStatus.Available:
                     // In offline-only mode fully available components are hidden and only limited
                     // ones stay visible.
                     return useOfflineComponentsOnly ? Visibility.Collapsed : Visibility.Visible;
-                case LicenseStatus.AvailableWithLimitations:
+                case LicenseStatus.Limited:
                     return Visibility.Visible;
             }
 

@@ -36,10 +36,10 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Converters
                 case PortalGeniusItemType.Map:
                 case PortalGeniusItemType.WebMap:
                 case PortalGeniusItemType.MapImage:
-                case PortalGeniusItemType.TemplateMap:
+                case PortalGeniusItemType.MapTemplate:
                     itemTypeIcon = "map";
                     break;
-                case PortalGeniusItemType.Wms:
+                case PortalGeniusItemType.WMS:
                     itemTypeIcon = "wms";
                     break;
                 case PortalGeniusItemType.DataStore:
@@ -52,7 +52,6 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Converters
                     itemTypeIcon = "tiledimagerylayer";
                     break;
                 // Both vector service types use the tile layer icon.
-                case PortalGeniusItemType.VectorMapService:
                 case PortalGeniusItemType.VectorTileService:
                     itemTypeIcon = "tilelayer";
                     break;
@@ -76,7 +75,6 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Converters
                 case PortalGeniusItemType.FeatureService:
                 case PortalGeniusItemType.FeatureCollection:
                 case PortalGeniusItemType.FeatureCollectionTemplate:
-                case PortalGeniusItemType.MapServiceLayer:
                     itemTypeIcon = "featureservice";
                     break;
                 // AppBundler items use the administrative report icon, not an icon named after
@@ -125,7 +123,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Converters
                     itemTypeIcon = "webscene";
                     break;
                 // Building layers use the scene layer icon.
-                case PortalGeniusItemType.BuildingLayer:
+                case PortalGeniusItemType.BuildingSceneLayer:
                 case PortalGeniusItemType.SceneLayer:
                     itemTypeIcon = "scenelayer";
                     break;
@@ -142,8 +140,8 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Converters
                     itemTypeIcon = "quickcaptureproject";
                     break;
                 // Plain file and document types all share the generic data icon.
-                case PortalGeniusItemType.CadDrawing:
-                case PortalGeniusItemType.Csv:
+                case PortalGeniusItemType.CADDrawing:
+                case PortalGeniusItemType.CSV:
                 case PortalGeniusItemType.CsvCollection:
                 case PortalGeniusItemType.CodeAttachment:
                 case PortalGeniusItemType.CodeSample:
@@ -152,15 +150,15 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Converters
                 case PortalGeniusItemType.FileGeodatabase:
                 case PortalGeniusItemType.GeoJson:
                 case PortalGeniusItemType.Image:
-                case PortalGeniusItemType.KmlCollection:
+                case PortalGeniusItemType.KMLCollection:
                 case PortalGeniusItemType.MicrosoftExcel:
-                case PortalGeniusItemType.MicrosoftPowerPoint:
+                case PortalGeniusItemType.MicrosoftPowerpoint:
                 case PortalGeniusItemType.MicrosoftWord:
-                case PortalGeniusItemType.Pdf:
+                case PortalGeniusItemType.PDF:
                 case PortalGeniusItemType.ServiceDefinition:
-                case PortalGeniusItemType.Shapefile:
+                case PortalGeniusItemType.ShapeFile:
                 case PortalGeniusItemType.VisioDocument:
-                case PortalGeniusItemType.SqliteGeodatabase:
+                case PortalGeniusItemType.SQLiteGeodatabase:
                     itemTypeIcon = "data";
                     break;
                 case PortalGeniusItemType.GeoPackage:
@@ -169,7 +167,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Converters
                 case PortalGeniusItemType.TilePackage:
                     itemTypeIcon = "tilepackage";
                     break;
-                case PortalGeniusItemType.ApiKey:
+                case PortalGeniusItemType.APIKey:
                     itemTypeIcon = "apikey";
                     break;
                 // Any type not listed, including types added to the enum later, shows unknown.png

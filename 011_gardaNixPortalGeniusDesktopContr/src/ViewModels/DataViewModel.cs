@@ -138,7 +138,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Menu.Analyzer.ViewModels
             switch (project.ArcGisPortal.ArcGISPortalType)
             {
                 case ArcGISPortalType.ArcGISOnline:
-                    authenticationInformation.Method = AuthenticationMethod.OAuth;
+                    authenticationInformation.Method = AuthenticationMethod.OAuth2;
                     authenticationInformation.RefreshToken = project.RefreshToken;
                     authenticationInformation.LoginAnonymous = project.IsAnonymousLogin;
                     var result = await PortalLoginService.LoginToPortal(authenticationInformation);
@@ -153,7 +153,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Menu.Analyzer.ViewModels
                     var dialogResult = _dialogService.ShowCustomDialog<EnterPasswordDialog>(this, viewModel);
                     if (dialogResult.HasValue && dialogResult == true)
                     {
-                        authenticationInformation.Method = AuthenticationMethod.Credentials;
+                        authenticationInformation.Method = AuthenticationMethod.BasicAuthentication;
                         authenticationInformation.LoginAnonymous = false;
                         authenticationInformation.UserName = project.UserName;
                         authenticationInformation.Password = viewModel.Password;

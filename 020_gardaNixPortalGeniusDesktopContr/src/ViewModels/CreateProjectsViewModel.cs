@@ -130,7 +130,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
         {
             var project = new DatabaseProject()
             {
-                ProjectType = PortalGeniusProjectType.ArcGIS,
+                ProjectType = PortalGeniusProjectType.Analyzer,
                 Name = ProjectName,
                 ArcGisPortal = SelectedPortalGeniusPortal,
                 AlwaysSyncOnOpenProject = AlwaysSyncOnOpenProject

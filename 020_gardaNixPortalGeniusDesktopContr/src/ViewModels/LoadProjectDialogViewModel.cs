@@ -67,7 +67,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
     public LoadProjectDialogViewModel(IProjectService projectService, IPortalDataService portalDataService)
     {
       LoadProjectCommand = new MvxAsyncCommand(LoadContent);
-      LoadPhase = LoadContentPhase.Loading;
+      LoadPhase = LoadContentPhase.LoadContentFromPortal;
       _projectService = projectService;
       _portalDataService = portalDataService;
     }
@@ -107,7 +107,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
           var firstTimeload = ProjectToLoad.LastLogin.Equals(PortalGeniusProject.DefaultLoginDate);
 
         // Only built-in accounts log in again, and only when a sync is about to run.
-        if (ProjectToLoad.AuthenticationMethod == AuthenticationMethod.BuiltInPortalAccount && 
+        if (ProjectToLoad.AuthenticationMethod == AuthenticationMethod.BasicAuthentication && 
             (ProjectToLoad.AlwaysSyncOnOpenProject | firstTimeload) )
         {
           // The stored password is decrypted for this call alone and passed on as a SecureString.
@@ -137,13 +137,13 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
           await projectLoader.LoadDataFromPortal();
           _log.Debug("[time] end LoadDataFromPortal");
 
-          LoadPhase = LoadContentPhase.DatasetsAndDashboards;
+          LoadPhase = LoadContentPhase.PerformAnalysis;
 
           _log.Debug("[time] start PerformAnalysis");
           await projectLoader.PerformAnalysis();
           _log.Debug("[time] end PerformAnalysis");
 
-          LoadPhase = LoadContentPhase.Saving;
+          LoadPhase = LoadContentPhase.SaveDataToTheDatabase;
 
           _log.Debug("[time] start SaveDataToTheDatabase");
           await projectLoader.SaveDataToTheDatabase(_projectService);

@@ -72,7 +72,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
         {
             project.UserName = Username;
             project.AuthenticationMethod = _authenticationMethod;
-            if (project.AuthenticationMethod == AuthenticationMethod.UsernamePassword)
+            if (project.AuthenticationMethod == AuthenticationMethod.BasicAuthentication)
             {
                 project.Password = _password;
             }

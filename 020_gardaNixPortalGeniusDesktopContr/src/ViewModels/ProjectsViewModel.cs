@@ -217,10 +217,10 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
                     // token; the renewal time is set to now either way.
                     switch (project.AuthenticationMethod)
                     {
-                        case AuthenticationMethod.OAuth:
+                        case AuthenticationMethod.OAuth2:
                             project.RefreshToken = result.RefreshToken;
                             break;
-                        case AuthenticationMethod.UsernamePassword:
+                        case AuthenticationMethod.BasicAuthentication:
                             project.AccessToken = result.AccessToken;
                             break;
                     }
@@ -280,12 +280,12 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
             var info = new AuthenticationInformation(null) {PortalGeniusPortal = project.ArcGisPortal};
             switch (project.AuthenticationMethod)
             {
-                case AuthenticationMethod.OAuth:
-                    info.Method = AuthenticationMethod.OAuth;
+                case AuthenticationMethod.OAuth2:
+                    info.Method = AuthenticationMethod.OAuth2;
                     info.RefreshToken = project.RefreshToken;
                     info.LoginAnonymous = project.IsAnonymousLogin;
                     return await PortalLoginService.LoginToPortal(info);
-                case AuthenticationMethod.UsernamePassword:
+                case AuthenticationMethod.BasicAuthentication:
                     var viewModel = new EnterPasswordViewModel
                     {
                         Window = _dialogService,
@@ -294,7 +294,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
                     var result = _dialogService.ShowCustomDialog<EnterPasswordDialog>(this, viewModel);
                     if (result.HasValue && result.HasValue && result.Value)
                     {
-                        info.Method = AuthenticationMethod.UsernamePassword;
+                        info.Method = AuthenticationMethod.BasicAuthentication;
                         info.LoginAnonymous = false;
                         info.UserName = project.UserName;
                         info.Password = viewModel.Password;

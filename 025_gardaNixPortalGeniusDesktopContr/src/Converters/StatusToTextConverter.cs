@@ -22,7 +22,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Converters
 
             switch (relationship.Status)
             {
-                case PortalGeniusRelationshipStatus.AgleFileResourceNotFound:
+                case PortalGeniusRelationshipStatus.DependencyCouldBeMissing:
                     // Web maps and web scenes get a hedged message because the problem may lie in
                     // a nested dependency; other types may simply point to an external item.
                     if (relationship.Type == PortalGeniusItemType.WebMap)
@@ -35,7 +35,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Converters
                     }
                     return "dependency could be missing or is external item";
 
-                case PortalGeniusRelationshipStatus.AgleFileReferenceNotFound:
+                case PortalGeniusRelationshipStatus.ReferenceCouldBeMissing:
                     if (relationship.Type == PortalGeniusItemType.WebMap)
                     {
                         return "webmap has maybe an issue with a reference";
@@ -46,7 +46,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Converters
                     }
 
                     return "reference could be missing or is external item";
-                case PortalGeniusRelationshipStatus.AgleFileServiceNotAvailable:
+                case PortalGeniusRelationshipStatus.ServiceBroken:
 
                     return "service does not respond properly";
 

@@ -55,7 +55,7 @@ namespace gardaNix.PortalGenius.Desktop.ViewModels
             var hasValidLicense = license != null && license.IsNotExpired && !license.OfflineUsage;
 #pragma warning restore CS8602
             var canUpdate = hasValidLicense &&
-                            versioningService.NewerVersionAvailable(PortalGeniusComponent.PortalGeniusDesktopApplication);
+                            versioningService.NewerVersionAvailable(PortalGeniusComponent.Desktop);
             return canUpdate;
         }
 

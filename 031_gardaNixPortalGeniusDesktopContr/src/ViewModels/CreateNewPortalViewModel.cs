@@ -117,7 +117,7 @@ class CreateNewPortalViewModel : MvxViewModel, IModalDialogViewModel
     {
         Result.Description = this.Description;
         // Online portals need no web adaptor, so it is cleared before the result is handed back.
-        if (Result.ArcGISPortalType == ArcGISPortalType.ArcGISOnlinePortal)
+        if (Result.ArcGISPortalType == ArcGISPortalType.ArcGISOnline)
         {
             Result.PortalWebAdaptor = null;
         }

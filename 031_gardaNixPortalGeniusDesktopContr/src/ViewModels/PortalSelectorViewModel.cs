@@ -126,8 +126,8 @@ class PortalSelectorViewModel: MvxViewModel
                     PortalUrl = PortalUrl?.ToLowerInvariant(),
                     PortalWebAdaptor = PortalWebAdaptor,
                     ArcGISPortalType = this.SelectedPortalType.Equals(ArcGISOnlinePortalType)
-                        ? ArcGISPortalType.ArcGISOnlinePortal
-                        : ArcGISPortalType.ArcGISEnterprisePortal
+                        ? ArcGISPortalType.ArcGISOnline
+                        : ArcGISPortalType.ArcGISEnterprise
                 }
             };
 
@@ -143,7 +143,7 @@ class PortalSelectorViewModel: MvxViewModel
 
     private void ValidateArcGISEnterpriseInformation()
     {
-        var valid = PortalUrl.IsValid(UrlType.PortalEnterpriseURL);
+        var valid = PortalUrl.IsValid(UrlType.PortalUrl);
         var url = $"https://{PortalUrl}/{this.PortalWebAdaptor}/sharing/rest";
         // Because the scheme and path always hold no dot, the dot check in effect needs one in the
         // host or adaptor.
@@ -158,7 +158,7 @@ class PortalSelectorViewModel: MvxViewModel
     {
         try
         {
-            var validate = PortalUrl.IsValid(UrlType.PortalOnlineURL);
+            var validate = PortalUrl.IsValid(UrlType.PortalName);
             string url = "https://" + PortalUrl + ".maps.arcgis.com";
             if (!validate || PortalUrl.Length < 2 || !Uri.IsWellFormedUriString(url, UriKind.Absolute))
             {

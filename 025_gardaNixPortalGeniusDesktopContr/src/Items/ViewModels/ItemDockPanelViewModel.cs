@@ -169,7 +169,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Items.ViewModels
 
             if (!string.IsNullOrEmpty(relation.ToEntityID))
             {
-                if (relationship.Type == PortalGeniusEntityRelationshipType.BelongsTo)
+                if (relationship.Type == PortalGeniusEntityRelationshipType.GroupId)
                 {
                     // For BelongsTo the group's title, description and owner are applied, but the
                     // item lookup below still runs and overwrites them if an item with the same id

@@ -48,7 +48,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Items.ViewModels
             {
                 PortalGeniusItemType.FeatureService,
                 PortalGeniusItemType.FeatureCollection,
-                PortalGeniusItemType.FeatureCollectionLayer
+                PortalGeniusItemType.FeatureCollection
             };
 
             // Null Entity yields false before Contains is reached; the list is rebuilt on every
@@ -69,8 +69,8 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Items.ViewModels
 
             // This check does not go through CanOpen, so ShowIconRefreshTokenExpired does not
             // disable map viewer opening.
-            if (Entity.Type == PortalGeniusItemType.WebMap || Entity.Type == PortalGeniusItemType.FeatureService || Entity.Type == PortalGeniusItemType.OrbSceneLayer ||
-                Entity.Type == PortalGeniusItemType.WebScene || Entity.Type == PortalGeniusItemType.FeatureCollectionLayer)
+            if (Entity.Type == PortalGeniusItemType.WebMap || Entity.Type == PortalGeniusItemType.FeatureService || Entity.Type == PortalGeniusItemType.SceneLayer ||
+                Entity.Type == PortalGeniusItemType.WebScene || Entity.Type == PortalGeniusItemType.FeatureCollection)
             {
                 return true;
             }
@@ -122,7 +122,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Items.ViewModels
             // classic viewer.
             Version map_viewer_v2_version = new Version(10, 9, 1);
 
-            bool map_viewer_v2 = (Project.PortalType == Domain.ArcGIS.ArcGISPortalType.ArcGIS) || 
+            bool map_viewer_v2 = (Project.PortalType == PortalGenius.Domain.ArcGIS.ArcGISPortalType.ArcGISOnline) || 
                 (Project.PortalVersion != null && Project.PortalVersion >= map_viewer_v2_version);
 
             string url = string.Empty;
@@ -155,7 +155,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Items.ViewModels
 
                     break;
 
-                case PortalGeniusItemType.FeatureCollectionLayer: // Feature Collection Layer
+                case PortalGeniusItemType.FeatureCollection: // Feature Collection Layer
                     if (map_viewer_v2)
                     {
                         url = $"{Project.PortalUri}/apps/mapviewer/index.html?layers={Entity.Id}";
@@ -169,7 +169,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Items.ViewModels
 
                 // Scene layers and web scenes always use the scene viewer, whatever the portal
                 // version.
-                case PortalGeniusItemType.OrbSceneLayer: // webscene layer, make sure to open scenelayer
+                case PortalGeniusItemType.SceneLayer: // webscene layer, make sure to open scenelayer
                     url = $"{Project.PortalUri}/home/webscene/viewer.html?layers={Entity.Id}";
                     break;
 
