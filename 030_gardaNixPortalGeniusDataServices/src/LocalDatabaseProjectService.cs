@@ -96,11 +96,7 @@ namespace gardaNix.PortalGenius.DataServices {
             var project = LoadProject(projectToEdit.Id);
             project.Name = projectToEdit.Name;
             project.AlwaysSyncOnOpenProject = projectToEdit.AlwaysSyncOnOpenProject;
-            // Portal may have changed and now the client credentials need to be stored
             try {
-                // The token is encrypted again from the loaded record so the stored value matches
-                // the current portal.
-                project.RefreshToken = project.EncryptedRefreshToken();
                 _context.Update(project);
                 _context.SaveChanges();
             } catch (Exception e) {
