@@ -18,6 +18,16 @@ namespace gardaNix
         }
 
         /// <summary>
+        /// The member with that name (case-insensitive); a name no member has throws EnumHelperException.
+        /// </summary>
+        public static TEnum ParseTextToEnumValue<TEnum>(string text) where TEnum : struct, Enum
+        {
+            if (!TryParseTextToEnumValue(text, out TEnum value))
+                throw new EnumHelperException($"'{text}' is no member of {typeof(TEnum).Name}");
+            return value;
+        }
+
+        /// <summary>
         /// The member with that number; a number no member has throws IndexOutOfRangeException.
         /// </summary>
         public static TEnum ParseIntToEnumValue<TEnum>(int number) where TEnum : struct, Enum

@@ -14,7 +14,7 @@ namespace gardaNix
     /// <summary>
     /// Shared extension methods of the gardaNix products.
     /// </summary>
-    public static class Extensions
+    public static partial class Extensions
     {
         public static void Exception(this ILog log, Exception ex) => log.Error(ex.Message, ex);
 

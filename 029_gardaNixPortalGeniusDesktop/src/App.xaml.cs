@@ -135,8 +135,8 @@ namespace gardaNix.PortalGenius.Desktop
                         .MapResult((ListProjectIds options) => options.Execute(), (Func<IEnumerable<Error>, int>)HandleParseError);
                     break;
                 default:
-                    global::CommandLine.Parser.Default.ParseArguments<ListProjectIds, Export>(System.Environment.GetCommandLineArgs())
-                        .MapResult((ListProjectIds options) => options.Execute(), (Export options) => options.Execute(), HandleParseError);
+                    global::CommandLine.Parser.Default.ParseArguments<ListProjectIds, CommandLine.Export>(System.Environment.GetCommandLineArgs())
+                        .MapResult((ListProjectIds options) => options.Execute(), (CommandLine.Export options) => options.Execute(), HandleParseError);
                     break;
             }
         }

@@ -43,7 +43,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Licensing.ViewModels
         {
             var requestString = JsonConvert.SerializeObject(new LicenseRequest { Email = Email, Organisation = Organisation });
 
-            var restClient = new PortalGeniusRestClient(baseUrl: new Uri("https://hook.integromat.com")); 
+            var restClient = new PortalGeniusRestClient(serviceUri: new Uri("https://hook.integromat.com")); 
 
             var request = new RestRequest("YOUR_WEBHOOK_ID");
             request.AddHeader("Content-Type", "application/json");
