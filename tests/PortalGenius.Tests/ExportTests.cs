@@ -24,10 +24,6 @@ public sealed class ExportTests : IDisposable
     public ExportTests()
     {
         Directory.CreateDirectory(_folder);
-        // The exporters read their logos from the working directory, where the program keeps them.
-        foreach (var logo in new[] { "portalgenius.png", "ixlaNia.png" })
-            if (!File.Exists(logo))
-                File.WriteAllBytes(logo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg=="));
     }
 
     public void Dispose() => Directory.Delete(_folder, true);
