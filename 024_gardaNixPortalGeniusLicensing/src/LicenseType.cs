@@ -6,7 +6,5 @@ public enum LicenseType
 
     Trial,
 
-    Licensed,
-
-    Pro
+    Licensed
 }

@@ -7,6 +7,18 @@ namespace Esri.ArcGISRuntime.Security
         public Uri ServiceUri { get; set; }
     }
 
+    public class TokenCredential : Credential
+    {
+        public string Token { get; set; }
+
+        public string UserName { get; set; }
+    }
+
+    public class OAuthTokenCredential : TokenCredential
+    {
+        public string RefreshToken { get; set; }
+    }
+
     public class CredentialRequestInfo
     {
         public Uri ServiceUri { get; set; }
@@ -26,5 +38,10 @@ namespace Esri.ArcGISRuntime.Security
         public static AuthenticationManager Current { get; } = new AuthenticationManager();
 
         public ChallengeHandler ChallengeHandler { get; set; }
+
+        /// <summary>
+        /// The OAuth sign-in (a browser window in the real runtime). No sign-in service is here: it gives no credential.
+        /// </summary>
+        public Task<Credential> GenerateCredentialAsync(Uri serviceUri) => Task.FromResult<Credential>(null);
     }
 }

@@ -192,7 +192,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Menu.Analyzer.ViewModels
                     var groups = ExportGroups ? Groups : new List<PortalGeniusGroup>();
                     
                     // Whether the license type is Pro is passed on to the Excel export.
-                    var service = new ExcelExporter(settings.FileName, items, users, groups, Project.PortalUri.AbsoluteUri, _license.Type == LicenseType.Pro);
+                    var service = new ExcelExporter(settings.FileName, items, users, groups, Project.PortalUri.AbsoluteUri, _license.Type == LicenseType.Licensed);
                     service.CreateAndSaveDocument();
                 }
                 catch (Exception exception)
