@@ -55,11 +55,15 @@ namespace MvvmDialogs
             dialog.Show();
         }
 
-        /// <summary>Shows the dialog modally and returns its DialogResult.</summary>
+        /// <summary>
+        /// Shows the dialog modally and returns the view model's DialogResult: the view models set it and close their
+        /// window through Close, which leaves the window's own DialogResult unset.
+        /// </summary>
         public bool? ShowCustomDialog<T>(INotifyPropertyChanged ownerViewModel, IModalDialogViewModel viewModel) where T : IWindow, new()
         {
             var dialog = Create<T>(ownerViewModel, viewModel);
-            return dialog.ShowDialog();
+            dialog.ShowDialog();
+            return viewModel.DialogResult;
         }
 
         public bool? ShowOpenFileDialog(INotifyPropertyChanged ownerViewModel, OpenFileDialogSettings settings)

@@ -48,12 +48,29 @@ namespace Syncfusion.Windows.Tools.Controls
     {
     }
 
-    /// <summary>The backstage: its BackstageTabItems shown as tabs down the left side.</summary>
+    /// <summary>The backstage: its BackstageTabItems shown as tabs down the left side. IsOpen opens or closes it in its ribbon.</summary>
     public class Backstage : TabControl
     {
+        public static readonly DependencyProperty IsOpenProperty = DependencyProperty.Register(
+            nameof(IsOpen), typeof(bool), typeof(Backstage),
+            new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnIsOpenChanged));
+
         public Backstage()
         {
             TabStripPlacement = Dock.Left;
+        }
+
+        public bool IsOpen
+        {
+            get => (bool)GetValue(IsOpenProperty);
+            set => SetValue(IsOpenProperty, value);
+        }
+
+        internal Ribbon Ribbon { get; set; }
+
+        private static void OnIsOpenChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((Backstage)d).Ribbon?.OpenBackStage((bool)e.NewValue);
         }
     }
 
@@ -82,7 +99,12 @@ namespace Syncfusion.Windows.Tools.Controls
             {
                 if (e.OriginalSource == this && e.RemovedItems.Contains(_backStageTab))
                 {
+                    BackStage?.SetCurrentValue(Backstage.IsOpenProperty, false);
                     BackStageClosed?.Invoke(this, EventArgs.Empty);
+                }
+                if (e.OriginalSource == this && e.AddedItems.Contains(_backStageTab))
+                {
+                    BackStage?.SetCurrentValue(Backstage.IsOpenProperty, true);
                 }
             };
         }
@@ -104,10 +126,27 @@ namespace Syncfusion.Windows.Tools.Controls
             SelectedItem = _backStageTab;
         }
 
+        /// <summary>Opening selects the backstage; closing selects the first ribbon tab.</summary>
+        internal void OpenBackStage(bool open)
+        {
+            if (open)
+            {
+                ShowBackStage();
+            }
+            else if (SelectedItem == _backStageTab && Items.Count > 1)
+            {
+                SelectedIndex = 1;
+            }
+        }
+
         private static void OnBackStageChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var ribbon = (Ribbon)d;
             ribbon._backStageTab.Content = e.NewValue;
+            if (e.NewValue is Backstage backStage)
+            {
+                backStage.Ribbon = ribbon;
+            }
             ribbon.SelectedItem = ribbon._backStageTab;
         }
 
