@@ -1,6 +1,8 @@
 namespace gardaNix.PortalGenius.Desktop.Controls.Legend
 {
     using Desktop.Controls.Enumerations;
+    using Desktop.Messages;
+    using GalaSoft.MvvmLight.Messaging;
     using System.Windows;
     using System.Windows.Controls;
 
@@ -17,6 +19,8 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Legend
             // The header and icon-set callbacks depend on this DataContext being an
             // IconLegendViewModel.
             this.DataContext = new IconLegendViewModel();
+            // The legend follows the grid the main window reports as selected.
+            Messenger.Default.Register<SelectedGridChangedMessage>(this, m => IconsSet = gardaNix.EnumHelper.ParseTextToEnumValue<LegendIconSet>(m.GridType.ToString()));
         }
 
         public LegendIconSet IconsSet

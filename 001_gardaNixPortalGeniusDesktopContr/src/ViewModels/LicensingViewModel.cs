@@ -32,6 +32,10 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Licensing.ViewModels
         private readonly ILicenseService _localLicenseService;
         private int _numberOfPortalsAllowed;
         public int NumberOfPortalsAllowed { get => _numberOfPortalsAllowed; set => SetProperty(ref _numberOfPortalsAllowed, value); }
+        private bool _dummyProjectsAllowed;
+        public bool DummyProjectsAllowed { get => _dummyProjectsAllowed; set => SetProperty(ref _dummyProjectsAllowed, value); }
+        private bool _isDebugEnabled;
+        public bool IsDebugEnabled { get => _isDebugEnabled; set => SetProperty(ref _isDebugEnabled, value); }
 
         /// <summary>
         /// The dialog service must exist before SetLicenseStatus runs, because that call can show a

@@ -57,12 +57,14 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
         {
             Messenger.Default.Register<PortalRegistrationChangedMessage>(this, PortalsAreUpdated);
             Messenger.Default.Register<PortalDataUpdateMessage>(this, ProjectUpdated);
+            Messenger.Default.Register<NewProjectCreatedMessage>(this, UpdateProjects);
             _projectService = projectService;
             _portalDataService = portalDataService;
             _portalService = portalService;
             _dialogService = dialogService;
 
             AddProjectCommand = new MvxCommand(AddNewProject);
+            AddDummyProjectCommand = new MvxCommand(AddNewDummyProject, () => CanCreateDummyProjects);
             EditProjectCommand = new MvxCommand<DatabaseProject>(EditProject);
             UpdateProjects();
         }
@@ -107,6 +109,8 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
        }
 
         public MvxCommand AddProjectCommand { get; }
+
+        public MvxCommand AddDummyProjectCommand { get; }
 
         public MvxCommand<DatabaseProject> EditProjectCommand { get; }
         /// <summary>
@@ -182,9 +186,9 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
         private async Task OpenPortalGeniusProject()
         {
             ProjectIsLoading = true;
-            Messenger.Default.Send(new RemoveAllFiltersMessage() { List = GridType.ItemLayers });
-            Messenger.Default.Send(new RemoveAllFiltersMessage() { List = GridType.MobileMapPackageLayers });
-            Messenger.Default.Send(new RemoveAllFiltersMessage() { List = GridType.TableLayers });
+            Messenger.Default.Send(new RemoveAllFiltersMessage() { List = GridType.Items });
+            Messenger.Default.Send(new RemoveAllFiltersMessage() { List = GridType.Users });
+            Messenger.Default.Send(new RemoveAllFiltersMessage() { List = GridType.Groups });
 
             var projectName = SelectedProject.Name;
             _log.Debug($"[time] --- start load project: {projectName} ---");
@@ -314,7 +318,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
         public bool CanCreateDummyProjects
         {
             get { return _canCreateDummyProjects; }
-            set { SetProperty(ref _canCreateDummyProjects, value); }
+            set { SetProperty(ref _canCreateDummyProjects, value); AddDummyProjectCommand.RaiseCanExecuteChanged(); }
         }
 
         private void AddNewProject()
@@ -323,6 +327,19 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
             // carries over.
             var viewModel = new NewProjectViewModel(Mvx.IoCProvider.Resolve<IPortalGeniusLocalDatabase>()) {Window = _dialogService};
             var result = _dialogService.ShowCustomDialog<NewProjectDialog>(this, viewModel);
+            if (result.HasValue && result.Value)
+            {
+                UpdateProjects(null);
+            }
+        }
+
+        /// <summary>
+        /// The dummy dialog takes the new-project view model: no dummy-project view model or store exists.
+        /// </summary>
+        private void AddNewDummyProject()
+        {
+            var viewModel = new NewProjectViewModel(Mvx.IoCProvider.Resolve<IPortalGeniusLocalDatabase>()) {Window = _dialogService};
+            var result = _dialogService.ShowCustomDialog<NewDummyProjectDialog>(this, viewModel);
             if (result.HasValue && result.Value)
             {
                 UpdateProjects(null);

@@ -20,11 +20,6 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Items
 
         public static readonly DependencyProperty SelectedTabIndexProperty = DependencyProperty.Register("SelectedTabIndex", typeof(int), typeof(ItemDockPanel), new PropertyMetadata(0));
         public static readonly DependencyProperty GroupsProperty = DependencyProperty.Register("Groups", typeof(List<PortalGeniusGroup>), typeof(ItemDockPanel), new PropertyMetadata(OnGroupsSet));
-        /// <summary>
-        /// The callback casts the value to List&lt;PortalGeniusItemSimplified&gt;, while the CLR
-        /// wrapper below casts to List&lt;PortalGeniusItem&gt;; values set through that wrapper
-        /// must still be the simplified list.
-        /// </summary>
         public static readonly DependencyProperty ItemsProperty = DependencyProperty.Register("Items", typeof(List<PortalGeniusItemSimplified>), typeof(ItemDockPanel), new PropertyMetadata(OnItemsSet));
 
         public PortalGeniusItem Item
@@ -45,8 +40,8 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Items
         public List<PortalGeniusGroup> Groups
         { get => (List<PortalGeniusGroup>)GetValue(GroupsProperty); set => SetValue(GroupsProperty, value); }
 
-        public List<PortalGeniusItem> Items
-        { get => (List<PortalGeniusItem>)GetValue(ItemsProperty); set => SetValue(ItemsProperty, value); }
+        public List<PortalGeniusItemSimplified> Items
+        { get => (List<PortalGeniusItemSimplified>)GetValue(ItemsProperty); set => SetValue(ItemsProperty, value); }
 
         /// <summary>
         /// The callbacks below cast DataContext to ItemDockPanelViewModel and so depend on the

@@ -9,8 +9,5 @@ public enum GridType
     Items,
     Users,
     Groups,
-    ServiceInformation,
-    ItemLayers,
-    MobileMapPackageLayers,
-    TableLayers
+    ServiceInformation
 }

@@ -8,7 +8,7 @@ using gardaNix.PortalGenius.Desktop.Messages;
 namespace gardaNix.PortalGenius.Desktop.ViewModels
 {
     /// <summary>
-    /// Closes the dialog once three grids have reported that they finished loading.
+    /// Closes the dialog once the three grids have reported that they finished loading.
     /// </summary>
     class FillGridsDialogViewModel : MvxViewModel
     {
@@ -24,12 +24,12 @@ namespace gardaNix.PortalGenius.Desktop.ViewModels
         }
 
         /// <summary>
-        /// Duplicates are counted too, so three messages from the same grid also close the dialog;
-        /// the list is cleared so the dialog can be reused.
+        /// Each grid counts once, so repeated messages from one grid do not close the dialog; the
+        /// list is cleared so the dialog can be reused.
         /// </summary>
         private void CloseDialog(CloseDialogMessage obj)
         {
-            _gridsLoaded.Add(obj.Grid);
+            if (!_gridsLoaded.Contains(obj.Grid)) _gridsLoaded.Add(obj.Grid);
             if (_gridsLoaded.Count == 3)
             {
                 _gridsLoaded.Clear();
