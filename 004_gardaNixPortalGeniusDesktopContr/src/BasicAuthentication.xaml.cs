@@ -1,3 +1,5 @@
+using System.Windows;
+using System.Windows.Controls;
 using gardaNix.PortalGenius.Desktop.Controls.Authentication.ViewModel;
 
 namespace gardaNix.PortalGenius.Desktop.Controls.Authentication;
@@ -11,5 +13,13 @@ public partial class BasicAuthentication
     {
         InitializeComponent();
         DataContext = new BasicAuthenticationViewModel();
+    }
+
+    /// <summary>
+    /// A PasswordBox cannot be bound, so its SecurePassword is handed to the view model here.
+    /// </summary>
+    private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+    {
+        ((BasicAuthenticationViewModel)DataContext).Password = ((PasswordBox)sender).SecurePassword;
     }
 }

@@ -12,12 +12,11 @@ internal partial class EnterPassword
     }
 
     /// <summary>
-    /// PasswordBox gives a plain string, so the view model's Password setter has to accept one at
-    /// runtime.
+    /// The view model's Password is a SecureString, so the box's SecurePassword is handed on.
     /// </summary>
     private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
     {
         if (DataContext != null)
-            ((dynamic)DataContext).Password = ((PasswordBox)sender).Password;
+            ((dynamic)DataContext).Password = ((PasswordBox)sender).SecurePassword;
     }
 }

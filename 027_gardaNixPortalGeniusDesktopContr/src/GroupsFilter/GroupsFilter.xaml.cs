@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -35,6 +36,18 @@ namespace gardaNix.PortalGenius.Desktop.Controls.AdvancedFilters.GroupsFilter
         {
             InitializeComponent();
             DataContext = new GroupsFilterViewModel();
+            ((GroupsFilterViewModel)DataContext).SelectedListItems.CollectionChanged += (_, e) => { if (e.Action == NotifyCollectionChangedAction.Reset) listBox.UnselectAll(); };
+        }
+
+        /// <summary>
+        /// A ListBox's selection cannot be bound, so its changes are copied into the view model's
+        /// selection; clearing that selection (above) clears the list's.
+        /// </summary>
+        private void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var viewModel = (GroupsFilterViewModel)DataContext;
+            foreach (PortalGeniusGroup x in e.RemovedItems) viewModel.SelectedListItems.Remove(x);
+            foreach (PortalGeniusGroup x in e.AddedItems) viewModel.SelectedListItems.Add(x);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -33,6 +34,18 @@ namespace gardaNix.PortalGenius.Desktop.Controls.AdvancedFilters.ListFilter
         {
             InitializeComponent();
             DataContext = new TagsFilterViewModel();
+            ((TagsFilterViewModel)DataContext).SelectedListItems.CollectionChanged += (_, e) => { if (e.Action == NotifyCollectionChangedAction.Reset) listBox.UnselectAll(); };
+        }
+
+        /// <summary>
+        /// A ListBox's selection cannot be bound, so its changes are copied into the view model's
+        /// selection; clearing that selection (above) clears the list's.
+        /// </summary>
+        private void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var viewModel = (TagsFilterViewModel)DataContext;
+            foreach (string x in e.RemovedItems) viewModel.SelectedListItems.Remove(x);
+            foreach (string x in e.AddedItems) viewModel.SelectedListItems.Add(x);
         }
 	}
 }
