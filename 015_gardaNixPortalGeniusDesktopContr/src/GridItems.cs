@@ -110,9 +110,9 @@ public partial class GridItems : ContentDatagrid
 
         grid._log.Info($"[time] on items simplified set");
 
-        // Sends the close message only after dataGrid_Loaded has run at least twice, so earlier
-        // sets of the simplified list leave the dialog open.
-        if (grid._initialLoading > 1)
+        // Sends the close message once dataGrid_Loaded has run, so sets of the simplified list
+        // before the grid is loaded leave the dialog open.
+        if (grid._initialLoading > 0)
         {
             Messenger.Default.Send(new CloseDialogMessage(GridType.Items));
         }
