@@ -8,7 +8,6 @@ namespace gardaNix.PortalGenius.Domain.ArcGIS.Database
         Unknown = 0,
         Item,
         User,
-        Group,
-        MissingUser
+        Group
     }
 }
