@@ -11,12 +11,6 @@ namespace gardaNix.PortalGenius.ArcGIS.Domain
         WMA2Code,
         Service2Data,
         Service2Service,
-        Service2Layer,
-        AppToMapWebApp,
-        MapServiceToAppWebMap,
-        AppToAppSourceCode,
-        WebMapToFeatureLayerOfHostedService,
-        WebMapToTilesLayerOfHostedService,
-        LayerFileToOrganizationLayerFile
+        Service2Layer
     }
 }

@@ -15,26 +15,26 @@ internal class ArcGISRelationshipHelper
     {
         var relationshipTypes = new List<ArcGISRelationshipType>();
 
-        // A WebMap and a FeatureCollection both follow WebMapToFeatureLayerOfHostedService.
+        // A WebMap and a FeatureCollection both follow Map2Service.
         switch (itemType)
         {
             case PortalItemType.WebMappingApplication:
-                relationshipTypes.Add(ArcGISRelationshipType.AppToMapWebApp);
-                relationshipTypes.Add(ArcGISRelationshipType.MapServiceToAppWebMap);
+                relationshipTypes.Add(ArcGISRelationshipType.WMA2Code);
+                relationshipTypes.Add(ArcGISRelationshipType.Map2Service);
                 break;
 
             case PortalItemType.MobileApplication:
-                relationshipTypes.Add(ArcGISRelationshipType.AppToAppSourceCode);
+                relationshipTypes.Add(ArcGISRelationshipType.WMA2Code);
                 break;
 
             case PortalItemType.WebMap:
-                relationshipTypes.Add(ArcGISRelationshipType.WebMapToFeatureLayerOfHostedService);
-                relationshipTypes.Add(ArcGISRelationshipType.WebMapToTilesLayerOfHostedService);
-                relationshipTypes.Add(ArcGISRelationshipType.LayerFileToOrganizationLayerFile);
+                relationshipTypes.Add(ArcGISRelationshipType.Map2Service);
+                relationshipTypes.Add(ArcGISRelationshipType.Service2Service);
+                relationshipTypes.Add(ArcGISRelationshipType.Service2Layer);
                 break;
 
             case PortalItemType.FeatureCollection:
-                relationshipTypes.Add(ArcGISRelationshipType.WebMapToFeatureLayerOfHostedService);
+                relationshipTypes.Add(ArcGISRelationshipType.Map2Service);
                 break;
 
             default:
