@@ -147,7 +147,7 @@ namespace gardaNix.PortalGenius.ArcGIS
             // it.
             var tokenMode = item.Access != PortalAccess.Public
                 ? TokenMode.ServerToken
-                : TokenMode.UserToken;
+                : TokenMode.PortalToken;
 
             if (item.Url.IsSingleLayer())
             {
@@ -302,7 +302,7 @@ namespace gardaNix.PortalGenius.ArcGIS
             var tasks = new List<Task>();
             var getTokenInformation = item.Access != PortalAccess.Public
                 ? TokenMode.ServerToken
-                : TokenMode.UserToken;
+                : TokenMode.PortalToken;
             // Layers and tables are merged into one list, dropping null entries; a null collection
             // counts as empty.
             var serviceItems = item.Layers?
@@ -360,7 +360,7 @@ namespace gardaNix.PortalGenius.ArcGIS
             var tasks = new List<Task>();
             var getTokenInformation = item.Access != PortalAccess.Public
                 ? TokenMode.ServerToken
-                : TokenMode.UserToken;
+                : TokenMode.PortalToken;
             var serviceItems = item.Layers?
                 .Cast<ArcGISServiceItem>()
                 .Where(x => x != null)

@@ -8,7 +8,6 @@ namespace gardaNix.PortalGenius.ArcGIS
 		Unknown,
 		None,
 		PortalToken,
-		ServerToken,
-		UserToken
+		ServerToken
 	}
 }
