@@ -8,8 +8,6 @@ namespace gardaNix.PortalGenius.Domain
         Unknown,
         Ok,
         Warning,
-        Error,
-        NEW,
-        BROKEN_DEPENDENCY
+        Error
     }
 }

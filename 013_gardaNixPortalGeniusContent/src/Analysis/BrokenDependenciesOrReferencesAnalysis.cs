@@ -28,7 +28,7 @@ namespace gardaNix.PortalGenius.Content.Analysis
         }
 
         /// <summary>
-        /// Marks every item with an ITEMID dependency on itemId as BROKEN_DEPENDENCY, except items
+        /// Marks every item with an ITEMID dependency on itemId as Warning, except items
         /// already at ERROR, so the stronger state is kept.
         /// </summary>
         private void UpdateDependencies(string itemId)
@@ -37,7 +37,7 @@ namespace gardaNix.PortalGenius.Content.Analysis
             {
                 if (item.Status != PortalGeniusItemState.Error)
                 {
-                    item.Status = PortalGeniusItemState.BROKEN_DEPENDENCY;
+                    item.Status = PortalGeniusItemState.Warning;
                 }
             }
         }
@@ -50,7 +50,7 @@ namespace gardaNix.PortalGenius.Content.Analysis
             this._log.Info("[time] start setbrokendependencies");
             
             // Items are visited in list order, so an item processed later can overwrite the
-            // BROKEN_DEPENDENCY that UpdateDependencies gave it earlier.
+            // Warning that UpdateDependencies gave it earlier.
             foreach (var item in this._items.Where(x=>x.Relationships.Count > 0)){
                 
                 this._log.Debug(item.EntityId);
@@ -83,16 +83,16 @@ namespace gardaNix.PortalGenius.Content.Analysis
                 var hasBrokenServiceUrls = relationshipsToCheck.Any(x => x.Status == PortalGeniusRelationshipStatus.ServiceBroken);
                 var hasBrokenDependencies = relationshipsToCheck.Any(x => x.Status == PortalGeniusRelationshipStatus.ReferenceCouldBeMissing || x.Status == PortalGeniusRelationshipStatus.DependencyCouldBeMissing) ;
 
-                // NEW becomes OK before the checks below; any other earlier state carries through
+                // Unknown becomes Ok before the checks below; any other earlier state carries through
                 // when nothing is broken.
-                item.Status = item.Status == PortalGeniusItemState.NEW ? PortalGeniusItemState.Ok : item.Status;
+                item.Status = item.Status == PortalGeniusItemState.Unknown ? PortalGeniusItemState.Ok : item.Status;
 
                 if (hasBrokenDependencies)
                 {
-                    item.Status = PortalGeniusItemState.BROKEN_DEPENDENCY;
+                    item.Status = PortalGeniusItemState.Warning;
                 }
             
-                // ERROR is applied after BROKEN_DEPENDENCY so a broken service link wins when both
+                // ERROR is applied after Warning so a broken service link wins when both
                 // are present.
                 if (hasBrokenServiceUrls)
                 {

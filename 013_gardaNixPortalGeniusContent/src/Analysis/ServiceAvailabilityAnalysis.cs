@@ -57,12 +57,12 @@ namespace gardaNix.PortalGenius.Content.Analysis
         private async Task CheckItemsWithUrlRelationships()
         {
             var urlRelationships = _items
-                .Where(x => x.Relationships.Any(y => y.Type == PortalGeniusEntityRelationshipType.Layer));
+                .Where(x => x.Relationships.Any(y => y.Type == PortalGeniusEntityRelationshipType.Service));
 
             foreach (var item in urlRelationships)
             {
                 var urlRelationshipsForItem = item
-                    .Relationships.Where(x => x.Type == PortalGeniusEntityRelationshipType.Layer && x.ServiceLocation == ServiceLocation.External);
+                    .Relationships.Where(x => x.Type == PortalGeniusEntityRelationshipType.Service && x.ServiceLocation == ServiceLocation.External);
                 await SetServiceAvailabilityForRelationships(urlRelationshipsForItem);
             }
         }

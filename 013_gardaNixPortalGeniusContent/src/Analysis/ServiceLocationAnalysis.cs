@@ -28,12 +28,12 @@ namespace gardaNix.PortalGenius.Content.Analysis
         private void SetServiceLocationForRelationships(List<DatabaseItem> items)
         {
             var relationshipsForType = items
-                .Where(x => x.Relationships.Any(y => y.Type == PortalGeniusEntityRelationshipType.Layer));
+                .Where(x => x.Relationships.Any(y => y.Type == PortalGeniusEntityRelationshipType.Service));
 
             foreach (var relationshipForType in relationshipsForType)
             {
                 var urlRelationships = relationshipForType
-                    .Relationships.Where(x => x.Type == PortalGeniusEntityRelationshipType.Layer);
+                    .Relationships.Where(x => x.Type == PortalGeniusEntityRelationshipType.Service);
 
                 SetServiceLocationForRelationships(urlRelationships);
             }

@@ -45,7 +45,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                 {
                     FromEntityId =webMappingApplication.EntityId,
                     Url = webMappingApplicationModel.GeometryService,
-                    Type=PortalGeniusEntityRelationshipType.WebService,
+                    Type=PortalGeniusEntityRelationshipType.Url,
                     RelationshipType=PortalGeniusRelationshipType.Dependency,
                     Title="geometry service"
                 });
@@ -95,7 +95,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                 {
                     FromEntityId = webMappingApplication.EntityId,
                     Url = widget.ServiceUrl,
-                    Type = PortalGeniusEntityRelationshipType.Other,
+                    Type = PortalGeniusEntityRelationshipType.Widget,
                     RelationshipType= PortalGeniusRelationshipType.Dependency,
                     Title=widget.Name
                 });

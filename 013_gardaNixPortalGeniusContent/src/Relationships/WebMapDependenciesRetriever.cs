@@ -46,14 +46,14 @@ namespace gardaNix.PortalGenius.Content.Relationships
                 {
                     var relationship = CreateDefaultOperationalLayerEntityDependency(operationalLayer);
                     
-                    // An untyped layer that holds a feature collection yields one MapLayer link
+                    // An untyped layer that holds a feature collection yields one Embedded link
                     // per embedded layer. A fresh relationship is made after each Add so that each
                     // list entry is a separate object.
                     if (operationalLayer.Type == null && operationalLayer.FeatureCollection != null)
                     {
                         foreach (var featureCollectionLayer in operationalLayer.FeatureCollection.Layers)
                         {
-                            relationship.Type = PortalGeniusEntityRelationshipType.MapLayer;
+                            relationship.Type = PortalGeniusEntityRelationshipType.Embedded;
                             relationship.Title = featureCollectionLayer.LayerDefinition.Name;
 
                             dependencies.Add(relationship);
@@ -95,7 +95,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                             {
                                 Title = layer.Title,
                                 Url = operationalLayer.Url,
-                                Type = PortalGeniusEntityRelationshipType.WebService,
+                                Type = PortalGeniusEntityRelationshipType.Url,
                                 RelationshipType = PortalGeniusRelationshipType.Dependency,
                                 
                             };
@@ -109,7 +109,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                         {
                             Title = operationalLayer.Title,
                             Url = operationalLayer.Url,
-                            Type = PortalGeniusEntityRelationshipType.WebService,
+                            Type = PortalGeniusEntityRelationshipType.Url,
                             RelationshipType = PortalGeniusRelationshipType.Dependency,
                             
                         };

@@ -53,7 +53,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                     DatabaseEntityRelationship opLayerRelationship = CreateDefaultOperationalLayerEntityDependency(operationalLayer);
 
                     // An untyped layer that carries an inline feature collection yields one
-                    // OperationalLayer relationship per collection layer, titled by its layer
+                    // Embedded relationship per collection layer, titled by its layer
                     // definition name. If the collection has no layers, nothing is added for this
                     // operational layer.
                     if (operationalLayer.Type == null && operationalLayer.FeatureCollection != null)
@@ -61,7 +61,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                         /* FOUND FEATURE COLLECTIONS LAYER IN OPERATIONAL LAYERS */
                         foreach (FeatureCollectionLayer collectionLayer in operationalLayer.FeatureCollection.Layers)
                         {
-                            opLayerRelationship.Type = PortalGeniusEntityRelationshipType.OperationalLayer;
+                            opLayerRelationship.Type = PortalGeniusEntityRelationshipType.Embedded;
                             opLayerRelationship.Title = collectionLayer.LayerDefinition.Name;
                             entityDependencies.Add(opLayerRelationship);
                             // A fresh relationship is created for each collection layer, so every

@@ -67,7 +67,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
                 databaseItem.Relationships.Add(new DatabaseEntityRelationship
                 {
                     RelationshipType = relationshipIsTypeOfDependency ? PortalGeniusRelationshipType.Dependency : PortalGeniusRelationshipType.Composite,
-                    Type = PortalGeniusEntityRelationshipType.ItemToItem,
+                    Type = PortalGeniusEntityRelationshipType.ItemId,
                     FromEntityId = databaseItem.EntityId,
                     ToEntityId = relatedItemId
                 });
@@ -81,7 +81,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
 
         private IEnumerable<string> GetListOfDependencyIds(DatabaseEntity item)
         {
-            return item.Relationships.Where(x => x.Type == PortalGeniusEntityRelationshipType.ItemToItem).Select(x => x.ToEntityId);
+            return item.Relationships.Where(x => x.Type == PortalGeniusEntityRelationshipType.ItemId).Select(x => x.ToEntityId);
         }
     }
 }
