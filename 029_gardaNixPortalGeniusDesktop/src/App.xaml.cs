@@ -56,6 +56,14 @@ namespace gardaNix.PortalGenius.Desktop
                 (s, ex) => LogUnhandledException(ex.Exception, "Current.DispatcherUnhandledException");
             TaskScheduler.UnobservedTaskException +=
                 (s, ex) => LogUnhandledException(ex.Exception, "TaskScheduler.UnobservedTaskException");
+            RegisterServices();
+        }
+
+        /// <summary>
+        /// The database, the raw data store and the proxy settings in the container; the command-line verbs need them too.
+        /// </summary>
+        private static void RegisterServices()
+        {
             var database = new PortalGeniusLocalDatabase();
             // Applies pending Entity Framework migrations so the local database schema matches the
             // model before anything reads from it.
@@ -131,11 +139,13 @@ namespace gardaNix.PortalGenius.Desktop
                 // With a single argument only the ListProjectIds verb is accepted; Export needs
                 // more arguments and is parsed in the default case.
                 case 1:
+                    RegisterServices();
                     global::CommandLine.Parser.Default.ParseArguments<ListProjectIds>(System.Environment.GetCommandLineArgs())
                         .MapResult((ListProjectIds options) => options.Execute(), (Func<IEnumerable<Error>, int>)HandleParseError);
                     break;
                 default:
-                    global::CommandLine.Parser.Default.ParseArguments<ListProjectIds, CommandLine.Export>(System.Environment.GetCommandLineArgs())
+                    RegisterServices();
+                    global::CommandLine.Parser.Default.ParseArguments<ListProjectIds, CommandLine.Export>(System.Environment.GetCommandLineArgs().Skip(1))
                         .MapResult((ListProjectIds options) => options.Execute(), (CommandLine.Export options) => options.Execute(), HandleParseError);
                     break;
             }

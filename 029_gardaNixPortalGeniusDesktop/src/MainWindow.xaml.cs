@@ -31,8 +31,9 @@ namespace gardaNix.PortalGenius.Desktop
 
         public MainWindow()
         {
-            InitializeComponent();
+            // The view model registers for PortalGeniusUpdateAvailable before the hosted AppInformation checks for an update.
             DataContext = new MainWindowViewModel();
+            InitializeComponent();
             Messenger.Default.Register<PortalGeniusLicenseLoginStatusChanged>(this, LicenseLoginStatusChanged);
             Messenger.Default.Register<NewProjectCreatedMessage>(this, NewProjectCreated);
             mainmenu.BackStage.Loaded += BackStageLoaded;
