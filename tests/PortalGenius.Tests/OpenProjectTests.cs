@@ -42,7 +42,7 @@ public class OpenProjectTests
         return (projects, project);
     }
 
-    /// <summary>An Enterprise project signed in with a password: the access token comes from generateToken.</summary>
+    /// <summary>An Enterprise project signed in with a password: generateToken gives the access token, as TokenBasedLoginHandler gets it.</summary>
     private static (LocalDatabaseProjectService, DatabaseProject) EnterpriseProject(LocalStore store)
     {
         var (projects, project) = NewProject(store, Enterprise());
