@@ -75,12 +75,7 @@ namespace MvvmDialogs
                 InitialDirectory = settings.InitialDirectory ?? string.Empty,
                 FileName = settings.FileName ?? string.Empty
             };
-            var result = dialog.ShowDialog(FindOwnerWindow(ownerViewModel));
-            if (result == true)
-            {
-                settings.FileName = dialog.FileName;
-            }
-            return result;
+            return ShowFileDialog(dialog, ownerViewModel, fileName => settings.FileName = fileName);
         }
 
         public bool? ShowSaveFileDialog(INotifyPropertyChanged ownerViewModel, SaveFileDialogSettings settings)
@@ -92,10 +87,16 @@ namespace MvvmDialogs
                 InitialDirectory = settings.InitialDirectory ?? string.Empty,
                 FileName = settings.FileName ?? string.Empty
             };
+            return ShowFileDialog(dialog, ownerViewModel, fileName => settings.FileName = fileName);
+        }
+
+        /// <summary>Shows the framework file dialog over the owner's window and hands on the chosen file when it returns true.</summary>
+        private bool? ShowFileDialog(Microsoft.Win32.FileDialog dialog, INotifyPropertyChanged ownerViewModel, Action<string> setFileName)
+        {
             var result = dialog.ShowDialog(FindOwnerWindow(ownerViewModel));
             if (result == true)
             {
-                settings.FileName = dialog.FileName;
+                setFileName(dialog.FileName);
             }
             return result;
         }

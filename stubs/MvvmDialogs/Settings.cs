@@ -41,7 +41,5 @@ namespace MvvmDialogs.FrameworkDialogs.FolderBrowser
     /// <summary>The desktop imports this namespace (029 FillGridsDialog.cs) but uses nothing from it beyond its existence.</summary>
     public class FolderBrowserDialogSettings
     {
-        public string Description { get; set; }
-        public string SelectedPath { get; set; }
     }
 }
