@@ -181,7 +181,6 @@ namespace gardaNix.PortalGenius.Domain
         OperationalLayerWms,
         Test,
         WebTool,
-        Service,
         GeoServiceLayer,
         ImageServiceLayer,
         Map,

@@ -47,7 +47,12 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Legend
         }
 
         private static void OnSelectedIconsSet(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-            (((IconLegend)d).DataContext as IconLegendViewModel).SelectedIconsSet = (LegendIconSet)e.NewValue;
+            var legend = (IconLegend)d;
+            (legend.DataContext as IconLegendViewModel).SelectedIconsSet = (LegendIconSet)e.NewValue;
+            foreach (var icons in new[] { legend.ItemsIcons, legend.UsersIcons, legend.GroupsIcons, legend.ServiceInformationIcons })
+            {
+                icons.Visibility = e.NewValue.ToString().Equals(icons.Tag) ? Visibility.Visible : Visibility.Collapsed;
+            }
         }
     }
 }

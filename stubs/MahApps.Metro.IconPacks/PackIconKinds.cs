@@ -68,6 +68,7 @@ namespace MahApps.Metro.IconPacks
     {
         None,
         LinkAlt,
+        LayerGroupSlash,
         LinkBroken,
         Plus,
         PostStamp

@@ -24,11 +24,13 @@ namespace MvvmCross.Commands
 
         public event EventHandler CanExecuteChanged;
 
-        public bool CanExecute(object parameter) => _canExecute == null || _canExecute(Cast(parameter));
+        public virtual bool CanExecute(object parameter) => _canExecute == null || _canExecute(Cast(parameter));
 
         public void Execute(object parameter) => ExecuteAsync(parameter);
 
-        public Task ExecuteAsync(object parameter = null) => CanExecute(parameter) ? _execute(Cast(parameter)) : Task.CompletedTask;
+        public virtual Task ExecuteAsync(object parameter = null) => CanExecute(parameter) ? Run(parameter) : Task.CompletedTask;
+
+        protected Task Run(object parameter) => _execute(Cast(parameter));
 
         public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 
@@ -41,9 +43,33 @@ namespace MvvmCross.Commands
             : base(_ => execute(), canExecute == null ? null : _ => canExecute()) { }
     }
 
+    /// <summary>Like MvvmCross's, it cannot run again while its task runs.</summary>
     public class MvxAsyncCommand : MvxCommand<object>
     {
+        private bool _isRunning;
+
         public MvxAsyncCommand(Func<Task> execute, Func<bool> canExecute = null)
             : base(_ => execute(), canExecute == null ? null : _ => canExecute()) { }
+
+        public override bool CanExecute(object parameter) => !_isRunning && base.CanExecute(parameter);
+
+        public override async Task ExecuteAsync(object parameter = null)
+        {
+            if (!CanExecute(parameter))
+            {
+                return;
+            }
+            _isRunning = true;
+            RaiseCanExecuteChanged();
+            try
+            {
+                await Run(parameter);
+            }
+            finally
+            {
+                _isRunning = false;
+                RaiseCanExecuteChanged();
+            }
+        }
     }
 }

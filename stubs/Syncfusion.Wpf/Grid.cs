@@ -22,7 +22,7 @@ namespace Syncfusion.Data
         public object Data { get; }
     }
 
-    /// <summary>A column filter condition: the value a row's column must equal.</summary>
+    /// <summary>A column filter condition: the value a row's column must show.</summary>
     public class FilterPredicate
     {
         public object FilterValue { get; set; }
@@ -228,6 +228,8 @@ namespace Syncfusion.UI.Xaml.Grid
 
         public SfDataGrid()
         {
+            // Like the real grid, it shows only the bound records: no new-row placeholder.
+            CanUserAddRows = false;
             Columns.CollectionChanged += (_, _) =>
             {
                 if (_syncingColumns)
@@ -291,12 +293,20 @@ namespace Syncfusion.UI.Xaml.Grid
         private bool PassesColumnFilters(object item)
         {
             return Columns.Where(x => x.FilterPredicates.Any())
-                          .All(column => column.FilterPredicates.Any(p => Equals(GetValue(item, column.MappingName), p.FilterValue)));
+                          .All(column => column.FilterPredicates.Any(p => Shown(GetValue(item, column.MappingName)) == Shown(p.FilterValue)));
         }
 
-        private static object GetValue(object item, string propertyName)
+        /// <summary>The value a column shows, compared as the text it shows (an int 0 matches a long 0).</summary>
+        private static string Shown(object value) => value?.ToString() ?? string.Empty;
+
+        /// <summary>Follows a dotted member path, such as Owner.Username or Layers.Count.</summary>
+        private static object GetValue(object item, string path)
         {
-            return item?.GetType().GetProperty(propertyName)?.GetValue(item);
+            foreach (var name in path.Split('.'))
+            {
+                item = item?.GetType().GetProperty(name)?.GetValue(item);
+            }
+            return item;
         }
 
         private void HeaderRightClicked(object sender, System.Windows.Input.MouseButtonEventArgs e)
@@ -311,7 +321,7 @@ namespace Syncfusion.UI.Xaml.Grid
             var elements = ItemsSource.Cast<object>()
                                       .Select(x => GetValue(x, column.MappingName))
                                       .Distinct()
-                                      .Select(x => new FilterElement { ActualValue = x, DisplayText = x?.ToString() ?? string.Empty })
+                                      .Select(x => new FilterElement { ActualValue = x, DisplayText = Shown(x) })
                                       .ToList();
             FilterItemsPopulated?.Invoke(this, new GridFilterItemsPopulatedEventArgs(column, elements));
 

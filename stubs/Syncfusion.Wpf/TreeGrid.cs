@@ -87,6 +87,7 @@ namespace Syncfusion.UI.Xaml.TreeGrid
 
         public SfTreeGrid()
         {
+            CanUserAddRows = false;
             LoadingRow += (_, e) =>
             {
                 var args = new TreeGridQueryCoveredRangeEventArgs(new RowColumnIndex(e.Row.GetIndex() + 1, 0));

@@ -157,8 +157,10 @@ namespace Syncfusion.Windows.Tools.Controls
     }
 
     /// <summary>
-    /// The docking manager: its children are shown as tabs; activating one raises IsActiveWindowChanged for the child
-    /// that lost and the child that gained the active state.
+    /// The docking manager: its children are shown as tabs, each titled with its attached Header (else its Name);
+    /// activating one raises IsActiveWindowChanged for the child that lost and the child that gained the active state.
+    /// Like the real manager laying out its windows, once loaded it raises an activation for each child behind the
+    /// first, which stays shown.
     /// </summary>
     [ContentProperty(nameof(Children))]
     public class DockingManager : TabControl
@@ -168,9 +170,17 @@ namespace Syncfusion.Windows.Tools.Controls
         public DockingManager()
         {
             Children.CollectionChanged += ChildrenChanged;
+            Loaded += (_, _) =>
+            {
+                if (!_laidOut)
+                {
+                    _laidOut = true;
+                    Children.Skip(1).ToList().ForEach(child => RaiseActiveChanged(child, false, true));
+                }
+            };
             SelectionChanged += (_, e) =>
             {
-                if (e.OriginalSource != this)
+                if (e.OriginalSource != this || !_laidOut)
                 {
                     return;
                 }
@@ -184,6 +194,15 @@ namespace Syncfusion.Windows.Tools.Controls
                 }
             };
         }
+
+        private bool _laidOut;
+
+        public static readonly DependencyProperty HeaderProperty = DependencyProperty.RegisterAttached(
+            "Header", typeof(object), typeof(DockingManager), new PropertyMetadata(null));
+
+        public static object GetHeader(DependencyObject element) => element.GetValue(HeaderProperty);
+
+        public static void SetHeader(DependencyObject element, object value) => element.SetValue(HeaderProperty, value);
 
         public ObservableCollection<FrameworkElement> Children { get; } = new();
 
@@ -208,7 +227,9 @@ namespace Syncfusion.Windows.Tools.Controls
             {
                 foreach (FrameworkElement child in e.NewItems)
                 {
-                    Items.Add(new TabItem { Header = child.Name, Content = child });
+                    var tab = new TabItem { Content = child };
+                    tab.SetBinding(HeaderedContentControl.HeaderProperty, new System.Windows.Data.Binding { Source = child, Path = new PropertyPath(HeaderProperty), TargetNullValue = child.Name });
+                    Items.Add(tab);
                 }
             }
         }

@@ -171,7 +171,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.ServiceInformation.ViewModels
             }
 
             _items
-                .Where(x => (x.Type == PortalGeniusItemType.Service || x.Type == PortalGeniusItemType.GeocodingService) &&
+                .Where(x => (PortalGeniusItem.ArcGISServiceTypes.Contains(x.Type) || x.Type == PortalGeniusItemType.GeocodingService) &&
                             !x.IsExternalItem)
                 .ForEach(x => Services.Add(x));
 
