@@ -83,6 +83,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels
             var jsonViewerModel = new JsonViewerViewModel(_dialogService)
             {
                 Project = Project,
+                AccessToken = GetToken(),
                 PortalGeniusEntity = Entity as PortalGeniusEntity,
             };
             _dialogService.ShowCustomDialog<JsonViewerDialog>(this, jsonViewerModel);

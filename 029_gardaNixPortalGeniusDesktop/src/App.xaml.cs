@@ -1,4 +1,6 @@
 using log4net;
+using log4net.Config;
+using System.IO;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -94,6 +96,8 @@ namespace gardaNix.PortalGenius.Desktop
         [STAThread]
         public static void Main()
         {
+            // The window and the command-line verbs log through log4net.config next to the program.
+            XmlConfigurator.Configure(new FileInfo(Path.Combine(Extensions.DirectoryOfAssembly(Assembly.GetExecutingAssembly()), "log4net.config")));
             // Parse errors still return 0, so a failed parse is not reported as a failing exit
             // code.
             static int HandleParseError(IEnumerable<Error> errors)

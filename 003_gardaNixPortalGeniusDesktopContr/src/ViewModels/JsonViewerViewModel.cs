@@ -43,6 +43,11 @@ namespace gardaNix.PortalGenius.Desktop.Controls.JsonViewer.ViewModels
         private string _json;
         private string _windowTitle;
         private string _metadata;
+        /// <summary>
+        /// Loaded entities point at each other (an item's owner lists the item), so each object is written once and
+        /// met again as a reference: the loops are left out.
+        /// </summary>
+        private static readonly JsonSerializerSettings _entitySerializerSettings = new JsonSerializerSettings { PreserveReferencesHandling = PreserveReferencesHandling.Objects };
 
         #endregion
 
@@ -110,7 +115,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.JsonViewer.ViewModels
             if (ItemdataCommandIsChecked)
                 return _entity.Data;
             // With no flag set the file is written empty.
-            return PAJsonCommandIsChecked ? JsonConvert.SerializeObject(_entity) : string.Empty;
+            return PAJsonCommandIsChecked ? JsonConvert.SerializeObject(_entity, _entitySerializerSettings) : string.Empty;
         }
 
         private string GetFileName()
@@ -132,7 +137,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.JsonViewer.ViewModels
             ItemdataCommandIsChecked = false;
             PAJsonCommandIsChecked = true;
 
-            Json = JsonConvert.SerializeObject(_entity);
+            Json = JsonConvert.SerializeObject(_entity, _entitySerializerSettings);
         }
 
         private bool CanExecuteItemdataCommand()
@@ -255,7 +260,8 @@ namespace gardaNix.PortalGenius.Desktop.Controls.JsonViewer.ViewModels
             {
                 PortalType = Project.PortalType,
                 PortalUri = new Uri($"{Project.PortalUri}/sharing/rest"),
-                RefreshToken = Project.RefreshToken
+                RefreshToken = Project.RefreshToken,
+                AccessToken = AccessToken
             },
                 new ArcGISDataRetrieverSettings { }
             );
@@ -282,6 +288,11 @@ namespace gardaNix.PortalGenius.Desktop.Controls.JsonViewer.ViewModels
         }
 
         public PortalGeniusProject Project { get; set; }
+
+        /// <summary>
+        /// The token the portal is read with; like Project, it has to be assigned before PortalGeniusEntity.
+        /// </summary>
+        public string AccessToken { get; set; }
 
         #endregion
 

@@ -9,6 +9,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Authentication.Services;
 
 /// <summary>
 /// Logs in through the ArcGIS Runtime's OAuth sign-in; the credential it gives holds the access and refresh tokens.
+/// An anonymous login signs in to nothing.
 /// </summary>
 public class OAuthBasedLoginHandler : LoginHandler
 {
@@ -24,7 +25,12 @@ public class OAuthBasedLoginHandler : LoginHandler
     protected override async Task<ArcGISPortalLoginResult> ExecuteLoginAsync()
     {
         var result = new ArcGISPortalLoginResult { AuthenticationMethod = AuthenticationMethod.OAuth2, IsAnonymousLogin = _information.LoginAnonymous };
-        if (await CreateCredentials(new CredentialRequestInfo { ServiceUri = _portalUrl }) is OAuthTokenCredential credential)
+        if (_information.LoginAnonymous)
+        {
+            // An anonymous login asks for no credential and holds no tokens.
+            result.SuccessfullLogin = true;
+        }
+        else if (await CreateCredentials(new CredentialRequestInfo { ServiceUri = _portalUrl }) is OAuthTokenCredential credential)
         {
             result.Username = credential.UserName;
             result.AccessToken = credential.Token;
