@@ -75,9 +75,9 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Menu.Analyzer.ViewModels
             {
                 var loginResult = await GetLoginResult(project);
 
-                // The login must be for the same user name as the project, so the data is not
-                // refreshed under a different account.
-                var userIsEqual = project.UserName.Equals(loginResult.Username);
+                // The login must be for the same user name as the project (both null for an
+                // anonymous project), so the data is not refreshed under a different account.
+                var userIsEqual = Equals(project.UserName, loginResult.Username);
                 if (loginResult.SuccessfullLogin && userIsEqual)
                 {
                     // Online portals keep a refresh token with the time it was issued; Enterprise
