@@ -44,9 +44,8 @@ public abstract class ArcGISEnterprise
     {
         try
         {
-            // Pages are added from a single loop, so the bag is not needed for concurrency; its
-            // ToList order is not guaranteed to match page order.
-            var result = new ConcurrentBag<T>();
+            // Pages are added from a single loop, in page order.
+            var result = new List<T>();
 
             var page = new T();
 
@@ -146,10 +145,10 @@ public abstract class ArcGISEnterprise
     protected T GetDataFromPortal<T>(Uri uri, TokenMode tokenMode = TokenMode.PortalToken,
         bool useStronglyTypeJsonConversion = false, IPortalGeniusRestClient webClient = null)
     {
-        // A client built here is rooted at scheme and host only, so the port is dropped and the
-        // full path and query go into the request instead.
+        // A client built here is rooted at scheme, host and port only, and the full path and
+        // query go into the request instead.
         var genericRestApi = webClient ??
-                             new PortalGeniusRestClient(new Uri(uri.Scheme + "://" + uri.Host));
+                             new PortalGeniusRestClient(new Uri(uri.GetLeftPart(UriPartial.Authority)));
 
         var request = new RestRequest(uri.PathAndQuery);
 

@@ -90,6 +90,8 @@ namespace gardaNix.PortalGenius.ArcGIS
 
         private void GetPortalInformation()
         {
+            // A failed read leaves no portal information from an earlier call behind.
+            _portalInformation = null;
             var portalInformation = GetDataFromPortal<PortalInformation>("portals/self");
             if (portalInformation == null)
             {

@@ -16,9 +16,10 @@ namespace gardaNix.PortalGenius.ArcGIS.Authentication
 		private readonly TokenGenerator _tokenGenerator;
 		private readonly string _refreshToken;
 		private string _accessToken;
-		private string _serverAccesToken;
+		private readonly Dictionary<string, string> _serverAccesTokens = new Dictionary<string, string>();
+		private readonly Dictionary<string, DateTime> _serverTokenGeneratedDateTimes = new Dictionary<string, DateTime>();
 		private static readonly Dictionary<string, string> _accessTokens = new Dictionary<string, string>();
-		private readonly object _tokenUpdateLock = new object();
+		private static readonly object _tokenUpdateLock = new object();
 
 		public TokenInformation(string refreshToken, string accessToken, Uri portalUrl)
 		{
@@ -44,8 +45,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Authentication
 			{
 				return _accessToken;
 			}
-			// The lock is per instance, so two instances for one host can still refresh at the
-			// same time.
+			// The lock is shared by all instances, as the dictionaries it guards are.
 			lock (_tokenUpdateLock)
 			{
 				_accessToken = _tokenGenerator.RefreshOAuth2AccessToken(_refreshToken);
@@ -88,16 +88,19 @@ namespace gardaNix.PortalGenius.ArcGIS.Authentication
 		public string GetServerToken(Uri serviceUri)
 		{
 			var currentToken = GetToken();
-			// The server token is regenerated when the portal token has expired or none exists
-			// yet. It is not keyed by serviceUri.
-			if (!GetTokenIsNotExpired() || _serverAccesToken == null)
+			// A server token is kept per server (scheme, host and port) and is regenerated when the
+			// portal token has expired, none exists yet or its 60 minutes have passed.
+			var server = serviceUri.GetLeftPart(UriPartial.Authority);
+			lock (_tokenUpdateLock)
 			{
-				lock (_tokenUpdateLock)
+				if (!GetTokenIsNotExpired() || _serverAccesTokens.GetValueOrDefault(server) == null
+					|| (DateTime.Now - _serverTokenGeneratedDateTimes[server]).TotalMinutes >= 60d)
 				{
-					_serverAccesToken = _tokenGenerator.CreateServerAccessToken(serviceUri, currentToken);
+					_serverAccesTokens[server] = _tokenGenerator.CreateServerAccessToken(serviceUri, currentToken);
+					_serverTokenGeneratedDateTimes[server] = DateTime.Now;
 				}
+				return _serverAccesTokens[server];
 			}
-			return _serverAccesToken;
 		}
 	}
 }
