@@ -110,17 +110,17 @@ namespace gardaNix.PortalGenius.ArcGIS
     {
       var writer = new ArcGISDataWriter(Mvx.IoCProvider.Resolve<DataServices.IPortalDataService>(), retrieverSettings.ProjectId);
 
+      var dataImprover = new ArcGISDataImprover(content);
+      dataImprover.ImproveDataQualityOfArcGISEntities();
+
       if (retrieverSettings.FirstTimeLoad)
       {
         // Existing project rows are deleted before adding, so a reload does not duplicate
-        // entities. The writes happen before the cleanup pass, so the stored data is the uncleaned
+        // entities. The writes happen after the cleanup pass, so the stored data is the cleaned
         // content.
         writer.DeleteData(retrieverSettings.ProjectId);
         writer.AddData(content);
       }
-
-      var dataImprover = new ArcGISDataImprover(content);
-      dataImprover.ImproveDataQualityOfArcGISEntities();
 
       // Marks the content as fresh so that the relationship conversion runs.
       content.DataIsModified = true;

@@ -50,11 +50,15 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
 
         private void SetRoleForUsers()
         {
+            if (_arcGISData.Users == null)
+            {
+                return;
+            }
             foreach (var originalUser in _arcGISData.Users)
             {
                 string convertedRole;
                 // Without a role id the built-in role type decides the name; with one, the name
-                // comes from the portal's custom roles, falling back to "unknown" when it cannot
+                // comes from the portal's custom roles, falling back to "Unknown" when it cannot
                 // be resolved.
                 if (string.IsNullOrEmpty(originalUser.RoleId))
                 {
@@ -66,13 +70,12 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
                     {
                         var role = _arcGISData.PortalInformation.Roles.FirstOrDefault(x =>
                             x.Id.Equals(originalUser.RoleId));
-                        // Lowercase "unknown" here differs from "Unknown" returned by ConvertRole,
-                        // so both spellings can reach the database.
-                        convertedRole = role != null ? role.Name : "unknown";
+                        // "Unknown" is spelled as ConvertRole returns it.
+                        convertedRole = role != null ? role.Name : "Unknown";
                     }
                     else
                     {
-                        convertedRole = "unknown";
+                        convertedRole = "Unknown";
                     }
                 }
                 // External users have no entry in the source user list, so they keep no role.
@@ -101,7 +104,9 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
             {
                 return;
             }
-            var list = _arcGISData.Groups.SelectMany(x => x.Content).ToList();
+            // Items reached through several groups appear once per group in the flattened content,
+            // so each item is kept once.
+            var list = _arcGISData.Groups.SelectMany(x => x.Content).DistinctBy(x => x.Id).ToList();
             using (var enumerator = _portalGeniusData.Users.Where(x => x.IsExternalUser).GetEnumerator())
             {
                 while (enumerator.MoveNext())
@@ -111,8 +116,6 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
                     // portal users is already in the item list from the main conversion.
                     var collection = list.Where(x => x.Owner.Equals(externalUser.Username));
                     var externalItems = ConvertItems(collection.ToList());
-                    // Items reached through several groups appear once per group in the flattened
-                    // content, so the same item can be added more than once.
                     externalItems.ForEach(x => x.IsExternalItem = true);
                     _portalGeniusData.Items.AddRange(externalItems);
                 }
@@ -230,8 +233,10 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
 
         private void AssignUsersToGroups()
         {
-            // Unlike the other steps, this one does not check for a null group list and would
-            // throw on it.
+            if (_arcGISData.Groups == null)
+            {
+                return;
+            }
             using var enumerator = _arcGISData.Groups.GetEnumerator();
             while (enumerator.MoveNext())
             {

@@ -179,7 +179,8 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
                 return result;
             }
 
-            foreach (var table in tables)
+            // Null tables are skipped here, and the caller has already logged a warning for them.
+            foreach (var table in tables.Where(x => x != null))
             {
                 _log.Debug(
                     $"table information: {table}");

@@ -84,11 +84,11 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
 		/// <summary>
 		/// True only when the item has every expected keyword; for example, 2 of 2 matches is true
 		/// and 1 of 2 is false. Duplicate item keywords count once because Intersect yields
-		/// distinct values.
+		/// distinct values. An item without keywords matches none.
 		/// </summary>
 		private bool CheckKeywords(List<string> keywordsExpected, IEnumerable<string> keyWordsOfItem)
 		{
-			return keyWordsOfItem.Intersect(keywordsExpected).Count() == keywordsExpected.Count;
+			return keyWordsOfItem != null && keyWordsOfItem.Intersect(keywordsExpected).Count() == keywordsExpected.Count;
 		}
 
 		public PortalGeniusItemType DetermineTypeOfImageService(ArcGISItem arcGisEntity)
