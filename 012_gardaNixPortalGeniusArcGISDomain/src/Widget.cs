@@ -14,7 +14,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Domain
 
         /// <summary>
         /// The Uri with its last "/segment" cut off. Example: "a/b/c" gives "a/b". A Uri with no
-        /// "/" makes LastIndexOf return -1, and Substring then throws.
+        /// "/" is returned as it is.
         /// </summary>
         public string ServiceUrl
         {
@@ -25,7 +25,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Domain
 
                 int index = Uri.LastIndexOf("/");
 
-                return Uri.Substring(0, index);
+                return index < 0 ? Uri : Uri.Substring(0, index);
             }
         }
     }

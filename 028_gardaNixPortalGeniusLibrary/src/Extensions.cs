@@ -9,15 +9,15 @@ namespace gardaNix.PortalGenius.Library
 
 
         /// <summary>
-        /// Each kind allows a different extra character set on top of letters or alphanumerics;
-        /// token URLs accept letters only plus '-', '_' and '.', so digits fail.
+        /// Each kind allows a different extra character set on top of alphanumerics; URLs accept
+        /// '-', '_', '.', '/' and ':'.
         /// </summary>
         public static bool IsValid(this string url, UrlType typeofUrl)
         {
             switch (typeofUrl)
             {
                 case UrlType.TokenUrl:
-                    return url.IsAlpha('-', '_', '.');
+                    return url.IsAlphaNumeric('-', '_', '.', '/', ':');
                 case UrlType.ArcGISServerUrl:
                     return url.IsAlphaNumeric('-', '_', '.', '/', ':');
                 case UrlType.PortalName:

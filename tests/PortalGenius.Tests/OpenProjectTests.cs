@@ -1,10 +1,15 @@
 using gardaNix.PortalGenius.ArcGIS;
 using gardaNix.PortalGenius.ArcGIS.Authentication;
+using gardaNix.PortalGenius.ArcGIS.Conversion;
+using gardaNix.PortalGenius.ArcGIS.Domain;
+using gardaNix.PortalGenius.ArcGIS.Domain.Extensions;
 using gardaNix.PortalGenius.Content;
 using gardaNix.PortalGenius.Database.Domain;
 using gardaNix.PortalGenius.DataServices;
 using gardaNix.PortalGenius.Domain;
 using gardaNix.PortalGenius.Domain.ArcGIS;
+using gardaNix.PortalGenius.Library;
+using gardaNix.PortalGenius.Library.Enumerations;
 using gardaNix.PortalGenius.Library.Services;
 using gardaNix.PortalGenius.Project;
 using PortalGenius.StandIns;
@@ -158,5 +163,41 @@ public class OpenProjectTests
         Assert.False(success);
         Assert.Null(result);
         Assert.Equal(DatabaseProject.DefaultLoginDate, projects.LoadProject(project.Id).LastLogin);
+    }
+
+    private static ArcGISItem Item(string json) => Newtonsoft.Json.JsonConvert.DeserializeObject<ArcGISItem>(json);
+
+    [Fact]
+    public async Task Content_without_users_groups_keywords_or_a_table_converts_and_an_external_item_in_two_groups_is_kept_once()
+    {
+        var unknown = Item("""{ "id": "c1", "owner": "admin", "type": "Brand New Type" }""");
+        var service = Item("""{ "id": "c2", "owner": "admin", "type": "Feature Service" }""");
+        service.Tables.Add(null);
+        var converted = await new ArcGISDataToDatabasePortalGeniusEntitiesConverter(new ArcGISPortalContent { Items = [unknown, service], DataIsModified = true }).ConvertArcGisContentToDatabaseContent();
+        Assert.Equal((PortalGeniusItemType.Unknown, 0), (converted.Items[0].Type, converted.Items[1].Tables.Count));
+
+        var shared = Item("""{ "id": "c3", "owner": "partner", "type": "Web Map" }""");
+        var member = new ArcGISGroupMember { Username = "partner", MemberType = ArcGISGroupMemberType.Member };
+        var groups = new[] { "g1", "g2" }.Select(x => new ArcGISGroup { Id = x, Owner = "partner", Content = [shared], Members = [member] }).ToList();
+        converted = await new ArcGISDataToDatabasePortalGeniusEntitiesConverter(new ArcGISPortalContent { Items = [], Users = [], Groups = groups, DataIsModified = true }).ConvertArcGisContentToDatabaseContent();
+        Assert.Equal(new[] { "c3" }, converted.Items.Select(x => x.EntityId));
+    }
+
+    [Fact]
+    public void Server_tokens_are_kept_per_server()
+    {
+        var token = new TokenInformation("rt-testorg-admin", null, new Uri("https://testorg.maps.arcgis.com/sharing/rest"));
+        var first = token.GetServerToken(new Uri("https://localhost/server/rest/services/Hosted/Parks/FeatureServer"));
+
+        Assert.NotNull(first);
+        Assert.Equal(first, token.GetServerToken(new Uri("https://localhost/server/rest/services/Hosted/Parks/FeatureServer/1")));
+        Assert.NotEqual(first, token.GetServerToken(new Uri("https://testorg.maps.arcgis.com/arcgis/rest/services/Trees/FeatureServer")));
+    }
+
+    [Fact]
+    public void A_single_layer_url_gives_its_service_and_a_token_url_is_valid()
+    {
+        Assert.Equal("https://localhost/server/rest/services/0Roads/MapServer", new Uri("https://localhost/server/rest/services/0Roads/MapServer/0").GetServiceUrlOfSingleLayer().ToString());
+        Assert.True("https://localhost/portal/sharing/rest/generateToken".IsValid(UrlType.TokenUrl));
     }
 }

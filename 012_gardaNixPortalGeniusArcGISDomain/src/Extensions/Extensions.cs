@@ -30,11 +30,11 @@ namespace gardaNix.PortalGenius.ArcGIS.Domain.Extensions
             if (serviceUri == null)
                 return null;
 
-            // Every occurrence of "/" + last segment is removed, not only the one at the end.
+            // Only the "/" + last segment at the end of the path is removed.
             // Example: ".../MapServer/0" gives ".../MapServer".
             string lastSegment = serviceUri.Segments.Last();
 
-            return new Uri(serviceUri.AbsoluteUri.Replace("/" + lastSegment, string.Empty));
+            return new Uri(serviceUri.AbsoluteUri.Remove(serviceUri.GetLeftPart(UriPartial.Path).Length - lastSegment.Length - 1, lastSegment.Length + 1));
         }
     }
 }
