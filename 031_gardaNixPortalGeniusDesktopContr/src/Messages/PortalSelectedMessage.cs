@@ -5,8 +5,8 @@ using gardaNix.PortalGenius.Database.Domain;
 namespace gardaNix.PortalGenius.Desktop.Controls.Portal.Messages;
 
 /// <summary>
-/// Sent by the portal selector on each change; Registration is always filled in even when Valid is
-/// false.
+/// Sent by the portal selector on each change; Registration is filled in whenever the URL is, even
+/// when Valid is false, and is null for an empty URL.
 /// </summary>
 [ExcludeFromCodeCoverage]
 class PortalSelectedMessage

@@ -38,8 +38,8 @@ class PortalSelectorViewModel: MvxViewModel
         var types = new List<string> { PortalSelectorViewModel.ArcGISOnlinePortalType, "ArcGIS Enterprise" };
         PortalTypes = new ObservableCollection<string>(types);
         this.SelectedPortalType = types[0];
-        // Setting this calls SendInformation, which returns at once because PortalUrl is still
-        // empty.
+        // Setting this calls SendInformation, which sends only an invalid message because
+        // PortalUrl is still empty.
         this.PortalWebAdaptor = DefaultPortalWebAdaptorName;
     }
 
@@ -94,8 +94,8 @@ class PortalSelectorViewModel: MvxViewModel
     }
 
     /// <summary>
-    /// Sends nothing while the URL is empty, so the dialog keeps the previous message's state;
-    /// exceptions are logged, not thrown.
+    /// While the URL is empty only an invalid message without a registration is sent, with no
+    /// error text, so the dialog drops an earlier portal; exceptions are logged, not thrown.
     /// </summary>
     private void SendInformation()
     {
@@ -104,6 +104,7 @@ class PortalSelectorViewModel: MvxViewModel
             Error = string.Empty;
             if (string.IsNullOrEmpty(this.PortalUrl))
             {
+                Messenger.Default.Send(new PortalSelectedMessage { Valid = false });
                 return;
             }
 
