@@ -51,8 +51,8 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Grids.ViewModels
                 if (value != null)
                 {
                     // Maps the light row back to the full item with the same Id, or null if none
-                    // matches.
-                    SelectedRecord = Records.FirstOrDefault(x => x.Id.Equals(value.Id, StringComparison.Ordinal));
+                    // matches or the full list is not loaded yet.
+                    SelectedRecord = Records?.FirstOrDefault(x => x.Id.Equals(value.Id, StringComparison.Ordinal));
                 }
             }
         }
