@@ -151,7 +151,8 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
 
         /// <summary>
         /// Same trigger pattern as DeleteProject. The task returned by OpenPortalGeniusProject is
-        /// not awaited, so the setter returns before the load finishes.
+        /// not awaited, so the setter returns before the load finishes; a failed load is logged on
+        /// the UI thread and ends the loading state.
         /// </summary>
         public bool OpenProject
         {
@@ -160,7 +161,11 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
             {
                 if (value)
                 {
-                    OpenPortalGeniusProject();
+                    OpenPortalGeniusProject().ContinueWith(task =>
+                    {
+                        _log.Error(task.Exception);
+                        ProjectIsLoading = false;
+                    }, System.Threading.CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
                 }
             }
         }
