@@ -203,6 +203,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Grids
             // Assumes ForEach over the key collection tolerates removal during iteration; DataGrid
             // must be set before this runs.
             _filters.Keys.ForEach(x => _filters.Remove(x));
+            _advancedFilters.Clear();
             DataGrid.ClearFilters();
             ClearAdvancedFilter();
             SetCount();
