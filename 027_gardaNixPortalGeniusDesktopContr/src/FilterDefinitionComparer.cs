@@ -33,11 +33,12 @@ namespace gardaNix.PortalGenius.Desktop.Controls.AdvancedFilters
 
         public bool Equals(FilterDefinition x, FilterDefinition y)
         {
-            // ColumnFilter and any other mode treat every pair as equal; only AdvancedFilter
-            // compares FilterType, ignoring Column and Value.
+            // ColumnFilter compares Column and Value, AdvancedFilter only FilterType (the fields
+            // each kind sets, so equal pairs also hash alike); any other mode treats every pair as
+            // equal.
             return _compareMode switch
             {
-                FilterDefinitionComparerMode.ColumnFilter => true,
+                FilterDefinitionComparerMode.ColumnFilter => x.Column == y.Column && object.Equals(x.Value, y.Value),
                 FilterDefinitionComparerMode.AdvancedFilter => x.FilterType == y.FilterType,
 				_ => true
             };
