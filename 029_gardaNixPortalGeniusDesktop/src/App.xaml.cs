@@ -144,7 +144,7 @@ namespace gardaNix.PortalGenius.Desktop
                 // more arguments and is parsed in the default case.
                 case 1:
                     RegisterServices();
-                    global::CommandLine.Parser.Default.ParseArguments<ListProjectIds>(System.Environment.GetCommandLineArgs())
+                    global::CommandLine.Parser.Default.ParseArguments<ListProjectIds>(System.Environment.GetCommandLineArgs().Skip(1))
                         .MapResult((ListProjectIds options) => options.Execute(), (Func<IEnumerable<Error>, int>)HandleParseError);
                     break;
                 default:
