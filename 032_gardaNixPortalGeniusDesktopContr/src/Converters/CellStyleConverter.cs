@@ -75,7 +75,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DataStoreInformation.Converters
 
                 if (property.Equals("FontWeight"))
                 {
-                    if (item.TreeItemType == TreeItemType.Table)
+                    if (item.TreeItemType == TreeItemType.DataStore)
                     {
                         return FontWeights.Bold;
                     }
