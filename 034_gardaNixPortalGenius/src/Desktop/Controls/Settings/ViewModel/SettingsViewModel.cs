@@ -177,8 +177,9 @@ internal class SettingsViewModel : MvxViewModel
 			ErrorMessage = $"invalid address";
 			return;
 		}
-		// Only the https scheme is rejected here; any other absolute scheme passes this check.
-		if (website.Scheme.Equals("https"))
+		// A written scheme must be http; an address written without "://" is given http when the
+		// proxy address is built.
+		if (Address.Contains("://") && !website.Scheme.Equals(Uri.UriSchemeHttp))
 		{
 			ErrorMessage = $"only http allowed";
 			return;
