@@ -2,6 +2,7 @@ using log4net;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using MvvmDialogs;
+using MvvmDialogs.FrameworkDialogs.MessageBox;
 using MvvmDialogs.FrameworkDialogs.SaveFile;
 using Newtonsoft.Json;
 using System;
@@ -104,6 +105,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.JsonViewer.ViewModels
                 catch (Exception e)
                 {
                     _log.Error(e);
+                    _dialogService.ShowMessageBox(this, new MessageBoxSettings { Caption = "Error", MessageBoxText = "error saving the document", Icon = MessageBoxImage.Error });
                 }
             }
         }
