@@ -20,7 +20,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Graph.ViewModels
             set
             {
                 SetProperty(ref _items, value);
-                // A null list clears the builder, so later selections keep the previous Graph.
+                // A null list clears the builder, so later selections get no Graph.
                 _graphBuilder = value == null ? null : new GraphBuilder(value);
             }
         }
@@ -54,6 +54,10 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Graph.ViewModels
                 // item is not in the list.
                 var dataItem = Items.First(x => x.Id.Equals(_selectedItem.Id));
                 Graph = _graphBuilder.BuildGraph(dataItem);
+            }
+            else
+            {
+                Graph = null;
             }
 
         }
