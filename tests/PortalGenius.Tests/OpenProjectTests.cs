@@ -1,6 +1,7 @@
 using gardaNix.PortalGenius.ArcGIS;
 using gardaNix.PortalGenius.ArcGIS.Authentication;
 using gardaNix.PortalGenius.ArcGIS.Conversion;
+using gardaNix.PortalGenius.ArcGIS.Database;
 using gardaNix.PortalGenius.ArcGIS.Domain;
 using gardaNix.PortalGenius.ArcGIS.Domain.Extensions;
 using gardaNix.PortalGenius.Content;
@@ -111,6 +112,8 @@ public class OpenProjectTests
         Assert.Equal(new[] { "testorg_admin", "viewer_testorg" }, data.Users.Select(x => x.Username).Order());
         Assert.Equal(2, data.Groups.Single(x => x.Title == "Tree team").Items.Count);
         Assert.Equal(42, data.Items.Single(x => x.Title == "Trees").Layers.Single().RecordCount);
+        // The portal content is stored as cleaned: a feature service with the "View Service" keyword is a view.
+        Assert.True(new ArcGISDataReader(store.DataService, project.Id).GetData().Items.Single(x => x.Title == "Trees").IsView);
         Assert.Contains(data.Items.Single(x => x.Title == "Trees map").Relationships, x => x.ToEntityID == "b2000000000000000000000000000001" && x.EntityRelationshipType == PortalGeniusEntityRelationshipType.ItemId);
 
         // JsonViewerViewModel.GetMetadata: a portal built from the read-back project, signed in with its refresh token.
