@@ -141,7 +141,7 @@ namespace gardaNix.PortalGenius.ArcGIS
 
         private Version GetPortalVersion(IPortalGeniusRestClient webClient = null)
         {
-            string portalAdminUrl = $" {_settings.PortalUri.Scheme}://{_settings.PortalUri.Host}{_settings.PortalUri.Segments[0]}{_settings.PortalUri.Segments[1]}portaladmin";
+            string portalAdminUrl = $" {_settings.PortalUri.Scheme}://{_settings.PortalUri.Authority}{_settings.PortalUri.Segments[0]}{_settings.PortalUri.Segments[1]}portaladmin";
             var portalInformation = GetDataFromPortal<PortalInformation>(new Uri(portalAdminUrl), TokenMode.PortalToken, false, webClient);
             if (portalInformation == null)
             {
