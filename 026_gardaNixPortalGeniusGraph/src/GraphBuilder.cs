@@ -42,11 +42,13 @@ namespace gardaNix.PortalGenius.Graph
                 if (item is not null)
                 {
                     // A new vertex is made per relationship, so an item reached twice appears
-                    // twice, and a cycle among items recurses without end.
+                    // twice; an item already on the path to this vertex is shown but not followed
+                    // again, so a cycle among items ends there.
                     var vertex = new PGPortalItemVertex(item, dependency.SubTitle);
                     graph.AddVertex(vertex);
                     graph.AddEdge(new PGPortalItemEdge(source, vertex, true));
-                    CollectDependencies(vertex, graph);
+                    if (!IsOnPath(source, item, graph))
+                        CollectDependencies(vertex, graph);
                 }
             }
         }
@@ -64,9 +66,24 @@ namespace gardaNix.PortalGenius.Graph
                     graph.AddVertex(vertex);
                     // False marks this edge as a reference rather than a dependency.
                     graph.AddEdge(new PGPortalItemEdge(source, vertex, false));
-                    CollectReferences(vertex, graph);
+                    if (!IsOnPath(source, item, graph))
+                        CollectReferences(vertex, graph);
                 }
             }
+        }
+
+        /// <summary>
+        /// True when the item is the vertex's own or that of a vertex on the path back to the root;
+        /// every vertex but the root has one incoming edge.
+        /// </summary>
+        private static bool IsOnPath(PGPortalItemVertex vertex, PortalGeniusItem item, PGPortalItemsGraph graph)
+        {
+            for (var current = vertex; current != null; current = graph.InEdges(current).FirstOrDefault()?.Source)
+            {
+                if (current.Item == item)
+                    return true;
+            }
+            return false;
         }
     }
 }

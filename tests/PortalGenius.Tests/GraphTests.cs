@@ -29,4 +29,17 @@ public class GraphTests
         Assert.Null(graph.Vertices.First().SubTitle);
         Assert.Equal("map", graph.Vertices.ElementAt(1).SubTitle);
     }
+
+    [Fact]
+    public void BuildGraph_stops_at_items_that_depend_on_each_other()
+    {
+        // map depends on service, service back on map; app refers to the map, the map back to the app.
+        var map = Item("map", Relationship("service", PortalGeniusRelationshipType.Dependency), Relationship("app", PortalGeniusRelationshipType.Reference));
+        var service = Item("service", Relationship("map", PortalGeniusRelationshipType.Dependency));
+        var app = Item("app", Relationship("map", PortalGeniusRelationshipType.Reference));
+
+        var graph = new GraphBuilder(new List<PortalGeniusItem> { map, service, app }).BuildGraph(map);
+
+        Assert.Equal(new[] { "map", "service", "map", "app", "map" }, graph.Vertices.Select(v => v.Item.Id));
+    }
 }
