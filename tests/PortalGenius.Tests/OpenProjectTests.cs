@@ -1,6 +1,7 @@
 using gardaNix.PortalGenius.ArcGIS;
 using gardaNix.PortalGenius.ArcGIS.Authentication;
 using gardaNix.PortalGenius.Content;
+using gardaNix.PortalGenius.Content.Analysis.ServiceAvailabilityValidators;
 using gardaNix.PortalGenius.Database.Domain;
 using gardaNix.PortalGenius.DataServices;
 using gardaNix.PortalGenius.Domain;
@@ -141,6 +142,18 @@ public class OpenProjectTests
         var requests = _server.Requests.Skip(requestsBefore).ToList();
         Assert.Contains("GET https://localhost/server/rest/services/Hosted/Parks/FeatureServer/1?f=json", requests);
         Assert.DoesNotContain(requests, x => x.Contains("/Trees/"));
+    }
+
+    [Fact]
+    public void Service_checks_report_an_error_answer_and_a_failed_download_as_broken()
+    {
+        using var store = new LocalStore();
+        DatabaseItem Service(string url) => new() { ServiceUrl = new Uri(url), Access = PortalGeniusAccessType.Public };
+
+        // A url below the server that it does not hold answers {"error":{"code":404,...}}; a url off the server answers HTTP 404.
+        Assert.True(new SceneServiceValidator(null).IsInValid(Service("https://localhost/server/rest/services/Gone/SceneServer")));
+        Assert.True(new FeatureServiceValidator(null).IsInValid(Service("https://localhost/nowhere/FeatureServer")));
+        Assert.False(new FeatureServiceValidator(null).IsInValid(Service("https://testorg.maps.arcgis.com/testorgid0000001/arcgis/rest/services/Trees/FeatureServer")));
     }
 
     [Fact]

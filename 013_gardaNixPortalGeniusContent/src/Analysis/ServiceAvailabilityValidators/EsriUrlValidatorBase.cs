@@ -66,7 +66,7 @@ namespace gardaNix.PortalGenius.Content.Analysis.ServiceAvailabilityValidators
                 log.Debug("--- eind isinvalid ---");
             }
 
-            return false;
+            return true;
         }
 
         protected string GetResponseMessageForErrorLogging(string responseMessage)

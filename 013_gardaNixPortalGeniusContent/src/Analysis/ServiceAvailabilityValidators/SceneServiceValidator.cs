@@ -33,7 +33,7 @@ namespace gardaNix.PortalGenius.Content.Analysis.ServiceAvailabilityValidators
                     if (jsonError?.Error!=null)
                     {
                         log.Error(jsonError.Error.Message ?? "");
-                        return false;
+                        return true;
                     }
                 }
                 catch (Exception e)
