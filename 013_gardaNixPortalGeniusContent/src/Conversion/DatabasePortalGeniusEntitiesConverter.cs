@@ -138,15 +138,16 @@ namespace gardaNix.PortalGenius.Content.Conversion
 
             _log.Info("[time] start conversion - relationships");
 
-            // These three passes run at the same time. SetNotRelationshipInfo reads item
-            // Relationships while SetItemRelationships adds to them, so which items it sees as
-            // having none depends on timing.
+            // The item and group passes run at the same time. SetNotRelationshipInfo reads item
+            // Relationships, which SetItemRelationships adds to, so it starts only once that pass
+            // is done.
             Task setItemRelationships =
                 this.SetItemRelationships(pgContent);
 
             Task setGroupRelationships =
                 this.SetGroupRelationships(pgContent);
 
+            await setItemRelationships;
             Task setItemWithoutRelationship =
                 this.SetNotRelationshipInfo(pgContent);
             await Task.WhenAll(setItemRelationships, setGroupRelationships, setItemWithoutRelationship);
