@@ -431,9 +431,9 @@ namespace gardaNix.PortalGenius.Content.Conversion
                     relation.Title = relatedGroup.Title;
                     relation.Description = relatedGroup.Description;
                     relation.Owner = relatedGroup.Owner?.Username;
+                    return relation;
                 }
-                // This lookup runs for GroupToMap as well. When no item has that id, the relation
-                // is still returned with type Unknown and the group details already copied.
+                // When no item has that id, the relation is still returned with type Unknown.
                 var relatedItem = content.Items.FirstOrDefault(x => x.Id.Equals(relation.ToEntityID));
 
                 if (relatedItem == null)
