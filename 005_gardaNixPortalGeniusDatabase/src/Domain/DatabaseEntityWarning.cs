@@ -17,9 +17,6 @@ namespace gardaNix.PortalGenius.Database.Domain
 
         public string Message { get; set; }
 
-        /// <summary>
-        /// This property has no setter, so only the object's own code can give it a value.
-        /// </summary>
-        public string EntityId { get; }
+        public string EntityId { get; set; }
     }
 }
