@@ -31,7 +31,7 @@ namespace gardaNix.PortalGenius.Content.Analysis.ServiceAvailabilityValidators
 
         protected override Uri CreateUrl(DatabaseItem service)
         {
-            return new Uri(service.ServiceUrl.AbsoluteUri + "?request=GetCapabilities");
+            return new Uri(service.ServiceUrl.AbsoluteUri + (service.ServiceUrl.Query.Length > 0 ? "&" : "?") + "request=GetCapabilities");
         }
     }
 }
