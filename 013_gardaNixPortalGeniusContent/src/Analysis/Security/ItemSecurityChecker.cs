@@ -92,7 +92,7 @@ namespace gardaNix.PortalGenius.Content.Analysis.Security
                     !CheckUrlIsInvalid(uri))
                     continue;
 
-                var indexOf = reports.FindIndex(x => x.Url.Equals(uri));
+                var indexOf = reports.FindIndex(x => uri.Equals(x.Url));
                 if (indexOf > -1)
                 {
                     reports[indexOf].Explanation = SecurityExplanation.UnsecureDependencyOrReference;
