@@ -137,16 +137,14 @@ namespace gardaNix.PortalGenius.Content.Relationships
 
             var baseMapDependencyRetriever = new BaseMapDependencyRetriever();
 
-            // A missing basemap returns early, so any tables in the definition are not read and
-            // FromEntityId and RelationshipType are left unset on the links already collected.
+            // A missing basemap gives a warning and no basemap links; tables are still read.
             if (webMapModel.BaseMap == null)
             {
 
                 webMap.Warnings.Add( new DatabaseEntityWarning {Message = "something wrong with the webmap definition, no basemaps configured"});
-                return dependencies;
 
             }
-            foreach (var baseMapLayer in webMapModel.BaseMap?.BaseMapLayers)
+            foreach (var baseMapLayer in webMapModel.BaseMap?.BaseMapLayers ?? new List<BaseMapLayer>())
             {
                 // Each basemap layer is told which web map owns it before the dependency is built.
                 // A null result means no link is added for that layer.
