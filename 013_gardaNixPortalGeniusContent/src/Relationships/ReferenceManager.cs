@@ -40,9 +40,9 @@ namespace gardaNix.PortalGenius.Content.Relationships
                 var itemWithDependenciesId = itemWithDependencies.EntityId;
                 _log.Debug($"{itemWithDependenciesId} heeft {itemWithDependencies.Relationships.Count} relationships ");
 
-                // Only relationships with a FromEntityId are followed; the target is looked up by
-                // ToEntityId, so a dependency that carries only a Url is never matched to an item.
-                foreach (var dependency in itemWithDependencies.Relationships.Where(x => !string.IsNullOrEmpty(x.FromEntityId)))
+                // Only relationships with a FromEntityId and a ToEntityId are followed; the target is
+                // looked up by ToEntityId, so a dependency that carries only a Url is skipped.
+                foreach (var dependency in itemWithDependencies.Relationships.Where(x => !string.IsNullOrEmpty(x.FromEntityId) && !string.IsNullOrEmpty(x.ToEntityId)))
                 {
                     var referencedItem = _content.Items
                                                  .FirstOrDefault(x => x.EntityId
