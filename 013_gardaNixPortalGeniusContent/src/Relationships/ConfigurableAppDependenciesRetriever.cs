@@ -186,7 +186,8 @@ namespace gardaNix.PortalGenius.Content.Relationships
 
                 if (dependencyType == PortalGeniusEntityRelationshipType.Service)
                 {
-                    dependency.Url = (string) token;
+                    // A url key holding an array or an object gives no url, so no link.
+                    dependency.Url = (string) (token as JValue);
                     var foundServiceIdInUrl = CheckForIdInUrl(dependency);
                     if (!foundServiceIdInUrl && _servicesList.ContainsService(dependency.Url))
                     {
