@@ -378,7 +378,7 @@ public class ExcelExporter
   /// </summary>
   private void AddImage(IWorksheet worksheet, string image, int column, int width, int height)
   {
-    FileStream streamImage = new(image, FileMode.Open, FileAccess.Read);
+    using FileStream streamImage = new(image, FileMode.Open, FileAccess.Read);
     IPictureShape picture = worksheet.Pictures.AddPicture(2, column, streamImage);
     picture.Height = height;
     picture.Width = width;
