@@ -1,5 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
+using Microsoft.EntityFrameworkCore.Infrastructure;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using gardaNix.PortalGenius.Database.Domain;
@@ -35,6 +36,8 @@ namespace gardaNix.PortalGenius.Database
         DbSet<DatabaseServiceAttachment> PortalGeniusAttachments { get; set; }
         DbSet<DatabaseSetting> Settings { get; set; }
         DbSet<DatabaseCategory> Categories { get; set; }
+
+        DatabaseFacade Database { get; }
 
         EntityEntry<TEntity> Add<TEntity>([NotNull] TEntity entity) where TEntity : class;
         EntityEntry<TEntity> Update<TEntity>([NotNull] TEntity entity) where TEntity : class;

@@ -51,7 +51,7 @@ namespace gardaNix.PortalGenius.DataServices
         public void RegisterPortal(PortalGeniusPortal portalGeniusPortal)
         {
             _context.Add(portalGeniusPortal);
-            _context.Portals.FromSqlRaw("VACUUM");
+            _context.Database.ExecuteSqlRaw("VACUUM");
             try
             {
                 _context.SaveChanges();
@@ -82,7 +82,7 @@ namespace gardaNix.PortalGenius.DataServices
             _context.ClearTrackedEntities();
             portal = _context.Portals.Find(portalGeniusPortal.Id);
             _context.Remove(portal);
-            _context.Portals.FromSqlRaw("VACUUM");
+            _context.Database.ExecuteSqlRaw("VACUUM");
             try
             {
                 _context.SaveChanges();
@@ -124,7 +124,7 @@ namespace gardaNix.PortalGenius.DataServices
                 _context.Categories.Add(new DatabaseCategory{Name =  x, PortalId = portal.Id});
             });
 
-            _context.Portals.FromSqlRaw("VACUUM");
+            _context.Database.ExecuteSqlRaw("VACUUM");
 
             try
             {

@@ -42,7 +42,7 @@ namespace gardaNix.PortalGenius.DataServices {
             project.PortalGeniusDesktopProductVersion = _versionService.CurrentPortalGeniusDesktopProductVersion.ToString();
             project.RefreshToken = project.EncryptedRefreshToken();
             _context.Add(project);
-            _context.Projects.FromSqlRaw("VACUUM");
+            _context.Database.ExecuteSqlRaw("VACUUM");
             _context.SaveChanges();
         }
 
@@ -114,7 +114,7 @@ namespace gardaNix.PortalGenius.DataServices {
             LocalDatabaseEntitiesService databaseEntitiesService = new LocalDatabaseEntitiesService(project.Id);
             // Content is deleted before the project row.
             databaseEntitiesService.DeleteContent();
-            _context.Projects.FromSqlRaw("VACUUM");
+            _context.Database.ExecuteSqlRaw("VACUUM");
 
             try
             {
