@@ -138,15 +138,16 @@ namespace gardaNix.PortalGenius.Content.Conversion
 
             _log.Info("[time] start conversion - relationships");
 
-            // These three passes run at the same time. SetNotRelationshipInfo reads item
-            // Relationships while SetItemRelationships adds to them, so which items it sees as
-            // having none depends on timing.
+            // The item and group passes run at the same time. SetNotRelationshipInfo reads item
+            // Relationships, which SetItemRelationships adds to, so it starts only once that pass
+            // is done.
             Task setItemRelationships =
                 this.SetItemRelationships(pgContent);
 
             Task setGroupRelationships =
                 this.SetGroupRelationships(pgContent);
 
+            await setItemRelationships;
             Task setItemWithoutRelationship =
                 this.SetNotRelationshipInfo(pgContent);
             await Task.WhenAll(setItemRelationships, setGroupRelationships, setItemWithoutRelationship);
@@ -430,9 +431,9 @@ namespace gardaNix.PortalGenius.Content.Conversion
                     relation.Title = relatedGroup.Title;
                     relation.Description = relatedGroup.Description;
                     relation.Owner = relatedGroup.Owner?.Username;
+                    return relation;
                 }
-                // This lookup runs for GroupToMap as well. When no item has that id, the relation
-                // is still returned with type Unknown and the group details already copied.
+                // When no item has that id, the relation is still returned with type Unknown.
                 var relatedItem = content.Items.FirstOrDefault(x => x.Id.Equals(relation.ToEntityID));
 
                 if (relatedItem == null)
