@@ -39,17 +39,17 @@ namespace gardaNix.PortalGenius.Database.Domain
         /// </summary>
         public PortalGeniusGroup ToPGEntity()
         {
-            var do1 = new PortalGeniusGroup();
-            Extensions.CopyProperties(this, do1, true, true, nameof(Id));
-            do1.Id = EntityId;
+            var pgGroup = new PortalGeniusGroup();
+            Extensions.CopyProperties(this, pgGroup, true, true, nameof(Id));
+            pgGroup.Id = EntityId;
             // Sorts the stored Tags list in place, and the same list is then handed to the domain
             // group.
             Tags.Sort();
-            do1.Tags = Tags;
-            do1.EntityType = PortalGeniusEntityType.Group;
+            pgGroup.Tags = Tags;
+            pgGroup.EntityType = PortalGeniusEntityType.Group;
 
 
-            return do1;
+            return pgGroup;
         }
     }
 }

@@ -243,9 +243,9 @@ namespace gardaNix.PortalGenius.Database.Domain
         {
             // With no layers or tables, LastEditDate keeps its current value.
             if (Layers.Count == 0 && Tables.Count == 0) return;
-            var l1 = Layers.Select(x => x.LastEdit);
-            var l2 = Tables.Select(x => x.LastEdit);
-            var allLastEdits = l1.Where(x => x != DateTime.MinValue).Concat(l2.Where(x => x != DateTime.MinValue));
+            var layerEdits = Layers.Select(x => x.LastEdit);
+            var tableEdits = Tables.Select(x => x.LastEdit);
+            var allLastEdits = layerEdits.Where(x => x != DateTime.MinValue).Concat(tableEdits.Where(x => x != DateTime.MinValue));
             // If every LastEdit is MinValue, LastEditDate is left unchanged.
             if (allLastEdits.Any())
             {

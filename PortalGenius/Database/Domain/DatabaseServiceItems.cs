@@ -120,7 +120,7 @@ namespace gardaNix.PortalGenius.Database.Domain
             // the enum below.
             this.CopyProperties(entityLayer, true, true, new[] { "GeometryType" });
 
-            // Any value other than the three listed, including null, becomes Undefined.
+            // Any value other than the three listed, including null, becomes Unknown.
             entityLayer.GeometryType = GeometryType switch
             {
                 "esriGeometryPoint" => PortalGeniusGeometryType.Point,
