@@ -7,6 +7,6 @@ namespace gardaNix.PortalGenius.Domain
         /// </summary>
         public const string ApplicationVersionIdentifier = "2022_1";
 
-        public const string ApplicationName = $"Portal Genius 2022.1";
+        public const string ApplicationName = "Portal Genius 2022.1";
     }
 }

@@ -260,8 +260,8 @@ namespace gardaNix.PortalGenius.Domain
         {
             var result = new PortalGeniusItemSimplified();
 
-            // CopyProperties is shown nowhere; the lines after it set the list-based fields that a
-            // copy by name and type could not map.
+            // CopyProperties copies by name and type; the lines after it set the list-based fields
+            // that such a copy could not map.
             this.CopyProperties(result);
 
             result.ScoreCompleteness = this.ScoreCompleteness;

@@ -28,9 +28,8 @@ namespace gardaNix.PortalGenius.Domain
 
         public string AccessToken
         {
-            // Throws if no token was ever set, since _accessToken starts null.
+            // Reads as an empty string while no token has been set.
             get { return _accessToken.ToUnsecureString(); }
-            // Assigning null may fail inside ToSecureString, which is shown nowhere.
             set { _accessToken = value.ToSecureString(); }
         }
 

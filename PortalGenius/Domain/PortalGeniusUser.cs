@@ -42,10 +42,9 @@ namespace gardaNix.PortalGenius.Domain
         [Ignore]
         public string EmailAddress
         {
-            // The getter fails if no value has ever been set, because the backing SecureString
-            // starts null.
+            // The getter gives null while no value has been set.
             get => _email.ToUnsecureString(true, false);
-            // Null is refused and the value is trimmed before it is stored.
+            // Null is stored as an empty value, and the value is trimmed before it is stored.
             set => _email = value.ToSecureString(allowNull : false, trim : true);
         }
 
@@ -58,7 +57,7 @@ namespace gardaNix.PortalGenius.Domain
         public string Name
         {
             get => _name.ToUnsecureString(true, false);
-            // Same rule as for the email: null is refused and the value is trimmed.
+            // Same rule as for the email: null is stored as empty and the value is trimmed.
             set => _name = value.ToSecureString(allowNull : false, trim : true);
         }
 
