@@ -70,7 +70,7 @@ namespace gardaNix.PortalGenius.DataServices
             var projectFolder = Path.Combine(_baseDirectory, projectId.ToString());
             // All folders are checked even when one fails, so every failure is logged before
             // writing is skipped.
-            List<bool> folderTrue = new List<bool>
+            List<bool> foldersExist = new List<bool>
             {
                 CheckForFolder(projectFolder),
                 CheckForFolder(Path.Combine(projectFolder, ArcGISJSONObjectType.Item.ToString())),
@@ -80,7 +80,7 @@ namespace gardaNix.PortalGenius.DataServices
 
             // When any folder cannot be created, nothing is written and no error reaches the
             // caller.
-            if (folderTrue.TrueForAll(x => x))
+            if (foldersExist.TrueForAll(x => x))
             {
                 foreach (ArcGISJSONObject content in arcgisObjects)
                 {
@@ -149,27 +149,27 @@ namespace gardaNix.PortalGenius.DataServices
                 return new List<ArcGISJSONObject>();
             }
 
-            var layerFiles = ReadFolder(ArcGISJSONObjectType.Item, projectId, projectFolder);
-            var mapFiles = ReadFolder(ArcGISJSONObjectType.User, projectId, projectFolder);
-            var layoutFiles = ReadFolder(ArcGISJSONObjectType.Group, projectId, projectFolder);
+            var itemFiles = ReadFolder(ArcGISJSONObjectType.Item, projectId, projectFolder);
+            var userFiles = ReadFolder(ArcGISJSONObjectType.User, projectId, projectFolder);
+            var groupFiles = ReadFolder(ArcGISJSONObjectType.Group, projectId, projectFolder);
 
             // Results are ordered items, then users, then groups.
-            return layerFiles.Concat(mapFiles).Concat(layoutFiles).ToList();
+            return itemFiles.Concat(userFiles).Concat(groupFiles).ToList();
         }
 
         private List<ArcGISJSONObject> ReadFolder(ArcGISJSONObjectType objectType, int projectId, string projectFolder)
         {
-            var layerFolder = Path.Combine(projectFolder, objectType.ToString());
+            var typeFolder = Path.Combine(projectFolder, objectType.ToString());
             // A missing type folder is logged as a warning and treated as empty.
-            if (!Directory.Exists(layerFolder))
+            if (!Directory.Exists(typeFolder))
             {
                 // project no longer has this type of object - empty set
-                _log.Warn("directory " + layerFolder + " does not exist");
+                _log.Warn("directory " + typeFolder + " does not exist");
                 return new List<ArcGISJSONObject>();
             }
 
-            // 12345/Layer
-            string[] files = Directory.GetFiles(layerFolder);
+            // 12345/Item
+            string[] files = Directory.GetFiles(typeFolder);
             List<ArcGISJSONObject> arcGISJSONObjects = new List<ArcGISJSONObject>();
             foreach (string file in files)
             {
