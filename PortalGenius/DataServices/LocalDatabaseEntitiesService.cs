@@ -33,9 +33,7 @@ namespace gardaNix.PortalGenius.DataServices
         /// </summary>
         public LocalDatabaseEntitiesService(int projectId)
         {
-            var localDatabase = Mvx.IoCProvider.Resolve<IPortalGeniusLocalDatabase>();
-
-            _context = localDatabase;
+            _context = Mvx.IoCProvider.Resolve<IPortalGeniusLocalDatabase>();
             _projectId = projectId;
         }
         #endregion
@@ -63,9 +61,9 @@ namespace gardaNix.PortalGenius.DataServices
                 // child rows can receive its generated Id.
                 _context.SaveChanges();
             }
-            catch (Exception ez)
+            catch (Exception e)
             {
-                Console.WriteLine(ez);
+                Console.WriteLine(e);
                 throw;
             }
 
@@ -83,15 +81,15 @@ namespace gardaNix.PortalGenius.DataServices
             {
                 // A user with neither EntityId nor Username gets no folders written, but it is
                 // still added with the other users below.
-                var entityId = string.IsNullOrEmpty(user.EntityId);
-                var username = string.IsNullOrEmpty(user.Username);
-                if (entityId && username)
+                var noEntityId = string.IsNullOrEmpty(user.EntityId);
+                var noUsername = string.IsNullOrEmpty(user.Username);
+                if (noEntityId && noUsername)
                 {
                     _log.Error("user has no username and no entityid");
                     continue;
                 }
 
-                if (entityId && !username)
+                if (noEntityId && !noUsername)
                 {
                     _log.Warn("user entityid will be set to username");
                     // The EntityId fallback matters because folders are linked by user EntityId.
@@ -236,9 +234,9 @@ namespace gardaNix.PortalGenius.DataServices
                 // the exception is logged to the console and rethrown.
                 _context.ReIndexAndVacuum();
             }
-            catch (Exception gg)
+            catch (Exception e)
             {
-                Console.WriteLine(gg);
+                Console.WriteLine(e);
                 throw;
             }
 
@@ -268,7 +266,7 @@ namespace gardaNix.PortalGenius.DataServices
             var groupsToDelete = _context.PortalGeniusGroup.Where(x => x.ProjectContentsId == content.Id);
             var groupItemToDelete = _context.PortalGeniusGroupItems.Where(x => x.ProjectContentsId == content.Id);
             var groupUserToDelete = _context.PortalGeniusGroupUsers.Where(x => x.ProjectContentsId == content.Id);
-            var relationshipTagToDelete = _context.PortalGeniusEntityRelationships.Where(x => x.ProjectContentsId == content.Id);
+            var relationshipsToDelete = _context.PortalGeniusEntityRelationships.Where(x => x.ProjectContentsId == content.Id);
             var serviceLayersToDelete = _context.PortalGeniusServiceLayers.Where(x => x.ProjectContentsId == content.Id);
             var serviceTablesToDelete = _context.PortalGeniusServiceTables.Where(x => x.ProjectContentsId == content.Id);
             var tagsToDelete = _context.PortalGeniusTag.Where(x => x.ProjectContentsId == content.Id);
@@ -284,7 +282,7 @@ namespace gardaNix.PortalGenius.DataServices
             _context.RemoveRange(groupsToDelete);
             _context.RemoveRange(groupItemToDelete);
             _context.RemoveRange(groupUserToDelete);
-            _context.RemoveRange(relationshipTagToDelete);
+            _context.RemoveRange(relationshipsToDelete);
             _context.RemoveRange(serviceLayersToDelete);
             _context.RemoveRange(serviceTablesToDelete);
             _context.RemoveRange(tagsToDelete);
@@ -300,9 +298,9 @@ namespace gardaNix.PortalGenius.DataServices
             {
                 _context.SaveChanges();
             }
-            catch (Exception fm)
+            catch (Exception e)
             {
-                Console.WriteLine(fm);
+                Console.WriteLine(e);
                 throw;
             }
         }
@@ -316,9 +314,7 @@ namespace gardaNix.PortalGenius.DataServices
         /// </summary>
         private DatabaseProjectContent LoadContentOnlyById()
         {
-            var content = _context.PortalContents.FirstOrDefault(x => x.DatabaseProjectId == _projectId);
-
-            return content;
+            return _context.PortalContents.FirstOrDefault(x => x.DatabaseProjectId == _projectId);
         }
         /// <summary>
         /// Rebuilds the content graph from the flat tables. The onlyId parameter is not read here.
@@ -498,9 +494,9 @@ namespace gardaNix.PortalGenius.DataServices
 
             // First throws when the project row is missing. The categories come from the project's
             // ArcGIS portal.
-            var project = _context.Projects.Include(x => x.ArcGisPortal).First(x => x.Id == _projectId).ArcGisPortal;
+            var portal = _context.Projects.Include(x => x.ArcGisPortal).First(x => x.Id == _projectId).ArcGisPortal;
 
-            var portalCategories = _context.Categories.Where(x => x.PortalId == project.Id);
+            var portalCategories = _context.Categories.Where(x => x.PortalId == portal.Id);
 
             // Category names are returned sorted alphabetically.
             content.Categories = portalCategories.Select(x => x.Name).OrderBy(x=>x).ToList();

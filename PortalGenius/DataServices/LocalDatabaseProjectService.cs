@@ -68,8 +68,8 @@ namespace gardaNix.PortalGenius.DataServices {
             try {
                 _context.Update(record);
                 _context.SaveChanges();
-            } catch (Exception eq) {
-                Console.WriteLine(eq);
+            } catch (Exception e) {
+                Console.WriteLine(e);
                 throw;
             }
 

@@ -21,15 +21,15 @@ namespace gardaNix.PortalGenius.DataServices
         {
             // Settings are keyed by Name: an existing row is updated in place, otherwise the given
             // object is inserted.
-            var setting1 = _context.Settings.FirstOrDefault(x => x.Name.Equals(setting.Name));
-            if (setting1 is null)
+            var storedSetting = _context.Settings.FirstOrDefault(x => x.Name.Equals(setting.Name));
+            if (storedSetting is null)
             {
                 _context.Settings.Add(setting);
             }
             else
             {
-                setting1.Value = setting.Value;
-                _context.Update(setting1);
+                storedSetting.Value = setting.Value;
+                _context.Update(storedSetting);
             }
 
             _context.SaveChanges();
