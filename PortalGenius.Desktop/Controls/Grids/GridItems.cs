@@ -55,7 +55,7 @@ public partial class GridItems : ContentDatagrid
     private void SetVisibilityColumns(ArcGISPortalType typeOfPortal, bool isAnonymous)
     {
         dataGrid.Columns[0].IsHidden = isAnonymous ||
-                                       HasAnyValue(x => ((PortalGeniusEntity)x).HasDependenciesOrReferences) == false;
+                                       HasAnyValue(x => x.HasDependenciesOrReferences) == false;
         dataGrid.Columns[1].IsHidden = isAnonymous || HasAnyValue(x =>
             x.Status is PortalGeniusItemState.Warning) == false;
 
