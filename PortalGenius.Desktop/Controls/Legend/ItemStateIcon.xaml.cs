@@ -15,15 +15,11 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Legend
             this.InitializeComponent();
         }   
         
-        /// <summary>
-        /// The property is registered as "Item" even though its field is named ShowIconProperty, so
-        /// bindings and styles must use "Item".
-        /// </summary>
         public PortalGeniusItemSimplified Item
         {
-            get { return (PortalGeniusItemSimplified)GetValue(ShowIconProperty); }
-            set { SetValue(ShowIconProperty, value); }
+            get { return (PortalGeniusItemSimplified)GetValue(ItemProperty); }
+            set { SetValue(ItemProperty, value); }
         }
-        public static readonly DependencyProperty ShowIconProperty = DependencyProperty.Register("Item", typeof(PortalGeniusItemSimplified), typeof(ItemStateIcon), new PropertyMetadata(null));
+        public static readonly DependencyProperty ItemProperty = DependencyProperty.Register("Item", typeof(PortalGeniusItemSimplified), typeof(ItemStateIcon), new PropertyMetadata(null));
     }
 }

@@ -96,11 +96,11 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Legend.ViewModels
             set => SetProperty(ref _borderWidth, value);
         }
 
-        private Thickness _textBlockMargin;
+        private Thickness _legendTextMargin;
         public Thickness LegendTextMargin
         {
-            get => _textBlockMargin;
-            set => SetProperty(ref _textBlockMargin, value);
+            get => _legendTextMargin;
+            set => SetProperty(ref _legendTextMargin, value);
         }
 
         private Thickness _borderMargin;

@@ -15,14 +15,11 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Legend.ViewModels
             set => SetProperty(ref _header, value);
         }
         
-        private LegendIconSet _selectedIconSet;
-        /// <summary>
-        /// The property name differs from its field; bindings must use SelectedIconsSet.
-        /// </summary>
+        private LegendIconSet _selectedIconsSet;
         public LegendIconSet SelectedIconsSet
         {
-            get => _selectedIconSet;
-            set => SetProperty(ref _selectedIconSet, value);
+            get => _selectedIconsSet;
+            set => SetProperty(ref _selectedIconsSet, value);
         }
     }
 }
