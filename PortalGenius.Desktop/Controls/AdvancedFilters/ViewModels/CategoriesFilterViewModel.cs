@@ -18,12 +18,12 @@ namespace gardaNix.PortalGenius.Desktop.Controls.AdvancedFilters.ViewModels
 
         protected override bool CreateItemFilterPredicate(object item)
         {
-            var item_ = (PortalGeniusItemSimplified)item;
+            var simplifiedItem = (PortalGeniusItemSimplified)item;
             // An item with no categories never matches, even when a filter is active.
-            if (item_.CategoriesCount == 0)
+            if (simplifiedItem.CategoriesCount == 0)
                 return false;
 
-            foreach (var category in item_.Categories)
+            foreach (var category in simplifiedItem.Categories)
             {
                 // Matches on exact equality or prefix, so a selected "A/B" also keeps an item
                 // whose category is "A/B/C". The prefix test uses culture-sensitive StartsWith.

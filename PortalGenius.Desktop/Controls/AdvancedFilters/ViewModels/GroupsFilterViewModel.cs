@@ -19,9 +19,9 @@ namespace gardaNix.PortalGenius.Desktop.Controls.AdvancedFilters.ViewModels
 
         protected override bool CreateUserFilterPredicate(object user)
         {
-            var user_ = (PortalGeniusUser)user;
+            var portalUser = (PortalGeniusUser)user;
             // A user passes if any one of their group ids is selected.
-            foreach (var sharedInGroupId in user_.GetGroupIds())
+            foreach (var sharedInGroupId in portalUser.GetGroupIds())
             {
                 if (_latestFilter.Contains(sharedInGroupId))
                     return true;
@@ -32,17 +32,17 @@ namespace gardaNix.PortalGenius.Desktop.Controls.AdvancedFilters.ViewModels
 
         protected override bool CreateGroupFilterPredicate(object group)
         {
-            var group_ = (PortalGeniusGroup)group;
+            var portalGroup = (PortalGeniusGroup)group;
             // A group passes only when it is itself selected.
-            return _latestFilter.Contains(group_.Id);
+            return _latestFilter.Contains(portalGroup.Id);
         }
 
         protected override bool CreateItemFilterPredicate(object item)
         {
-            var item_ = (PortalGeniusItemSimplified)item;
+            var simplifiedItem = (PortalGeniusItemSimplified)item;
             // SharedInGroupIds is a ';'-separated string; empty entries are dropped, so "a;;b"
             // yields two ids and an empty string matches nothing.
-            var sharedInGroupIds = item_.SharedInGroupIds.Split(";", StringSplitOptions.RemoveEmptyEntries);
+            var sharedInGroupIds = simplifiedItem.SharedInGroupIds.Split(";", StringSplitOptions.RemoveEmptyEntries);
             foreach (var sharedInGroupId in sharedInGroupIds)
             {
                 if (_latestFilter.Contains(sharedInGroupId))

@@ -15,9 +15,9 @@ namespace gardaNix.PortalGenius.Desktop.Controls.AdvancedFilters.ViewModels
 
         protected override bool CreateGroupFilterPredicate(object group)
         {
-            var group_ = (PortalGeniusGroup)group;
+            var portalGroup = (PortalGeniusGroup)group;
             // A group passes if any of its tags is among the selected ones.
-            foreach (var tag in group_.Tags)
+            foreach (var tag in portalGroup.Tags)
             {
                 if (_latestFilter.Contains(tag))
                     return true;
@@ -28,10 +28,10 @@ namespace gardaNix.PortalGenius.Desktop.Controls.AdvancedFilters.ViewModels
 
         protected override bool CreateItemFilterPredicate(object item)
         {
-            var item_ = (PortalGeniusItemSimplified)item;
+            var simplifiedItem = (PortalGeniusItemSimplified)item;
             // Item tags are one ';'-separated string; empty entries are dropped, and matching is
             // exact and case-sensitive.
-            var tags = item_.Tags.Split(";", StringSplitOptions.RemoveEmptyEntries);
+            var tags = simplifiedItem.Tags.Split(";", StringSplitOptions.RemoveEmptyEntries);
             foreach (var tag in tags)
             {
                 if (_latestFilter.Contains(tag))

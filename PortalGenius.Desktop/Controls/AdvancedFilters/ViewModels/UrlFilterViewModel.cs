@@ -140,35 +140,35 @@ namespace gardaNix.PortalGenius.Desktop.Controls.AdvancedFilters.ViewModels
         /// The predicate reads SearchText and UseRegex live, so it reflects the current box
         /// contents rather than the text at send time.
         /// </summary>
-        private bool CreateFilterPredicate(object x)
+        private bool CreateFilterPredicate(object item)
         {
-            var x_ = (PortalGenius.Domain.PortalGeniusItemSimplified)x;
+            var simplifiedItem = (PortalGenius.Domain.PortalGeniusItemSimplified)item;
             
             var types = new List<PortalGenius.Domain.PortalGeniusItemType> { PortalGenius.Domain.PortalGeniusItemType.GeoServiceLayer, PortalGenius.Domain.PortalGeniusItemType.ImageServiceLayer };
             // Geo and image service layers with dependencies are matched on relationship URLs or
             // basemap titles instead of ServiceUrl.
-            if (types.Contains(x_.Type) && x_.HasDependenciesOrReferences)
+            if (types.Contains(simplifiedItem.Type) && simplifiedItem.HasDependenciesOrReferences)
             {
                 // Relationship URLs are '|'-separated and empty entries are kept; basemap titles
                 // below drop them.
-                var relationshipUrls = x_.RelationshipUrls.Split("|", StringSplitOptions.None);
+                var relationshipUrls = simplifiedItem.RelationshipUrls.Split("|", StringSplitOptions.None);
                 if (UseRegex ?
                     relationshipUrls.Any(y => y.ContainsWithRegex(SearchText)) :
                     relationshipUrls.Any(y => y.Contains(SearchText, CompareOptions.IgnoreCase)))
                     return true;
 
-                var basemapTitles = x_.BasemapTitles.Split("|", StringSplitOptions.RemoveEmptyEntries);
+                var basemapTitles = simplifiedItem.BasemapTitles.Split("|", StringSplitOptions.RemoveEmptyEntries);
                 return UseRegex ?
                     basemapTitles.Any(y => y.ContainsWithRegex(SearchText)) :
                     basemapTitles.Any(y => y.Contains(SearchText, CompareOptions.IgnoreCase));
             }
 
             // An item with no ServiceUrl never matches a URL search.
-            if (x_.ServiceUrl != null)
+            if (simplifiedItem.ServiceUrl != null)
             {
                 return UseRegex ?
-                    x_.ServiceUrl.OriginalString.ContainsWithRegex(SearchText) :
-                    x_.ServiceUrl.OriginalString.Contains(SearchText, CompareOptions.IgnoreCase);
+                    simplifiedItem.ServiceUrl.OriginalString.ContainsWithRegex(SearchText) :
+                    simplifiedItem.ServiceUrl.OriginalString.Contains(SearchText, CompareOptions.IgnoreCase);
             }
 
             return false;
