@@ -34,13 +34,12 @@ public class PortalLoginService
         switch (authenticationInformation.Method)
         {
             case AuthenticationMethod.OAuth2:
-                IAuthenticationHandler oAuth2AuthenticationHandler = oauth2;
-                result = await oAuth2AuthenticationHandler.LoginAsync();
+                result = await oauth2.LoginAsync();
                 
                 // After an OAuth2 success, the refresh token passed in is revoked.
                 if (result.SuccessfullLogin)
                 {
-                    oAuth2AuthenticationHandler.RevokeToken(authenticationInformation.RefreshToken);
+                    oauth2.RevokeToken(authenticationInformation.RefreshToken);
                 }
                 break;
             case AuthenticationMethod.BasicAuthentication:
