@@ -66,7 +66,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Grids
                 if (obj.Mode == AdvancedFilterMode.Add)
                 {
                     Predicate<object> predicate = GetFilter(obj);
-                    // A grid type with no predicate in the message ignores the Create message and
+                    // A grid type with no predicate in the message ignores the Add message and
                     // leaves its existing filters as they are.
                     if (predicate == null)
                     {
