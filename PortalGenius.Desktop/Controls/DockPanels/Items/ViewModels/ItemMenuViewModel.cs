@@ -210,20 +210,20 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Items.ViewModels
         /// </summary>
         private void ExportItemToDocument()
         {
-            SaveFileDialogSettings _settings = new SaveFileDialogSettings();
-            _settings.AddExtension = true;
-            _settings.FileName = "Portal Genius export";
-            _settings.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-            _settings.Filter = "Word document (*.docx)|*.docx";
+            SaveFileDialogSettings settings = new SaveFileDialogSettings();
+            settings.AddExtension = true;
+            settings.FileName = "Portal Genius export";
+            settings.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+            settings.Filter = "Word document (*.docx)|*.docx";
 
             // The cast assumes the dialog returns true or false, never null.
-            if ((bool)_dialogService.ShowSaveFileDialog(this, _settings))
+            if ((bool)_dialogService.ShowSaveFileDialog(this, settings))
             {
                 try
                 {
                     // FileName holds the path chosen in the dialog, not the default name set
                     // above.
-                    WordExporter exporter = new WordExporter(_settings.FileName, new List<PortalGeniusItem>() { Entity }, Project.PortalUri.AbsoluteUri);
+                    WordExporter exporter = new WordExporter(settings.FileName, new List<PortalGeniusItem>() { Entity }, Project.PortalUri.AbsoluteUri);
                     exporter.CreateAndSaveDocument();
                 }
                 catch (Exception ex)
