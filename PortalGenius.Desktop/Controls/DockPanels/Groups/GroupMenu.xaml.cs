@@ -40,7 +40,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Groups
         {
             get
             {
-                return (object)GetValue(GroupInformationProperty);
+                return GetValue(GroupInformationProperty);
             }
             set
             {

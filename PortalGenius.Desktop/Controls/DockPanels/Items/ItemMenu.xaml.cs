@@ -30,7 +30,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Items
             }
 
             PortalGeniusProject project = (PortalGeniusProject)itemInformation[1];
-            viewModel.Project = (PortalGeniusProject)itemInformation[1];
+            viewModel.Project = project;
             if (project != null)
             {
                 // The expired-token icon is only updated for a non-null project; with a null

@@ -72,9 +72,8 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.ServicesInformation.
                 SetProperty(ref _project, value);
                 if (value != null && value.Id > 0)
                 {
-                    var projectContentId = _database.PortalContents
+                    _projectContentId = _database.PortalContents
                               .First(x => x.DatabaseProjectId == value.Id).Id;
-                    _projectContentId = projectContentId;
                 }
             }
         }
