@@ -259,17 +259,17 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
                 ProjectToLoad = project
             };
             _log.Debug($"[time] start project data window: {projectName}");
-            var result2 = _dialogService.ShowCustomDialog<LoadProjectDialog>(this, viewModel);
+            var projectDataResult = _dialogService.ShowCustomDialog<LoadProjectDialog>(this, viewModel);
             _log.Debug($"[time] end project data window: {projectName}");
-            if (result2.HasValue && result2.Value)
+            if (projectDataResult.HasValue && projectDataResult.Value)
             {
                 var loadDataFromDatabase = new LoadDataFromDatabaseDialogViewModel(_projectService, _portalDataService)
                 {
                     Window = _dialogService,
                     ProjectToLoad = project
                 };
-                var result3 = _dialogService.ShowCustomDialog<LoadDataFromDatabaseDialog>(this, loadDataFromDatabase);
-                if (result3.HasValue && result3.Value)
+                var databaseResult = _dialogService.ShowCustomDialog<LoadDataFromDatabaseDialog>(this, loadDataFromDatabase);
+                if (databaseResult.HasValue && databaseResult.Value)
                 {
                         Messenger.Default.Send(new ProjectLoadedMessage() { Project = loadDataFromDatabase.Result });
                         Messenger.Default.Send(new PortalDataUpdateMessage());
@@ -301,7 +301,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
                         UserName = project.UserName
                     };
                     var result = _dialogService.ShowCustomDialog<EnterPasswordDialog>(this, viewModel);
-                    if (result.HasValue && result.HasValue && result.Value)
+                    if (result.HasValue && result.Value)
                     {
                         info.Method = AuthenticationMethod.BasicAuthentication;
                         info.LoginAnonymous = false;
