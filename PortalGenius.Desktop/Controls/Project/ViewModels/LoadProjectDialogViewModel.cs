@@ -169,20 +169,17 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
       }
     }
 
-    private AuthenticationInformation CreateAuthenticationInformation(PortalGeniusPortal arcGisPortalGeniusPortal,
+    private AuthenticationInformation CreateAuthenticationInformation(PortalGeniusPortal arcGisPortal,
       bool loginAnonymous, string userName, SecureString password, AuthenticationMethod method)
     {
-      // The proxy is given as null, with an explicit cast to pick the constructor overload.
-      var info = new AuthenticationInformation((WebProxy)null)
+      return new AuthenticationInformation(null)
       {
-        PortalGeniusPortal = arcGisPortalGeniusPortal,
+        PortalGeniusPortal = arcGisPortal,
         LoginAnonymous = loginAnonymous,
         UserName = userName,
         Password = password,
         Method = method
       };
-
-      return info;
     }
     
     private static readonly ILog _log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
