@@ -34,9 +34,9 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Menu.Analyzer.ViewModels
 
         public MvxAsyncCommand RefreshDataCommand { get; }
 
-        public DataViewModel(IProjectService database, IPortalDataService portalDataService)
+        public DataViewModel(IProjectService projectService, IPortalDataService portalDataService)
         { 
-            _projectService = database;
+            _projectService = projectService;
             _portalDataService = portalDataService;
             _dialogService = new DialogService();
             RefreshDataCommand = new MvxAsyncCommand(SyncPortalData);
@@ -141,8 +141,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Menu.Analyzer.ViewModels
                     authenticationInformation.Method = AuthenticationMethod.OAuth2;
                     authenticationInformation.RefreshToken = project.RefreshToken;
                     authenticationInformation.LoginAnonymous = project.IsAnonymousLogin;
-                    var result = await PortalLoginService.LoginToPortal(authenticationInformation);
-                    return result;
+                    return await PortalLoginService.LoginToPortal(authenticationInformation);
 
                 case ArcGISPortalType.ArcGISEnterprise:
                     var viewModel = new EnterPasswordViewModel
