@@ -30,8 +30,8 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Menu.Analyzer
             var portalDataService = Mvx.IoCProvider.Resolve<IPortalDataService>();
             // The project service is created per tab with its own version service rather than
             // resolved, so every Data tab has a separate instance.
-            var _localDatabaseProjectService = new LocalDatabaseProjectService(db, new VersionService());
-            this.DataContext = new DataViewModel(_localDatabaseProjectService, portalDataService);
+            var projectService = new LocalDatabaseProjectService(db, new VersionService());
+            this.DataContext = new DataViewModel(projectService, portalDataService);
         }
         public PortalGeniusProject Project
         {
