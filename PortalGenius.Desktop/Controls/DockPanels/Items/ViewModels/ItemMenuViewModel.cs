@@ -67,8 +67,8 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Items.ViewModels
                 return false;
             }
 
-            // This check does not go through CanOpen, so ShowIconRefreshTokenExpired does not
-            // disable map viewer opening.
+            // This check does not go through CanOpen, so it does not wait for a project to be
+            // set.
             if (Entity.Type == PortalGeniusItemType.WebMap || Entity.Type == PortalGeniusItemType.FeatureService || Entity.Type == PortalGeniusItemType.SceneLayer ||
                 Entity.Type == PortalGeniusItemType.WebScene || Entity.Type == PortalGeniusItemType.FeatureCollection)
             {
