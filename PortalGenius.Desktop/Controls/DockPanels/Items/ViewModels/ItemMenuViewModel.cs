@@ -67,8 +67,8 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Items.ViewModels
                 return false;
             }
 
-            // This check does not go through CanOpen, so ShowIconRefreshTokenExpired does not
-            // disable map viewer opening.
+            // This check does not go through CanOpen, so it does not wait for a project to be
+            // set.
             if (Entity.Type == PortalGeniusItemType.WebMap || Entity.Type == PortalGeniusItemType.FeatureService || Entity.Type == PortalGeniusItemType.SceneLayer ||
                 Entity.Type == PortalGeniusItemType.WebScene || Entity.Type == PortalGeniusItemType.FeatureCollection)
             {
@@ -210,20 +210,20 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DockPanels.Items.ViewModels
         /// </summary>
         private void ExportItemToDocument()
         {
-            SaveFileDialogSettings _settings = new SaveFileDialogSettings();
-            _settings.AddExtension = true;
-            _settings.FileName = "Portal Genius export";
-            _settings.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-            _settings.Filter = "Word document (*.docx)|*.docx";
+            SaveFileDialogSettings settings = new SaveFileDialogSettings();
+            settings.AddExtension = true;
+            settings.FileName = "Portal Genius export";
+            settings.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+            settings.Filter = "Word document (*.docx)|*.docx";
 
             // The cast assumes the dialog returns true or false, never null.
-            if ((bool)_dialogService.ShowSaveFileDialog(this, _settings))
+            if ((bool)_dialogService.ShowSaveFileDialog(this, settings))
             {
                 try
                 {
                     // FileName holds the path chosen in the dialog, not the default name set
                     // above.
-                    WordExporter exporter = new WordExporter(_settings.FileName, new List<PortalGeniusItem>() { Entity }, Project.PortalUri.AbsoluteUri);
+                    WordExporter exporter = new WordExporter(settings.FileName, new List<PortalGeniusItem>() { Entity }, Project.PortalUri.AbsoluteUri);
                     exporter.CreateAndSaveDocument();
                 }
                 catch (Exception ex)
