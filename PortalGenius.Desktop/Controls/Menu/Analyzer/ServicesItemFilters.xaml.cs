@@ -7,7 +7,7 @@ using gardaNix.PortalGenius.Desktop.Domain;
 namespace gardaNix.PortalGenius.Desktop.Controls.Menu.Analyzer;
 
 /// <summary>
-/// Interaction logic for ServicesItemsFilters.xaml
+/// Interaction logic for ServicesItemFilters.xaml
 /// </summary>
 public partial class ServicesItemFilters : RibbonTab
 {
