@@ -74,13 +74,13 @@ namespace gardaNix.PortalGenius.ArcGIS.Domain
             // listed where needed.
             Dictionary<string, PortalItemType> itemTypesDictionary = new Dictionary<string, PortalItemType>
             {
-                {"Shapefile", (PortalItemType)76},
-                {"ShapeFile", (PortalItemType)76},
-                {"CSV Collection", (PortalItemType)3},
-                {"CSVCollection", (PortalItemType)3},
-                {"Web Experience", (PortalItemType)127},
-                {"App Builder Extension", (PortalItemType)100},
-                {"Site Application", (PortalItemType)98}
+                {"Shapefile", PortalItemType.ShapeFile},
+                {"ShapeFile", PortalItemType.ShapeFile},
+                {"CSV Collection", PortalItemType.CSV},
+                {"CSVCollection", PortalItemType.CSV},
+                {"Web Experience", PortalItemType.WebExperience},
+                {"App Builder Extension", PortalItemType.AppBuilderExtension},
+                {"Site Application", PortalItemType.HubSiteApplication}
             };
 
             if (itemTypesDictionary.ContainsKey(value))
@@ -168,15 +168,15 @@ namespace gardaNix.PortalGenius.ArcGIS.Domain
         public int MaxRecordCount { get; set; }
 
         /// <summary>
-        /// Item types whose services carry layers, given by the enum's numbers.
+        /// Item types whose services carry layers.
         /// </summary>
         public static IEnumerable<PortalItemType>
             ServicesWithLayersTypes = new List<PortalItemType>()
             {
-                (PortalItemType)74,
-                (PortalItemType)18,
-                (PortalItemType)47,
-                (PortalItemType)16
+                PortalItemType.SceneService,
+                PortalItemType.FeatureService,
+                PortalItemType.MapService,
+                PortalItemType.FeatureCollection
             };
         #endregion
     }
