@@ -123,7 +123,7 @@ internal class SettingsViewModel : MvxViewModel
 		set
 		{
 			SetProperty(ref _address, value);
-			SetProxyInformation();
+			ValidateProxyInformation();
 			SaveProxyInformationCommand.RaiseCanExecuteChanged();
 		}
 	}
@@ -134,7 +134,7 @@ internal class SettingsViewModel : MvxViewModel
 		set
 		{
 			SetProperty(ref _port, value);
-			SetProxyInformation();
+			ValidateProxyInformation();
 			SaveProxyInformationCommand.RaiseCanExecuteChanged();
 		}
 	}
@@ -151,7 +151,7 @@ internal class SettingsViewModel : MvxViewModel
 		set
 		{
 			SetProperty(ref _useProxy, value);
-			SetProxyInformation();
+			ValidateProxyInformation();
 			SaveProxyInformationCommand.RaiseCanExecuteChanged();
 		}
 	}
@@ -160,7 +160,7 @@ internal class SettingsViewModel : MvxViewModel
 	/// Sets ErrorMessage, which decides whether saving is allowed; with the proxy off no validation
 	/// applies.
 	/// </summary>
-	private void SetProxyInformation()
+	private void ValidateProxyInformation()
 	{
 		if (!UseProxy)
 		{
