@@ -95,12 +95,12 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Basemaps.ViewModels
             }
 
             //select webmaps and webscenes
-            var windows = _items.Where(x => x.Type == Domain.PortalGeniusItemType.WebMap || x.Type == Domain.PortalGeniusItemType.WebScene).ToList();
+            var webMapsAndScenes = _items.Where(x => x.Type == Domain.PortalGeniusItemType.WebMap || x.Type == Domain.PortalGeniusItemType.WebScene).ToList();
 
             var names = new List<string>();
             var deprecated = new List<string>();
 
-            foreach (var s in windows)
+            foreach (var s in webMapsAndScenes)
             {
                 foreach (var rel in s.Relationships
                     .Where(x => x.EntityRelationshipType == Domain.PortalGeniusEntityRelationshipType.Basemap || x.EntityRelationshipType == Domain.PortalGeniusEntityRelationshipType.Ground))
@@ -125,8 +125,8 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Basemaps.ViewModels
             result.ForEach(x => x.IsDeprecated = deprecated.Contains(x.Name));
 
             // These count maps, not layers: a map with two deprecated basemaps adds one.
-            DeprecatedBasemapsCount = windows.Count(x => x.ContainsDeprecatedBaseMap);
-            WebmapOrWebsceneWithOnlyBaselayersCount = windows.Count(x => x.HasNoOperationalLayers);
+            DeprecatedBasemapsCount = webMapsAndScenes.Count(x => x.ContainsDeprecatedBaseMap);
+            WebmapOrWebsceneWithOnlyBaselayersCount = webMapsAndScenes.Count(x => x.HasNoOperationalLayers);
 
             Data = result;
 
