@@ -26,14 +26,14 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Notifications
             // DataContext with another type makes this cast throw.
             var viewModel = (NotificationBarViewModel)((NotificationBar)d).DataContext;
 
-            var navBar = ((PortalGeniusProject)e.NewValue);
+            var project = (PortalGeniusProject)e.NewValue;
 
             // A null project leaves the current list on screen unchanged rather than clearing it.
-            if (navBar != null)
+            if (project != null)
             {
                 // The list is a copy, so clearing a notification here does not remove it from the
                 // project's own collection.
-                viewModel.Notifications = new System.Collections.ObjectModel.ObservableCollection<Notification>(navBar.Notifications);
+                viewModel.Notifications = new System.Collections.ObjectModel.ObservableCollection<Notification>(project.Notifications);
             }
         }
 
