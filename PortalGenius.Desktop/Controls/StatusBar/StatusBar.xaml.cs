@@ -41,9 +41,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.StatusBar
             // The same DataContext assumption as the beta callback applies. A null project is
             // passed through, so the view model must cope with no project.
             var viewModel = (StatusBarViewModel)((StatusBar)d).DataContext;
-            var project = (PortalGeniusProject)e.NewValue;
-
-            viewModel.Project = project;
+            viewModel.Project = (PortalGeniusProject)e.NewValue;
         }
 
         public PortalGeniusProject Project
