@@ -145,7 +145,7 @@ namespace gardaNix.PortalGenius.Desktop
                 case 1:
                     RegisterServices();
                     global::CommandLine.Parser.Default.ParseArguments<ListProjectIds>(System.Environment.GetCommandLineArgs().Skip(1))
-                        .MapResult((ListProjectIds options) => options.Execute(), (Func<IEnumerable<Error>, int>)HandleParseError);
+                        .MapResult((ListProjectIds options) => options.Execute(), HandleParseError);
                     break;
                 default:
                     RegisterServices();
