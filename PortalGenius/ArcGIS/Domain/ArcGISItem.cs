@@ -89,7 +89,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Domain
             }
 
             // Id and Title may still be null if "type" is read before them in the JSON.
-            _log.Warn( $"portalGeniusPortal item '{Id}', title: {Title}, type: '{value}' could not be parsed, items with this type will be set to type 'Unknown'");
+            _log.Warn($"portal item '{Id}', title: {Title}, type: '{value}' could not be parsed, items with this type will be set to type 'Unknown'");
             // Only set when parsing fails, so the unparsed text is kept for Unknown types.
             OriginalTypeString = value;
             return PortalItemType.Unknown;
