@@ -90,12 +90,12 @@ namespace gardaNix.PortalGenius.Content.Analysis
                     }
                     await Task.WhenAll(tasks)
                         .ConfigureAwait(false);
-                    var allBrokens = status.All(x => x);
-                    _serviceUris.TryAdd(serviceUri, allBrokens);
+                    var allBroken = status.All(x => x);
+                    _serviceUris.TryAdd(serviceUri, allBroken);
                 }
-                _serviceUris.TryGetValue(serviceUri, out var allServiceUrisAvailable);
+                _serviceUris.TryGetValue(serviceUri, out var isBroken);
 
-                relationship.Status = allServiceUrisAvailable ? PortalGeniusRelationshipStatus.ServiceBroken : PortalGeniusRelationshipStatus.Ok;
+                relationship.Status = isBroken ? PortalGeniusRelationshipStatus.ServiceBroken : PortalGeniusRelationshipStatus.Ok;
             }
         }
 
@@ -122,12 +122,12 @@ namespace gardaNix.PortalGenius.Content.Analysis
             });
         }
 
-        private bool CheckForSpecificTypeOfService(Uri serviceServiceUrl)
+        private bool CheckForSpecificTypeOfService(Uri serviceUrl)
         {
             List<PortalGeniusItemType> validServiceTypes =
                 new() { PortalGeniusItemType.FeatureService, PortalGeniusItemType.MapService, PortalGeniusItemType.SceneService };
 
-            return validServiceTypes.Contains(serviceServiceUrl.GetServiceType());
+            return validServiceTypes.Contains(serviceUrl.GetServiceType());
         }
 
         private async Task CheckItemsWithServiceUrls()
@@ -148,7 +148,7 @@ namespace gardaNix.PortalGenius.Content.Analysis
                             service.ServiceUrlBroken = true;
                             _serviceUris.TryUpdate(service.ServiceUrl, true, false);
                             _log.Debug(service.ServiceUrlBroken);
-                            MarkRefencedViewsAsBroken(service.Relationships
+                            MarkReferencedViewsAsBroken(service.Relationships
                                 .Where(x => x.RelationshipType == PortalGeniusRelationshipType.ServiceReference));
                         }
                     });
@@ -159,7 +159,7 @@ namespace gardaNix.PortalGenius.Content.Analysis
             await Task.WhenAll(tasks).ConfigureAwait(false);
 
         }
-        private void MarkRefencedViewsAsBroken(IEnumerable<DatabaseEntityRelationship> references)
+        private void MarkReferencedViewsAsBroken(IEnumerable<DatabaseEntityRelationship> references)
         {
             foreach (var reference in references)
             {
