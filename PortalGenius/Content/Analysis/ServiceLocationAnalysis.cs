@@ -27,12 +27,12 @@ namespace gardaNix.PortalGenius.Content.Analysis
 
         private void SetServiceLocationForRelationships(List<DatabaseItem> items)
         {
-            var relationshipsForType = items
+            var itemsWithServiceRelationships = items
                 .Where(x => x.Relationships.Any(y => y.Type == PortalGeniusEntityRelationshipType.Service));
 
-            foreach (var relationshipForType in relationshipsForType)
+            foreach (var item in itemsWithServiceRelationships)
             {
-                var urlRelationships = relationshipForType
+                var urlRelationships = item
                     .Relationships.Where(x => x.Type == PortalGeniusEntityRelationshipType.Service);
 
                 SetServiceLocationForRelationships(urlRelationships);
@@ -78,12 +78,12 @@ namespace gardaNix.PortalGenius.Content.Analysis
                 return _urlServiceLocations[serviceUri];
             }
             var uri = serviceUri.AbsoluteUri.ToLowerInvariant();
-            var isHosted = _servers.Any(x => uri.Contains(x.ToLowerInvariant()))
+            var serviceLocation = _servers.Any(x => uri.Contains(x.ToLowerInvariant()))
                 ? ServiceLocation.External
                 : ServiceLocation.Hosted;
-            _urlServiceLocations.Add(serviceUri, isHosted);
+            _urlServiceLocations.Add(serviceUri, serviceLocation);
 
-            return isHosted;
+            return serviceLocation;
         }
 
         public Task ExecuteOnItemsAsync(List<DatabaseItem> items)
