@@ -19,10 +19,8 @@ public class ContentReader
     [SuppressMessage("Usage", "VSTHRD200:Asynchrone Methode als \"Async\" benennen", Justification = "<web call>")]
     public async Task<PortalGeniusProject> ReadData(int projectId)
     {
-        var pgProject = new PortalGeniusProject();
-
         var project = _projectService.LoadProject(projectId);
-        pgProject = project.ToPGEntity();
+        var pgProject = project.ToPGEntity();
 
         var localEntities = new LocalDatabaseEntitiesService(projectId);
 
