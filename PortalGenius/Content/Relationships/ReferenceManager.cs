@@ -53,7 +53,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                         continue;
                     }
 
-                    // Skips the link when the referenced item already holds a Soft relationship
+                    // Skips the link when the referenced item already holds a Reference relationship
                     // back to this item, so running the pass again adds no duplicates from earlier
                     // runs.
                     var isReferenced = referencedItem.Relationships
@@ -63,15 +63,15 @@ namespace gardaNix.PortalGenius.Content.Relationships
                             && x.RelationshipType == PortalGeniusRelationshipType.Reference
                         );
 
-                    var isReferrenceItemView = referencedItem.Type == PortalGeniusItemType.FeatureService && referencedItem.IsView;
-                    var isParentView = itemWithDependencies.Type == PortalGeniusItemType.FeatureService && !itemWithDependencies.IsView;
+                    var isReferencedItemView = referencedItem.Type == PortalGeniusItemType.FeatureService && referencedItem.IsView;
+                    var isParentNonView = itemWithDependencies.Type == PortalGeniusItemType.FeatureService && !itemWithDependencies.IsView;
 
                     // Applications, dashboards and code attachments are consumers rather than
                     // services, so they never get a "used by" entry. A view that sits on a
                     // non-view feature service is skipped as well.
                     if (new List<PortalGeniusItemType> { PortalGeniusItemType.WebMappingApplication, PortalGeniusItemType.CodeAttachment, PortalGeniusItemType.WebExperience, PortalGeniusItemType.Dashboard, PortalGeniusItemType.InstantApp }.Contains(referencedItem.Type)
                                 || isReferenced
-                                || (isParentView && isReferrenceItemView))
+                                || (isParentNonView && isReferencedItemView))
                         continue;
 
                     // When the dependency points at a single layer, the title becomes that layer
