@@ -14,7 +14,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
     {
         private readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         /// <summary>
-        /// Reads a Web AppBuilder application definition and returns Hard links for its geometry
+        /// Reads a Web AppBuilder application definition and returns links for its geometry
         /// service, its map and its widgets. An empty definition gives an empty list without a
         /// warning, while a definition that cannot be parsed adds a warning to the item.
         /// </summary>

@@ -14,7 +14,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
     {
         private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         /// <summary>
-        /// Reads a web map definition and returns Hard links for its operational layers, basemap
+        /// Reads a web map definition and returns links for its operational layers, basemap
         /// layers and tables. FromEntityId and RelationshipType are stamped on every link at the
         /// end.
         /// </summary>
@@ -65,7 +65,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                     {
                         if (operationalLayer.FeatureCollection == null)
                         {
-                            relationship.FromEntityId = webMap.EntityId; ;
+                            relationship.FromEntityId = webMap.EntityId;
                             relationship.Type = PortalGeniusEntityRelationshipType.Service;
                             relationship.ToEntityId = operationalLayer.ItemId;
                             relationship.Title = operationalLayer.Title;
@@ -123,7 +123,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                     if (operationalLayer.IsFeatureLayer)
                     {
                         relationship.Title = operationalLayer.Title;
-                        relationship.LayerId = SetLayerOrTableId(relationship);
+                        relationship.LayerId = GetLayerOrTableId(relationship);
                     }
 
                     relationship.Type = PortalGeniusEntityRelationshipType.Service;
@@ -174,7 +174,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                         
 
                     };
-                    entityRelationship.LayerId = SetLayerOrTableId(entityRelationship);
+                    entityRelationship.LayerId = GetLayerOrTableId(entityRelationship);
                     dependencies.Add(entityRelationship );
                     
                 }
@@ -202,7 +202,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
         /// ending in "/FeatureServer/3" gives 3. An empty, unparsable or whole-service URL gives
         /// -1.
         /// </summary>
-        private int SetLayerOrTableId(DatabaseEntityRelationship item)
+        private int GetLayerOrTableId(DatabaseEntityRelationship item)
         {
             if (!string.IsNullOrEmpty(item.Url))
             {
