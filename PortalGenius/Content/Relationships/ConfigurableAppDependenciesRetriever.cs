@@ -109,7 +109,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
 
             // Must run after all collection steps, so that array and URL-derived item ids are
             // checked too.
-            CheckIdOfDedepencies(dependencies);
+            CheckIdOfDependencies(dependencies);
 
             var comparer = new PortalGeniusEntityDependencyComparer();
             // Distinct runs after folders are removed, and the self-reference filter runs last.
@@ -155,7 +155,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
         /// Item ids are expected to be 32 characters; anything else, including null, is removed in
         /// place.
         /// </summary>
-        private void CheckIdOfDedepencies(List<DatabaseEntityRelationship> result)
+        private void CheckIdOfDependencies(List<DatabaseEntityRelationship> result)
         {
             var wrongIds = result.Where(x => x.Type == PortalGeniusEntityRelationshipType.ItemId && x.ToEntityId?.Length != 32)
                 .ToList();
@@ -201,10 +201,10 @@ namespace gardaNix.PortalGenius.Content.Relationships
                     // title.
                     if (token.HasValues)
                     {
-                        foreach (JToken token1 in token)
+                        foreach (JToken childToken in token)
                         {
                             result.Add(new DatabaseEntityRelationship()
-                                {Type = dependencyType, ToEntityId = (string) token1, FromEntityId = id});
+                                {Type = dependencyType, ToEntityId = (string) childToken, FromEntityId = id});
                         }
 
                         continue;
