@@ -252,7 +252,7 @@ namespace gardaNix.PortalGenius.Content.Conversion
 
                     // This relies on every database group with relationships having a converted
                     // group with the same id. A missing match throws on the first Add.
-                    PortalGeniusGroup itemToSetRelationship = pgContent.Groups.FirstOrDefault(x => x.Id == groupWithRelationships.EntityId);
+                    PortalGeniusGroup groupToSetRelationship = pgContent.Groups.FirstOrDefault(x => x.Id == groupWithRelationships.EntityId);
 
                     foreach (DatabaseEntityRelationship relationship in groupWithRelationships.Relationships)
                     {
@@ -260,17 +260,17 @@ namespace gardaNix.PortalGenius.Content.Conversion
 
                         if (relation != null)
                         {
-                            itemToSetRelationship.Relationships.Add(relation);
+                            groupToSetRelationship.Relationships.Add(relation);
                         }
                     }
 
-                    itemToSetRelationship.ReferencesCount =
-                        itemToSetRelationship.Relationships.Count(x =>
+                    groupToSetRelationship.ReferencesCount =
+                        groupToSetRelationship.Relationships.Count(x =>
                             x.RelationshipType == PortalGeniusRelationshipType.Reference);
 
                     // The flag is set even when every relationship failed to resolve and none was
                     // added.
-                    itemToSetRelationship.HasDependenciesOrReferences = true;
+                    groupToSetRelationship.HasDependenciesOrReferences = true;
                 }
             });
 
