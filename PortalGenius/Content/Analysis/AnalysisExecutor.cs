@@ -44,8 +44,8 @@ namespace gardaNix.PortalGenius.Content.Analysis
         }
 
         /// <summary>
-        /// Both analyses shown here throw NotSupportedException from ExecuteOnItemsAsync, so
-        /// register them with async left false.
+        /// An analysis that throws NotSupportedException from ExecuteOnItemsAsync must be
+        /// registered with async left false.
         /// </summary>
         public void AddAnalysis(IPortalGeniusAnalysis analysis, bool async = false)
         {
