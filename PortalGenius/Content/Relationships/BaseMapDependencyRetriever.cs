@@ -62,7 +62,7 @@ internal class BaseMapDependencyRetriever
 
         return new DatabaseEntityRelationship
         {
-            Title = _knownServices.GetServiceUrlOrDescription(knownServiceUrl),
+            Title = _knownServices.GetServiceDescription(knownServiceUrl),
             FromEntityId = elevationLayer.ParentEntityId,
             ToEntityId = elevationLayer.ItemId,
             Url = elevationLayer.Url,
@@ -111,7 +111,7 @@ internal class BaseMapDependencyRetriever
         {
             return new DatabaseEntityRelationship
             {
-                Title = _knownServices.GetServiceUrlOrDescription(knownServiceUrl),
+                Title = _knownServices.GetServiceDescription(knownServiceUrl),
                 Url = basemap.Url,
                 Type = PortalGeniusEntityRelationshipType.Basemap
             };

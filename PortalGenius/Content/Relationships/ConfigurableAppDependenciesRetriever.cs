@@ -98,7 +98,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                 var foundServiceIdInUrl = CheckForIdInUrl(relationship);
                 if (!foundServiceIdInUrl && _servicesList.ContainsService(relationship.Url))
                 {
-                    relationship.Title = _servicesList.GetServiceUrlOrDescription(relationship.Url);
+                    relationship.Title = _servicesList.GetServiceDescription(relationship.Url);
                 }
                 else
                 {
@@ -191,7 +191,7 @@ namespace gardaNix.PortalGenius.Content.Relationships
                     var foundServiceIdInUrl = CheckForIdInUrl(dependency);
                     if (!foundServiceIdInUrl && _servicesList.ContainsService(dependency.Url))
                     {
-                        dependency.Title = _servicesList.GetServiceUrlOrDescription(dependency.Url);
+                        dependency.Title = _servicesList.GetServiceDescription(dependency.Url);
                     }
                 }
                 else

@@ -68,7 +68,7 @@ namespace gardaNix.PortalGenius.Content.Analysis.Basemaps
         /// <summary>
         /// Throws KeyNotFoundException for an unknown URL, so call ContainsService first.
         /// </summary>
-        internal string GetServiceUrlOrDescription(string url)
+        internal string GetServiceDescription(string url)
         {
             return _urlAndDescriptions[url.ToLowerInvariant()];
         }
