@@ -24,7 +24,6 @@ public class WordExporter
 
     public void CreateAndSaveDocument()
     {
-        var items = _items;
         using (var document = new WordDocument())
         {
             var section = document.AddSection();
@@ -34,7 +33,7 @@ public class WordExporter
             range.CharacterFormat.FontSize = 14;
             range.CharacterFormat.Bold = true;
 
-            foreach (var item in items)
+            foreach (var item in _items)
             {
                 // Empty paragraphs keep consecutive tables apart, because adjacent tables would
                 // otherwise merge into one.
@@ -78,25 +77,25 @@ public class WordExporter
     {
         // Every section gets its own picture instance, and the image file is read once per
         // section.
-        foreach (WSection section in (CollectionImpl)document.Sections)
+        foreach (WSection section in document.Sections)
         {
-            var footerPicture = new WPicture(document);
+            var picture = new WPicture(document);
             // The path is relative, so the image must be in the process's working directory, and a
             // missing file throws.
             var picBytes = File.ReadAllBytes(fileName);
-            footerPicture.LoadImage(picBytes);
+            picture.LoadImage(picBytes);
 
-            footerPicture.Height = 30;
-            footerPicture.Width = width;
+            picture.Height = 30;
+            picture.Width = width;
 
             if (header)
             {
-                ((ICompositeEntity)((WTextBody)section.HeadersFooters.Header).AddParagraph()).ChildEntities.Add(footerPicture);
+                section.HeadersFooters.Header.AddParagraph().ChildEntities.Add(picture);
             }
             else
             {
-                var footerParagraph = ((WTextBody)section.HeadersFooters.Footer).AddParagraph();
-                ((ICompositeEntity)footerParagraph).ChildEntities.Add(footerPicture);
+                var footerParagraph = section.HeadersFooters.Footer.AddParagraph();
+                footerParagraph.ChildEntities.Add(picture);
                 // The export date comes from local time as day-month-year, for example 07-03-2024.
                 var exportText = $"Portal Genius export items {DateTime.Now:dd-MM-yyyy}";
                 // Leading spaces push the text right of the footer logo.
