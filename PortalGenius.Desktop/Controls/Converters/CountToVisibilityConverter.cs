@@ -23,8 +23,8 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Converters
             if (value == DependencyProperty.UnsetValue || value == null) return StateWhenNotVisible;
             // Parsing value.ToString() accepts ints, strings and other numbers whose text is an
             // integer; "3" gives Visible, while "0", "-2", "2.5" or text give the hidden state.
-            return !int.TryParse(value.ToString(), out int f) ? StateWhenNotVisible :
-                f > 0 ? Visibility.Visible : StateWhenNotVisible;
+            return !int.TryParse(value.ToString(), out int count) ? StateWhenNotVisible :
+                count > 0 ? Visibility.Visible : StateWhenNotVisible;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
