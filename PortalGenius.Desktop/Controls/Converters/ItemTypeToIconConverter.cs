@@ -51,7 +51,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Converters
                 case PortalGeniusItemType.TiledImageryLayer:
                     itemTypeIcon = "tiledimagerylayer";
                     break;
-                // Both vector service types use the tile layer icon.
+                // Vector tile services use the tile layer icon.
                 case PortalGeniusItemType.VectorTileService:
                     itemTypeIcon = "tilelayer";
                     break;
@@ -70,8 +70,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Converters
                 case PortalGeniusItemType.HubPage:
                     itemTypeIcon = "hubpage";
                     break;
-                // Feature collections, their templates and map service layers all use the feature
-                // service icon.
+                // Feature collections and their templates use the feature service icon.
                 case PortalGeniusItemType.FeatureService:
                 case PortalGeniusItemType.FeatureCollection:
                 case PortalGeniusItemType.FeatureCollectionTemplate:
