@@ -111,8 +111,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.ServiceInformation
         /// </summary>
         private void SetCount()
         {
-            Syncfusion.Data.ICollectionViewAdv RecordsView = dataGrid.View;
-            if (RecordsView?.Records.Count is int count)
+            if (dataGrid.View?.Records.Count is int count)
             {
                 _vm.RecordCount = count;
             }
