@@ -216,7 +216,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.ServiceInformation
         /// This assumes a non-null list. When the nested grid's source is null or of another type,
         /// the as-casts yield null and Any throws.
         /// </summary>
-        private bool HideColumn<T>(Func<T, bool> test, List<T> tables) => !tables.Any(test);
+        private bool HideColumn<T>(Func<T, bool> test, List<T> items) => !items.Any(test);
 
         private void SfDataGrid_Layers_ItemsSourceChanged(object sender, GridItemsSourceChangedEventArgs e)
         {
