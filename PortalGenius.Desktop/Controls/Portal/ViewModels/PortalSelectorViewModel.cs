@@ -132,8 +132,7 @@ class PortalSelectorViewModel: MvxViewModel
                 }
             };
 
-            var messenger = Messenger.Default;
-            messenger.Send(message);
+            Messenger.Default.Send(message);
         }
         catch (Exception e)
         {
