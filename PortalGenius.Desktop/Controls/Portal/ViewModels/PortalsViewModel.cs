@@ -124,8 +124,7 @@ class PortalsViewModel : MvxViewModel
 
         // Runs and notifies even when the dialog is cancelled.
         this.SetPortalsRegistrationText();
-        var messenger = Messenger.Default;
-        messenger.Send(new PortalRegistrationChangedMessage());
+        Messenger.Default.Send(new PortalRegistrationChangedMessage());
     }
 
     private void DeletePortalRegistration()
