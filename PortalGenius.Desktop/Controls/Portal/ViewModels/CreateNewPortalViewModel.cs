@@ -104,12 +104,12 @@ class CreateNewPortalViewModel : MvxViewModel, IModalDialogViewModel
         return true;
     }
 
-    private void PortalSelected(PortalSelectedMessage obj)
+    private void PortalSelected(PortalSelectedMessage message)
     {
-        _selectedPortalIsValid = obj.Valid;
+        _selectedPortalIsValid = message.Valid;
         // Result is replaced on every selector change, so the saved portal is always the last one
         // sent.
-        Result = obj.Registration;
+        Result = message.Registration;
         this.SavePortalCommand.RaiseCanExecuteChanged();
     }
 
