@@ -158,9 +158,9 @@ class PortalSelectorViewModel: MvxViewModel
     {
         try
         {
-            var validate = PortalUrl.IsValid(UrlType.PortalName);
+            var valid = PortalUrl.IsValid(UrlType.PortalName);
             string url = "https://" + PortalUrl + ".maps.arcgis.com";
-            if (!validate || PortalUrl.Length < 2 || !Uri.IsWellFormedUriString(url, UriKind.Absolute))
+            if (!valid || PortalUrl.Length < 2 || !Uri.IsWellFormedUriString(url, UriKind.Absolute))
             {
                 this.Error = "portal name is invalid, minimal length is 2 and no special characters";
 
