@@ -56,15 +56,15 @@ namespace gardaNix.PortalGenius.Desktop.Controls.DataStoreInformation
 
         private static void OnItemsSet(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var i = (DatastoreInformation)d;
-            ((DatastoreInformationViewModel)i.DataContext).Items =
+            var self = (DatastoreInformation)d;
+            ((DatastoreInformationViewModel)self.DataContext).Items =
                 e.NewValue as List<PortalGeniusItem>;
 
             // A null value is still passed to the view model above, but column visibility is only
             // recomputed for a non-null list.
-            if (i.Items != null)
+            if (self.Items != null)
             {
-                i.SetVisibilityColumns();
+                self.SetVisibilityColumns();
             }
         }
 
