@@ -111,8 +111,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.ServiceInformation
         /// </summary>
         private void SetCount()
         {
-            Syncfusion.Data.ICollectionViewAdv RecordsView = dataGrid.View;
-            if (RecordsView?.Records.Count is int count)
+            if (dataGrid.View?.Records.Count is int count)
             {
                 _vm.RecordCount = count;
             }
@@ -217,7 +216,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.ServiceInformation
         /// This assumes a non-null list. When the nested grid's source is null or of another type,
         /// the as-casts yield null and Any throws.
         /// </summary>
-        private bool HideColumn<T>(Func<T, bool> test, List<T> tables) => !tables.Any(test);
+        private bool HideColumn<T>(Func<T, bool> test, List<T> items) => !items.Any(test);
 
         private void SfDataGrid_Layers_ItemsSourceChanged(object sender, GridItemsSourceChangedEventArgs e)
         {
