@@ -48,15 +48,3 @@ public partial class Portals : UserControl
 
 
 }
-
-partial class PortalSelector : UserControl
-{
-    public PortalSelector()
-    {
-        InitializeComponent();
-        // The view model goes on LayoutRoot, not the control, so bindings set on the control from
-        // outside keep their own context.
-        this.LayoutRoot.DataContext = new PortalSelectorViewModel();
-
-    }
-}
