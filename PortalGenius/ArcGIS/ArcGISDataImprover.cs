@@ -105,14 +105,13 @@ namespace gardaNix.PortalGenius.ArcGIS
         var toRewrite = item.Url;
         _log.Debug(toRewrite);
 
-        var original = toRewrite;
         item.Url = toRewrite.RewriteUriToSecureHttps();
 
         // This is a reference comparison, so an error is logged only when the rewrite returns a
         // different Uri object.
         if (toRewrite != item.Url)
         {
-          item.Errors.Add(new ArcGISEntityError($"url of this item was insecure {original}"));
+          item.Errors.Add(new ArcGISEntityError($"url of this item was insecure {toRewrite}"));
         }
 
         _log.Debug(item.Url);
@@ -149,8 +148,8 @@ namespace gardaNix.PortalGenius.ArcGIS
       }
 
       var typeKeywords = new List<string> { "View Service" };
-      var feateureServices = _content.Items.Where(x => x.Type == Esri.ArcGISRuntime.Portal.PortalItemType.FeatureService);
-      foreach (var featureService in feateureServices)
+      var featureServices = _content.Items.Where(x => x.Type == Esri.ArcGISRuntime.Portal.PortalItemType.FeatureService);
+      foreach (var featureService in featureServices)
       {
         // If TypeKeywords is null, matchedKeywords is null, never equals the count and IsView
         // stays unchanged. A service is marked as a view only when it carries every keyword in the
