@@ -134,8 +134,8 @@ public abstract class ArcGISEnterprise
 
         // The tuples are deconstructed as name and value. When encode is false the values are sent
         // as given, so callers must pass text that is already escaped.
-        foreach (var (item1, item2) in extraQueryParameters)
-            request.AddQueryParameter(item1, item2, encode);
+        foreach (var (name, value) in extraQueryParameters)
+            request.AddQueryParameter(name, value, encode);
 
         var response = await _arcgisClient.ExecuteGetAsync(request);
 
@@ -168,9 +168,7 @@ public abstract class ArcGISEnterprise
 
         var response = genericRestApi.Get(request);
 
-        var result = ParseContent<T>(response.Content, response.ResponseUri, useStronglyTypeJsonConversion);
-
-        return result;
+        return ParseContent<T>(response.Content, response.ResponseUri, useStronglyTypeJsonConversion);
     }
 
     protected string GetRawDataFromPortal(string uriQuery)
@@ -191,14 +189,12 @@ public abstract class ArcGISEnterprise
         request.AddQueryParameter("token", _token.GetToken());
         request.AddQueryParameter("f", "json");
 
-        foreach (var (item1, item2) in extraQueryParameters)
-            request.AddQueryParameter(item1, item2);
+        foreach (var (name, value) in extraQueryParameters)
+            request.AddQueryParameter(name, value);
 
         var response = _arcgisClient.Get(request);
 
-        var result = ParseContent<T>(response.Content, response.ResponseUri);
-
-        return result;
+        return ParseContent<T>(response.Content, response.ResponseUri);
     }
 
     protected string GetDataFromPortal(string uriQuery)
@@ -373,24 +369,22 @@ public abstract class ArcGISEnterprise
         if (useDatePaging && portalVersion != null && portalVersion <= new Version(10, 6, 1))
             useDatePaging = false;
 
-        var dataRetriever = new SearchDataQueryBuilder(dataRetrieverSettings);
+        var queryBuilder = new SearchDataQueryBuilder(dataRetrieverSettings);
 
         // Each query from the builder is a slice of the search and is paged on its own, so slices
         // that overlap would give duplicates in the merged result.
-        var query = dataRetriever.CreateListOfQueries(q, queryState, useDatePaging);
+        var queries = queryBuilder.CreateListOfQueries(q, queryState, useDatePaging);
 
         var result = new ConcurrentBag<T>();
         var tasks = new List<Task>();
 
-        foreach (var query1 in query)
+        foreach (var query in queries)
         {
-            // The local copy gives each task its own query value.
-            var copyOfQuery = query1;
             // Every slice runs its blocking search on the thread pool at once. Requests share the
             // client and the token object, with no limit on how many run together.
             var requestTask = Task.Run(() =>
             {
-                var r = SearchDataFromPortal<T>(uriQuery, copyOfQuery);
+                var r = SearchDataFromPortal<T>(uriQuery, query);
                 // Items go into a shared bag, so the merged result has no defined order across or
                 // within slices.
                 Parallel.ForEach(r, item => { result.Add(item); });
