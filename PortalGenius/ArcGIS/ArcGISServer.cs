@@ -22,8 +22,8 @@ namespace gardaNix.PortalGenius.ArcGIS
             _portalType = settings.PortalType;
             if (_portalType == ArcGISPortalType.ArcGISEnterprise)
             {
-                // PortalVersion is parsed only for ArcGISPortal; for other types _portalVersion
-                // stays null, and GetLayers only compares it when the type is ArcGISPortal.
+                // PortalVersion is parsed only for ArcGISEnterprise; for other types _portalVersion
+                // stays null, and GetLayers only compares it when the type is ArcGISEnterprise.
                 _portalVersion = new Version(settings.PortalVersion);
             }
         }
@@ -35,12 +35,12 @@ namespace gardaNix.PortalGenius.ArcGIS
             // untouched.
             var filteredItems = items.Where(x => ArcGISItem.ServicesWithLayersTypes.Contains(x.Type)).ToList();
 
-            var featureLayers = filteredItems.Where(x => x.Type == PortalItemType.FeatureCollection);
+            var featureCollections = filteredItems.Where(x => x.Type == PortalItemType.FeatureCollection);
             var featureServices = filteredItems.Where(x => x.Type == PortalItemType.FeatureService);
             var sceneServices = filteredItems.Where(x => x.Type == PortalItemType.SceneService);
             var mapServices = filteredItems.Where(x => x.Type == PortalItemType.MapService);
 
-            var tasks = new List<Task>(new[] { SetLayerForFeatureCollections(featureLayers),
+            var tasks = new List<Task>(new[] { SetLayerForFeatureCollections(featureCollections),
                     SetLayersForServices<FeatureService, FeatureServiceLayer>(featureServices),
                     SetLayersForServices<SceneService, SceneServiceLayer>(sceneServices),
                     SetLayersForServices<MapService, MapServiceLayer>(mapServices) });
@@ -80,11 +80,10 @@ namespace gardaNix.PortalGenius.ArcGIS
                 var task = Task.Run(
                     () =>
                     {
-                        string url_data = item.Data;
                         try
                         {
                             var properties =
-                                JsonConvert.DeserializeObject<FeatureCollection>(url_data);
+                                JsonConvert.DeserializeObject<FeatureCollection>(item.Data);
                             // Only the layer Id and Name from the layer definition are kept; every
                             // collection layer is stored as a FeatureServiceLayer.
                             if (properties.Layers.Count > 0)
@@ -110,14 +109,13 @@ namespace gardaNix.PortalGenius.ArcGIS
             return Task.WhenAll(tasks);
         }
 
-        private async Task SetLayersForServices<T, U>(IEnumerable<ArcGISItem> featureServices)
+        private async Task SetLayersForServices<T, U>(IEnumerable<ArcGISItem> services)
             where T : IArcGISService<U>
         {
             _log.Info($"[time] start SetLayersForServices {typeof(T)}");
-            var tasks = new List<Task>();
             // ForEachAsync limits how many services are fetched at once to its default degree of
             // parallelism.
-            await Parallel.ForEachAsync(featureServices, async (item, y) =>
+            await Parallel.ForEachAsync(services, async (item, cancellationToken) =>
             {
                 await GetLayers<T, U>(item);
 
@@ -299,8 +297,7 @@ namespace gardaNix.PortalGenius.ArcGIS
         private Task SetRecordCount(ArcGISItem item)
         {
             _log.Info($"[time] start SetRecordCount {item.Url} - {item.Id}");
-            var tasks = new List<Task>();
-            var getTokenInformation = item.Access != PortalAccess.Public
+            var tokenMode = item.Access != PortalAccess.Public
                 ? TokenMode.ServerToken
                 : TokenMode.PortalToken;
             // Layers and tables are merged into one list, dropping null entries; a null collection
@@ -318,7 +315,7 @@ namespace gardaNix.PortalGenius.ArcGIS
             // complete and the await in GetLayers adds no concurrency.
             Parallel.ForEach(serviceItems, (serviceItem) =>
             {
-                GetLayerOrTableRecordCount(serviceItem, item.Url, getTokenInformation);
+                GetLayerOrTableRecordCount(serviceItem, item.Url, tokenMode);
             });
             _log.Info($"[time] end SetRecordCount {item.Url} - {item.Id}");
             return Task.CompletedTask;
@@ -358,7 +355,7 @@ namespace gardaNix.PortalGenius.ArcGIS
         {
             _log.Info($"[time] start SetAttachments {item.Url} - {item.Id}");
             var tasks = new List<Task>();
-            var getTokenInformation = item.Access != PortalAccess.Public
+            var tokenMode = item.Access != PortalAccess.Public
                 ? TokenMode.ServerToken
                 : TokenMode.PortalToken;
             var serviceItems = item.Layers?
@@ -369,20 +366,20 @@ namespace gardaNix.PortalGenius.ArcGIS
                 .Cast<ArcGISServiceItem>()
                 .Where(x => x != null)
                 .ToList() ?? new List<ArcGISServiceItem>());
-            var AttachmentItems = new List<ArcGISServiceItem>();
+            var attachmentItems = new List<ArcGISServiceItem>();
             if (serviceItems != null)
             {
                 // Only layers and tables that report HasAttachments are queried, so a layer that
                 // reports none makes no request.
-                AttachmentItems.AddRange(serviceItems.Where(x => x.HasAttachments));
+                attachmentItems.AddRange(serviceItems.Where(x => x.HasAttachments));
             }
 
-            foreach (var serviceItem in AttachmentItems)
+            foreach (var serviceItem in attachmentItems)
             {
                 var task = Task.Run(
                  () =>
                  {
-                     GetAttachmentsInfo(serviceItem, item.Url, getTokenInformation);
+                     GetAttachmentsInfo(serviceItem, item.Url, tokenMode);
                  });
                 tasks.Add(task);
             }
