@@ -36,10 +36,10 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
 
             try
             {
-                // The mapping assumes ArcGISType and PortalGeniusItemType share integer values. -1
+                // The mapping assumes PortalItemType and PortalGeniusItemType share integer values. -1
                 // maps straight to Unknown, and a value outside the target enum falls into the
                 // catch below and also becomes Unknown.
-                dbEntity.Type = typeEnumNumber == -1
+                dbEntity.Type = arcGISEntity.Type == Esri.ArcGISRuntime.Portal.PortalItemType.Unknown
                     ? PortalGeniusItemType.Unknown
                     : EnumHelper.ParseIntToEnumValue<PortalGeniusItemType>(typeEnumNumber);
             }
@@ -66,7 +66,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
             _log.Debug(
                 $"{dbEntity.EntityId} is changed from {arcGISEntity.Type} to {dbEntity.Type}");
 
-            // This check reads the source type, not dbEntity.Type. For ArcGISType.None it replaces
+            // This check reads the source type, not dbEntity.Type. For PortalItemType.Unknown it replaces
             // whatever the numeric mapping and the refinements above produced.
             if (arcGISEntity.Type == Esri.ArcGISRuntime.Portal.PortalItemType.Unknown)
             {
