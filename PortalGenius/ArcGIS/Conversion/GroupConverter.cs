@@ -12,8 +12,7 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
             dbEntity.IsFeatured = arcGISEntity.IsFav;
             // Access is mapped through its integer value, so both enums must keep the same numbers
             // for each access level.
-            var convertedAccess = EnumHelper.ParseIntToEnumValue<PortalGeniusAccessType>((int) arcGISEntity.Access);
-            dbEntity.Access = convertedAccess;
+            dbEntity.Access = EnumHelper.ParseIntToEnumValue<PortalGeniusAccessType>((int) arcGISEntity.Access);
             dbEntity.Tags = arcGISEntity.Tags;
         }
     }
