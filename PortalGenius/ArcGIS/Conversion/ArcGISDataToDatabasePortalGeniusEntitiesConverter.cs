@@ -107,18 +107,14 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
             // Items reached through several groups appear once per group in the flattened content,
             // so each item is kept once.
             var list = _arcGISData.Groups.SelectMany(x => x.Content).DistinctBy(x => x.Id).ToList();
-            using (var enumerator = _portalGeniusData.Users.Where(x => x.IsExternalUser).GetEnumerator())
+            foreach (var externalUser in _portalGeniusData.Users.Where(x => x.IsExternalUser))
             {
-                while (enumerator.MoveNext())
-                {
-                    var externalUser = enumerator.Current;
-                    // Only group content owned by an external user is added here; content owned by
-                    // portal users is already in the item list from the main conversion.
-                    var collection = list.Where(x => x.Owner.Equals(externalUser.Username));
-                    var externalItems = ConvertItems(collection.ToList());
-                    externalItems.ForEach(x => x.IsExternalItem = true);
-                    _portalGeniusData.Items.AddRange(externalItems);
-                }
+                // Only group content owned by an external user is added here; content owned by
+                // portal users is already in the item list from the main conversion.
+                var collection = list.Where(x => x.Owner.Equals(externalUser.Username));
+                var externalItems = ConvertItems(collection.ToList());
+                externalItems.ForEach(x => x.IsExternalItem = true);
+                _portalGeniusData.Items.AddRange(externalItems);
             }
         }
 
@@ -132,42 +128,34 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
             {
                 return;
             }
-            using (var enumerator = featuredGroups.GetEnumerator())
+            foreach (var group in featuredGroups)
             {
-                while (enumerator.MoveNext())
+                var databaseGroup = _portalGeniusData.Groups.FirstOrDefault(x => x.EntityId.Equals(group.Id));
+                if (databaseGroup != null)
                 {
-                    var group = enumerator.Current;
-                    var databaseGroup = _portalGeniusData.Groups.FirstOrDefault(x => x.EntityId.Equals(group.Id));
-                    if (databaseGroup != null)
-                    {
-                        databaseGroup.IsFeatured = true;
-                    }
+                    databaseGroup.IsFeatured = true;
                 }
             }
         }
 
         private void AssignOwnerToGroup()
         {
-            using (var enumerator = _portalGeniusData.Groups.GetEnumerator())
+            foreach (var group in _portalGeniusData.Groups)
             {
-                while (enumerator.MoveNext())
-                {
-                    var group = enumerator.Current;
-                    // First throws if no source group matches; every converted group originates
-                    // from a source group, so a match exists.
-                    var originalGroup = _arcGISData.Groups.First(x => x.Id.Equals(group.EntityId));
-                    var owner = _portalGeniusData.Users.FirstOrDefault(x => x.Username.Equals(originalGroup.Owner));
+                // First throws if no source group matches; every converted group originates
+                // from a source group, so a match exists.
+                var originalGroup = _arcGISData.Groups.First(x => x.Id.Equals(group.EntityId));
+                var owner = _portalGeniusData.Users.FirstOrDefault(x => x.Username.Equals(originalGroup.Owner));
 
-                    // A group whose owner is neither a portal user nor a group member keeps no
-                    // owner name and only a warning is logged.
-                    if (owner == null)
-                    {
-                        _log.Warn("owner of group with username '" + originalGroup.Owner + "' not found");
-                    }
-                    else
-                    {
-                        group.UserName = owner.Username;
-                    }
+                // A group whose owner is neither a portal user nor a group member keeps no
+                // owner name and only a warning is logged.
+                if (owner == null)
+                {
+                    _log.Warn("owner of group with username '" + originalGroup.Owner + "' not found");
+                }
+                else
+                {
+                    group.UserName = owner.Username;
                 }
             }
         }
@@ -213,12 +201,8 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
             // Member user names present in groups but absent from the portal's own users become
             // external users; Distinct keeps one entry per name even when the user sits in several
             // groups.
-            using var enumerator = 
-                (from x in list.Select(x => x.Username).Distinct()
-                    select x).Except(_arcGISData.Users.Select(x => x.UserName)).ToList().GetEnumerator();
-            while (enumerator.MoveNext())
+            foreach (var externalUserName in list.Select(x => x.Username).Distinct().Except(_arcGISData.Users.Select(x => x.UserName)).ToList())
             {
-                var externalUserName = enumerator.Current;
                 // When a user appears in several groups, the full name is taken from the first
                 // membership found.
                 var member = list.First(x => x.Username.Equals(externalUserName));
@@ -237,14 +221,10 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
             {
                 return;
             }
-            using var enumerator = _arcGISData.Groups.GetEnumerator();
-            while (enumerator.MoveNext())
+            foreach (var arcGISGroup in _arcGISData.Groups)
             {
-                var arcGISGroup = enumerator.Current;
-                using var enumerator2 = arcGISGroup.Members.GetEnumerator();
-                while (enumerator2.MoveNext())
+                foreach (var member in arcGISGroup.Members)
                 {
-                    var member = enumerator2.Current;
                     // Members missing from the user list are skipped with a warning rather than
                     // creating an orphan link.
                     if (_portalGeniusData.Users.FirstOrDefault(x => x.Username.Equals(member.Username)) == null)
@@ -278,30 +258,26 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
                 return;
             }
             var list = new List<System.Threading.Tasks.Task>();
-            using (var enumerator = _arcGISData.Groups.GetEnumerator())
+            foreach (var arcGISGroup in _arcGISData.Groups)
             {
-                while (enumerator.MoveNext())
+                // One task per group; each task only replaces the Items list of its own group
+                // and reads the shared item list, which is not changed while these tasks run.
+                var task = System.Threading.Tasks.Task.Run(() =>
                 {
-                    var arcGISGroup = enumerator.Current;
-                    // One task per group; each task only replaces the Items list of its own group
-                    // and reads the shared item list, which is not changed while these tasks run.
-                    var task = System.Threading.Tasks.Task.Run(() =>
-                    {
-                        // itemIds is a lazy query, so Contains re-enumerates the group's content
-                        // for every item; cost grows with items times group content.
-                        var itemIds = arcGISGroup.Content.Select(x => x.Id);
-                        var groupItems = _portalGeniusData.Items.Where(x => itemIds.Contains(x.EntityId));
-                        // First throws if a group from the source has no converted counterpart;
-                        // ConvertGroups produces one per source group, so this holds while both
-                        // run on the same data.
-                        _portalGeniusData.Groups.First(x => x.EntityId.Equals(arcGISGroup.Id)).Items = groupItems
-                            .Select(x => new DatabaseGroupItem
-                            {
-                                ItemId = x.EntityId
-                            }).ToList();
-                    });
-                    list.Add(task);
-                }
+                    // itemIds is a lazy query, so Contains re-enumerates the group's content
+                    // for every item; cost grows with items times group content.
+                    var itemIds = arcGISGroup.Content.Select(x => x.Id);
+                    var groupItems = _portalGeniusData.Items.Where(x => itemIds.Contains(x.EntityId));
+                    // First throws if a group from the source has no converted counterpart;
+                    // ConvertGroups produces one per source group, so this holds while both
+                    // run on the same data.
+                    _portalGeniusData.Groups.First(x => x.EntityId.Equals(arcGISGroup.Id)).Items = groupItems
+                        .Select(x => new DatabaseGroupItem
+                        {
+                            ItemId = x.EntityId
+                        }).ToList();
+                });
+                list.Add(task);
             }
             await System.Threading.Tasks.Task.WhenAll(list).ConfigureAwait(false);
         }
@@ -314,10 +290,8 @@ namespace gardaNix.PortalGenius.ArcGIS.Conversion
             }
             // Users without folders are skipped; external users have no folders because they only
             // come from group memberships.
-            using var enumerator = _arcGISData.Users.Where(x => x.Folders != null).GetEnumerator();
-            while (enumerator.MoveNext())
+            foreach (var arcGisUser in _arcGISData.Users.Where(x => x.Folders != null))
             {
-                var arcGisUser = enumerator.Current;
                 var pgUser = _portalGeniusData.Users.FirstOrDefault(x => x.Username.Equals(arcGisUser.UserName));
                 if (pgUser == null)
                 {
