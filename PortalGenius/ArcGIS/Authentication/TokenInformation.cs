@@ -80,9 +80,9 @@ namespace gardaNix.PortalGenius.ArcGIS.Authentication
 			{
 				tokenGeneratedDateTime = _tokenGeneratedDateTimes[_portalHost];
 			}
-			var timeToValidToken = (DateTime.Now - tokenGeneratedDateTime).TotalMinutes;
-			_log.Debug($"time till renew access token: {100d - timeToValidToken}");
-			return timeToValidToken < 100d;
+			var tokenAgeInMinutes = (DateTime.Now - tokenGeneratedDateTime).TotalMinutes;
+			_log.Debug($"time till renew access token: {100d - tokenAgeInMinutes}");
+			return tokenAgeInMinutes < 100d;
 		}
 
 		public string GetServerToken(Uri serviceUri)
