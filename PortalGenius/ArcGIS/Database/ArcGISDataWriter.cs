@@ -77,12 +77,12 @@ namespace gardaNix.PortalGenius.ArcGIS.Database
 
             // This query is deferred, but it reads the converted list rather than content.Users,
             // so clearing the users below does not empty it.
-            var missingUser = arcgisObjects.Where(x => x.Type == ArcGISJSONObjectType.User);
+            var convertedUsers = arcgisObjects.Where(x => x.Type == ArcGISJSONObjectType.User);
             // Converting encrypted the users in place, so after saving content.Users holds fresh,
             // decrypted copies read back from the converted objects.
             content.Users.Clear();
 
-            missingUser.ForEach(x => content.Users.Add(converter.ConvertUser(x.Data)));
+            convertedUsers.ForEach(x => content.Users.Add(converter.ConvertUser(x.Data)));
         }
     }
 }
