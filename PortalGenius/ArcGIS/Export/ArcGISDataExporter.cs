@@ -77,9 +77,9 @@ namespace gardaNix.PortalGenius.ArcGIS.Export
             }
             await Task.WhenAll(groupTasks).ConfigureAwait(false);
 
-            var ownerFile = Path.Combine(path, "portalinformation.json");
+            var portalInformationFile = Path.Combine(path, "portalinformation.json");
             var portalInfoData = JsonConvert.SerializeObject(content.PortalInformation);
-            File.WriteAllText(ownerFile, portalInfoData);
+            File.WriteAllText(portalInformationFile, portalInfoData);
         }
 
         /// <summary>
