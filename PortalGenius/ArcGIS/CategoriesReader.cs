@@ -76,7 +76,7 @@ namespace gardaNix.PortalGenius.ArcGIS
         /// Depth-first walk; a null child list ends that branch. The level argument is passed down
         /// but never read.
         /// </summary>
-        private IEnumerable<string> All(IEnumerable<global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISCategory> nodes, int level, string root)
+        private IEnumerable<string> All(IEnumerable<ArcGISCategory> nodes, int level, string root)
         {
             if (nodes == null) yield break;
             foreach (var c in nodes)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using gardaNix.PortalGenius.Domain;
 
 namespace gardaNix.PortalGenius.ArcGIS
 {
@@ -94,8 +95,8 @@ namespace gardaNix.PortalGenius.ArcGIS
         {
             // Both bounds start at the default login date; a QueryState not handled below keeps
             // that value for both ends of the range.
-            var startOfPeriod = global::gardaNix.PortalGenius.Domain.PortalGeniusProject.DefaultLoginDate;
-            var endOfPeriod = global::gardaNix.PortalGenius.Domain.PortalGeniusProject.DefaultLoginDate;
+            var startOfPeriod = PortalGeniusProject.DefaultLoginDate;
+            var endOfPeriod = PortalGeniusProject.DefaultLoginDate;
             string queryConnector = "OR";
 
             switch (queryState)

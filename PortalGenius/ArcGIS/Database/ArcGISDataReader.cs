@@ -123,11 +123,11 @@ namespace gardaNix.PortalGenius.ArcGIS.Database
     {
         readonly ILog _log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
-        public global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISItem ConvertItem(string item)
+        public ArcGISItem ConvertItem(string item)
         {
             try
             {
-                return JsonConvert.DeserializeObject<global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISItem>(item);
+                return JsonConvert.DeserializeObject<ArcGISItem>(item);
             }
             catch (Exception exception)
             {
@@ -139,22 +139,22 @@ namespace gardaNix.PortalGenius.ArcGIS.Database
                 throw;
             }
         }
-        public global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISJSONObject ConvertItem(global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISItem item)
+        public ArcGISJSONObject ConvertItem(ArcGISItem item)
         {
             // A null input gives an empty record with no Type or EntityId rather than throwing.
-            if (item == null) return new global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISJSONObject();
-            global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISJSONObject obj = Convert(item);
+            if (item == null) return new ArcGISJSONObject();
+            ArcGISJSONObject obj = Convert(item);
             obj.Type = ArcGISJSONObjectType.Item;
             obj.EntityId = item.Id;
             return obj;
         }
 
 
-        public global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISUser ConvertUser(string json)
+        public ArcGISUser ConvertUser(string json)
         {
             try
             {
-                var user = JsonConvert.DeserializeObject<global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISUser>(json);
+                var user = JsonConvert.DeserializeObject<ArcGISUser>(json);
                 // These fields must be decrypted in the same set that ConvertUser(ArcGISUser)
                 // encrypts, or the stored text comes back unreadable.
                 user.Email = EncryptionHelper.DecryptString(user.Email);
@@ -171,9 +171,9 @@ namespace gardaNix.PortalGenius.ArcGIS.Database
                 throw;
             }
         }
-        public global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISJSONObject ConvertUser(global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISUser user)
+        public ArcGISJSONObject ConvertUser(ArcGISUser user)
         {
-            if (user == null) return new global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISJSONObject();
+            if (user == null) return new ArcGISJSONObject();
             // The passed-in user object is changed in place, so after this call its fields hold
             // encrypted text; calling it twice on the same object encrypts them twice.
             user.Email = EncryptionHelper.EncryptString(user.Email);
@@ -189,11 +189,11 @@ namespace gardaNix.PortalGenius.ArcGIS.Database
         }
 
 
-        public global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISGroup ConvertGroup(string group)
+        public ArcGISGroup ConvertGroup(string group)
         {
             try
             {
-                return JsonConvert.DeserializeObject<global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISGroup>(group);
+                return JsonConvert.DeserializeObject<ArcGISGroup>(group);
             }
             catch (Exception exception)
             {
@@ -203,21 +203,21 @@ namespace gardaNix.PortalGenius.ArcGIS.Database
                 throw;
             }
         }
-        public global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISJSONObject ConvertGroup(global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISGroup group)
+        public ArcGISJSONObject ConvertGroup(ArcGISGroup group)
         {
-            if (group == null) return new global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISJSONObject();
-            global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISJSONObject obj = Convert(group);
+            if (group == null) return new ArcGISJSONObject();
+            ArcGISJSONObject obj = Convert(group);
             obj.Type = ArcGISJSONObjectType.Group;
             obj.EntityId = group.Id;
             return obj;
         }
 
-        private global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISJSONObject Convert(object arcgisObject)
+        private ArcGISJSONObject Convert(object arcgisObject)
         {
             // Serializing happens after encryption, so the stored JSON holds the encrypted user
             // fields.
             string serialize = JsonConvert.SerializeObject(arcgisObject);
-            return new global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISJSONObject
+            return new ArcGISJSONObject
             {
                 Data = serialize
             };

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using gardaNix.PortalGenius.ArcGIS.Domain;
 
 namespace gardaNix.PortalGenius.ArcGIS.Export
 {
@@ -32,22 +33,22 @@ namespace gardaNix.PortalGenius.ArcGIS.Export
 
             if (Directory.Exists(itemPath))
             {
-                result.Items = await ReadData<global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISItem>(itemPath);
+                result.Items = await ReadData<ArcGISItem>(itemPath);
             }
             if (Directory.Exists(usersPath))
             {
-                result.Users = await ReadData<global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISUser>(usersPath);
+                result.Users = await ReadData<ArcGISUser>(usersPath);
             }
             if (Directory.Exists(groupsPath))
             {
-                result.Groups = await ReadData<global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISGroup>(groupsPath);
+                result.Groups = await ReadData<ArcGISGroup>(groupsPath);
             }
 
             var infoPath = Path.Combine(_path, "portalinformation.json");
             if (File.Exists(infoPath))
             {
                 string infoText = File.ReadAllText(infoPath);
-                result.PortalInformation = JsonConvert.DeserializeObject<global::gardaNix.PortalGenius.ArcGIS.Domain.PortalInformation>(infoText);
+                result.PortalInformation = JsonConvert.DeserializeObject<PortalInformation>(infoText);
             }
 
             return result;
