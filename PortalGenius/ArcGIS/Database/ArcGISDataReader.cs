@@ -216,10 +216,9 @@ namespace gardaNix.PortalGenius.ArcGIS.Database
         {
             // Serializing happens after encryption, so the stored JSON holds the encrypted user
             // fields.
-            string serialize = JsonConvert.SerializeObject(arcgisObject);
             return new ArcGISJSONObject
             {
-                Data = serialize
+                Data = JsonConvert.SerializeObject(arcgisObject)
             };
         }
     }
