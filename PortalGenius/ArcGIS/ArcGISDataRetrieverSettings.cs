@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using gardaNix.PortalGenius.Domain;
 
 namespace gardaNix.PortalGenius.ArcGIS
 {
@@ -12,7 +13,7 @@ namespace gardaNix.PortalGenius.ArcGIS
     {
       // A new settings object defaults to a full load from the portal.
       FirstTimeLoad = true;
-      OldestPortalGeniusEntityDateTime = new DateTime(1979, 10, 24);
+      OldestPortalGeniusEntityDateTime = PortalGeniusProject.DefaultLoginDate;
     }
 
     public int ProjectId { get; set; }
