@@ -51,15 +51,14 @@ namespace gardaNix.PortalGenius.ArcGIS
 
         private List<string> CorrectNames(List<string> categories)
         {
-            var baseString = _CATEGORIESROOT;
             var catList = new List<string>();
             foreach (var catName in categories)
             {
                 // If a name has no "/Categories", IndexOf gives -1 and the substring starts at
                 // character 10, which drops that many characters or throws when the name is
                 // shorter.
-                var index = catName.IndexOf(baseString);
-                index += baseString.Length;
+                var index = catName.IndexOf(_CATEGORIESROOT);
+                index += _CATEGORIESROOT.Length;
                 var corrected = catName.Substring(index);
                 // Skips names that are exactly the root, which would otherwise become empty
                 // entries.
