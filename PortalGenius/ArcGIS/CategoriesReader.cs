@@ -51,15 +51,14 @@ namespace gardaNix.PortalGenius.ArcGIS
 
         private List<string> CorrectNames(List<string> categories)
         {
-            var baseString = _CATEGORIESROOT;
             var catList = new List<string>();
             foreach (var catName in categories)
             {
                 // If a name has no "/Categories", IndexOf gives -1 and the substring starts at
                 // character 10, which drops that many characters or throws when the name is
                 // shorter.
-                var index = catName.IndexOf(baseString);
-                index += baseString.Length;
+                var index = catName.IndexOf(_CATEGORIESROOT);
+                index += _CATEGORIESROOT.Length;
                 var corrected = catName.Substring(index);
                 // Skips names that are exactly the root, which would otherwise become empty
                 // entries.
@@ -76,7 +75,7 @@ namespace gardaNix.PortalGenius.ArcGIS
         /// Depth-first walk; a null child list ends that branch. The level argument is passed down
         /// but never read.
         /// </summary>
-        private IEnumerable<string> All(IEnumerable<global::gardaNix.PortalGenius.ArcGIS.Domain.ArcGISCategory> nodes, int level, string root)
+        private IEnumerable<string> All(IEnumerable<ArcGISCategory> nodes, int level, string root)
         {
             if (nodes == null) yield break;
             foreach (var c in nodes)
