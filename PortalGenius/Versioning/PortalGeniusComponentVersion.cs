@@ -41,7 +41,7 @@ namespace gardaNix.PortalGenius.Versioning
                 }
                 catch
                 {
-                    _log.Error("data from the BrineNor Administration PortalGeniusPortal versioning-service is not correct");
+                    _log.Error("data from the BrineNor Administration Portal versioning-service is not correct");
                 }
             }
 
