@@ -131,7 +131,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
         {
           ProjectDataLoader projectLoader = new ProjectDataLoader(ProjectToLoad);
 
-          _log.Debug("[time] start load portalGeniusPortal");
+          _log.Debug("[time] start load portal");
 
           _log.Debug("[time] start LoadDataFromPortal");
           await projectLoader.LoadDataFromPortal();
@@ -153,7 +153,7 @@ namespace gardaNix.PortalGenius.Desktop.Controls.Project.ViewModels
           // gives false.
           DialogResult = projectLoader.Succes;
 
-          _log.Debug("[time] eind load portalGeniusPortal");
+          _log.Debug("[time] eind load portal");
         }
         else
         {
